@@ -1,0 +1,12 @@
+namespace Com.Google.Android.Gms.Common.Api
+{
+	/// <summary>
+	/// Anything that reports a Status through getStatus.
+	/// </summary>
+	public interface Result
+	{
+
+		global::Com.Google.Android.Gms.Common.Api.Status getStatus();
+	}
+
+}

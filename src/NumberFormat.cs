@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// None is the default value of an unset field.
+/// </summary>
+public enum NumberFormat {
+
+	None,
+	Currency
+
+}

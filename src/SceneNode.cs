@@ -1,0 +1,6 @@
+public class SceneNode: RouteNode
+{  
+    public  SceneNode ()
+    {
+    }
+}

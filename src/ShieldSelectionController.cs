@@ -1,0 +1,42 @@
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.EventSystems;
+using UnityEngine.Events;
+
+public class ShieldSelectionController : MonoBehaviour
+{
+    INavigationService navigationService;
+    IGameService gameService;
+    public GameObject shieldsList;
+    public GameObject shieldItemPrefab;
+    Sprite[] viewObjects;
+
+    void Start()
+    {
+        // services
+        gameService = ServiceFactory.getInstance<IGameService>();
+        navigationService = ServiceFactory.getInstance<INavigationService>();
+        navigationService.title = gameService.progress.club.Name;
+        RenderShields();
+    }
+
+    void RenderShields()
+    {
+        viewObjects = Resources.LoadAll<Sprite>("Shields/");
+        foreach (Sprite viewObject in viewObjects)
+        {
+            GameObject shieldItem = Instantiate(shieldItemPrefab) as GameObject;
+            shieldItem.GetComponent<Image>().sprite = viewObject;
+            shieldItem.GetComponent<Button>().onClick.AddListener(() => { onShieldSelected(viewObjects, shieldItem.transform.GetSiblingIndex()); });
+            shieldItem.transform.SetParent(shieldsList.transform, false);
+        }
+    }
+
+    void onShieldSelected(Sprite[] viewObjects, int id)
+    {
+        string imageName = viewObjects[id].name;
+        gameService.progress.club.seasons[gameService.progress.club.season_id].leagueData.teamData[gameService.progress.club.team_id].shieldImageAsset = "Shields/"+imageName;
+        navigationService.provideOprhanRouteToScene("Introduction", false, false, false, false);
+    }
+
+}
