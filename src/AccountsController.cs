@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using SampleClassLibrary;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Linq;

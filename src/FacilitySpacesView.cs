@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
 using System;
-using Sport.Common;
 
 /// <summary>
 /// Lays out one child per item under this transform, then empty-space placeholders. Click handlers

@@ -149,7 +149,7 @@ public class FinanceService : Singleton<FinanceService>, IService, IFinanceServi
 		// calc for cateraing.
 		weekSD.metaData["cateringTotalCapacity"] = facilitiesService.getFacilitiesMaxCapacity("Catering");
 		weekSD.metaData["cateringCurrentCapacity"] = facilitiesService.getFacilitiesCurrentCapacity("Catering");
-		weekSD.metaData["cateringDemand"] = facilitiesService.calculateDemand("Catering");
+		weekSD.metaData["cateringDemand"] = (float)facilitiesService.calculateDemand("Catering");
 		
 		float cateringFixedCosts = 0;
 		Club club = gameService.progress.club;
@@ -200,10 +200,10 @@ public class FinanceService : Singleton<FinanceService>, IService, IFinanceServi
 		weekSD.revenue["Clubrooms"] = clubroomRevenue;
 		
 		weekSD.metaData["availableFunds"] += weekSD.revenue.Sum(e => e.Value) - weekSD.expenses.Sum(e => e.Value);
-		weekSD.metaData["foodPriceSentiment"] = fanService.calculateFoodPriceSentiment(weekSD.metaData["cateringPrice"]); 
-		weekSD.metaData["leaguePercentileSentiment"] = fanService.calculateLeaguePercentile(gameService.progress.club.season_id);
+		weekSD.metaData["foodPriceSentiment"] = (float)fanService.calculateFoodPriceSentiment(weekSD.metaData["cateringPrice"]); 
+		weekSD.metaData["leaguePercentileSentiment"] = (float)fanService.calculateLeaguePercentile(gameService.progress.club.season_id);
 		weekSD.metaData["matchSentiment"] = 0f;
-		weekSD.metaData["onFieldSentiment"] = fanService.calculateOnFieldSentiment();
+		weekSD.metaData["onFieldSentiment"] = (float)fanService.calculateOnFieldSentiment();
 		
 		createFinanceHistory(weekSD);
 	}
@@ -241,15 +241,15 @@ public class FinanceService : Singleton<FinanceService>, IService, IFinanceServi
 			cateringCosts += facilitiesService.calculateCosts("Catering",cateringFacilitiesItem);
 			return true;
 		});
-		weekSD.revenue["Catering"] = Mathf.Min(facilitiesService.getFacilitiesMaxCapacity("Catering"),Mathf.RoundToInt(facilitiesService.calculateDemand("Catering"))) * weekSD.metaData["cateringPrice"];
+		weekSD.revenue["Catering"] = Mathf.Min(facilitiesService.getFacilitiesMaxCapacity("Catering"),Mathf.RoundToInt((float)facilitiesService.calculateDemand("Catering"))) * weekSD.metaData["cateringPrice"];
 		weekSD.expenses["Catering"] = cateringCosts;
 		cateringCosts = 0;
 		weekSD.metaData["cateringTotalCapacity"] = facilitiesService.getFacilitiesMaxCapacity("Catering");
 		weekSD.metaData["cateringCurrentCapacity"] = facilitiesService.getFacilitiesCurrentCapacity("Catering");
-		weekSD.metaData["cateringDemand"] = facilitiesService.calculateDemand("Catering");
+		weekSD.metaData["cateringDemand"] = (float)facilitiesService.calculateDemand("Catering");
 		
 		// Calculate Merchandise
-		float roundedDemand = Mathf.RoundToInt(facilitiesService.calculateDemand("Merchandise"));
+		float roundedDemand = Mathf.RoundToInt((float)facilitiesService.calculateDemand("Merchandise"));
 		float maxCapacity = facilitiesService.getFacilitiesMaxCapacity("Merchandise");
 		weekSD.revenue["Merchandise"] = Mathf.Min(maxCapacity, roundedDemand) * weekSD.metaData["merchandisePrice"];
 		
@@ -264,7 +264,7 @@ public class FinanceService : Singleton<FinanceService>, IService, IFinanceServi
 		
 		weekSD.metaData["merchandiseTotalCapacity"] = facilitiesService.getFacilitiesMaxCapacity("Merchandise");
 		weekSD.metaData["merchandiseCurrentCapacity"] = facilitiesService.getFacilitiesCurrentCapacity("Merchandise");
-		weekSD.metaData["merchandiseDemand"] = facilitiesService.calculateDemand("Merchandise");
+		weekSD.metaData["merchandiseDemand"] = (float)facilitiesService.calculateDemand("Merchandise");
 		
 		// Calc clubroom costs
 		IEnumerable<Facility> rentedClubroomFacilities = facilitiesService.getRentedRooms();
@@ -287,10 +287,10 @@ public class FinanceService : Singleton<FinanceService>, IService, IFinanceServi
 		
 		weekSD.metaData["availableFunds"] += weekSD.revenue.Sum(e => e.Value) - weekSD.expenses.Sum(e => e.Value);
 		
-		weekSD.metaData["foodPriceSentiment"] = fanService.calculateFoodPriceSentiment(weekSD.metaData["cateringPrice"]); 
-		weekSD.metaData["leaguePercentileSentiment"] = fanService.calculateLeaguePercentile(gameService.progress.club.season_id);
-		weekSD.metaData["matchSentiment"] = fanService.calculateMatchSentiment();
-		weekSD.metaData["onFieldSentiment"] = fanService.calculateOnFieldSentiment();
+		weekSD.metaData["foodPriceSentiment"] = (float)fanService.calculateFoodPriceSentiment(weekSD.metaData["cateringPrice"]); 
+		weekSD.metaData["leaguePercentileSentiment"] = (float)fanService.calculateLeaguePercentile(gameService.progress.club.season_id);
+		weekSD.metaData["matchSentiment"] = (float)fanService.calculateMatchSentiment();
+		weekSD.metaData["onFieldSentiment"] = (float)fanService.calculateOnFieldSentiment();
 		
 		createFinanceHistory(weekSD);
 	}
@@ -362,10 +362,10 @@ public class FinanceService : Singleton<FinanceService>, IService, IFinanceServi
 		});
 		weekSD.revenue["Clubrooms"] = clubroomRevenue;
 		weekSD.metaData["availableFunds"] += weekSD.revenue.Sum(e => e.Value) - weekSD.expenses.Sum(e => e.Value);
-		weekSD.metaData["foodPriceSentiment"] = fanService.calculateFoodPriceSentiment(weekSD.metaData["cateringPrice"]); 
-		weekSD.metaData["leaguePercentileSentiment"] = fanService.calculateLeaguePercentile(gameService.progress.club.season_id);
-		weekSD.metaData["matchSentiment"] = fanService.calculateMatchSentiment();
-		weekSD.metaData["onFieldSentiment"] = fanService.calculateOnFieldSentiment();
+		weekSD.metaData["foodPriceSentiment"] = (float)fanService.calculateFoodPriceSentiment(weekSD.metaData["cateringPrice"]); 
+		weekSD.metaData["leaguePercentileSentiment"] = (float)fanService.calculateLeaguePercentile(gameService.progress.club.season_id);
+		weekSD.metaData["matchSentiment"] = (float)fanService.calculateMatchSentiment();
+		weekSD.metaData["onFieldSentiment"] = (float)fanService.calculateOnFieldSentiment();
 		
 		createFinanceHistory(weekSD);
 	}

@@ -5,7 +5,6 @@ using Newtonsoft.Json;
 using System.IO;
 using System.Linq;
 using UnityEngine;
-using SampleClassLibrary;
 
 /**
  * Service that takes care of all things relating to the gameService functionality of the game.

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using SampleClassLibrary;
 
 /**
  * Service that takes care of all things relating to the leagues in the game. 

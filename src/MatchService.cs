@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using Util;
 
 public class MatchService : Singleton<MatchService>, IService, IMatchService
 {

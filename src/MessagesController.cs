@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using SampleClassLibrary;
 using System.Collections.Generic;
 using System;
 

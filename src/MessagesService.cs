@@ -66,7 +66,7 @@ public class MessagesService : Singleton<MessagesService>, IService, IMessagesSe
 
     private void goToMessage()
     {
-        navigationService.provideForwardRouteToScene("Messages", prependToBackstack:false, waitForSceneTransition:true);
+        navigationService.provideForwardRouteToScene("Messages", false, true);
     }
 
     private void sendMessageById(float id)

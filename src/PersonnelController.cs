@@ -1,4 +1,3 @@
-using Assets.SampleClassLibrary;
 using System;
 using System.Collections.Generic;
 using System.Linq;

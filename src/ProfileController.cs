@@ -1,4 +1,3 @@
-using Assets.SampleClassLibrary;
 using DG.Tweening;
 using System;
 using System.Collections.Generic;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
-using Assets.SampleClassLibrary;
 using System.Linq.Expressions;
 
 public class PropertyController : MonoBehaviour {

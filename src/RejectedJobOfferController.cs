@@ -1,4 +1,3 @@
-using Assets.SampleClassLibrary;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 

@@ -1,0 +1,60 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// The scene table: what the root object of each scene holds (scenes and prefabs are not written:
+/// each scene is its controller, if the code has one, and the NavigationController its buttons call).
+/// </summary>
+public static class SceneTable
+{
+    public const string FirstScene = "Splash";
+
+    public static void Fill()
+    {
+        Engine.Scenes.Clear();
+        Engine.Scenes["Splash"] = new[] { typeof(ServiceFactory), typeof(SplashScreenController), typeof(NavigationController) };
+        Add("GPGS", typeof(GPGSController));
+        Add("WhoIsViability", null);
+        Add("EnterDetails", typeof(EnterDetailsScreenView));
+        Add("ShieldSelection", typeof(ShieldSelectionController));
+        Add("Introduction", typeof(IntroControler));
+        Add("Welcome", null);
+        Add("RejectedJobOffer", typeof(RejectedJobOfferController));
+        Add("Dashboard", typeof(DashBoardController));
+        Add("MatchScreen", typeof(MatchScreenController));
+        Add("FixturesScene", typeof(FixturesController));
+        Add("LeagueTable", typeof(LeagueScreenController));
+        Add("Accounts", typeof(AccountsController));
+        Add("SeasonEnd", typeof(SeasonEndController));
+        Add("GameOver", typeof(GameOverController));
+        Add("Objectives", typeof(ObjectivesController));
+        Add("UserProfile", typeof(ProfileController));
+        Add("Property", typeof(PropertyController));
+        Add("Inbox", typeof(InboxController));
+        Add("Messages", typeof(MessagesController));
+        Add("Personnel", typeof(PersonnelController));
+        Add("Catering", typeof(CateringController));
+        Add("Clubrooms", typeof(ClubroomsController));
+        Add("Community", typeof(CommunityController));
+        Add("FanBase", typeof(FanBaseController));
+        Add("Finances", typeof(FinancesLandingController));
+        Add("SetTicketPrice", typeof(SetTicketPriceController));
+        Add("Loan", typeof(LoanController));
+        Add("Sponsorship", typeof(SponsorshipController));
+        Add("Negotiation", typeof(NegotiationController));
+        Add("Facilities", typeof(FacilitiesLandingController));
+        Add("Stadium", typeof(BuildingController));
+        Add("StandManagement", Type.GetType("StandManagementController, Assembly-CSharp"));
+        Add("OnField", typeof(OnFieldController));
+        Add("Squad", typeof(SquadController));
+        Add("SquadWages", typeof(SquadWageController));
+        Add("Fixtures", typeof(FixturesListController));
+    }
+
+    static void Add(string scene, Type controller)
+    {
+        Engine.Scenes[scene] = controller == null
+            ? new[] { typeof(NavigationController) }
+            : new[] { controller, typeof(NavigationController) };
+    }
+}

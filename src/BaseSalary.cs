@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class BaseSalary
+{
+    public int level;
+    public int baseAmount;
+}

@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class BonusSalary
+{
+    public string league;
+    public int bonusAmount;
+}

@@ -1,0 +1,7 @@
+using System;
+
+[Serializable]
+public class FutureStringEvent : FutureEvent
+{
+    public string value;
+}

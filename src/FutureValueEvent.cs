@@ -1,0 +1,7 @@
+using System;
+
+[Serializable]
+public class FutureValueEvent : FutureEvent
+{
+    public float value;
+}

@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class MessageContent
+{
+    public string messageText;
+    public string messageImage;
+}

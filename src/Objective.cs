@@ -1,0 +1,11 @@
+using System;
+
+[Serializable]
+public class Objective
+{
+    public float id;
+    public string name;
+    public string GPGSID;
+    public float currentValue;
+    public bool achieved;
+}

@@ -1,0 +1,9 @@
+using System;
+
+[Serializable]
+public class PositionModifier
+{
+    public string department;
+    public string title;
+    public float modifier;
+}

@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class Training
+{
+    public string department;
+    public int addedSkill;
+}

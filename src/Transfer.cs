@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class Transfer
+{
+    public string newsHeadline;
+    public string newsContent;
+}

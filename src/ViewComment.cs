@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class ViewComment
+{
+    public string title;
+    public string text;
+}

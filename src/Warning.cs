@@ -1,0 +1,7 @@
+using System;
+
+[Serializable]
+public class Warning
+{
+    public string title;
+}

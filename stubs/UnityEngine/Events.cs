@@ -1,0 +1,45 @@
+// Stand-in for the Unity engine: UnityEngine.Events (runtime listeners only), the pointer handlers of UnityEngine.EventSystems, and UnityEngine.SceneManagement (imported only).
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+    public delegate void UnityAction<T0>(T0 arg0);
+
+    public abstract class UnityEventBase
+    {
+        protected readonly List<Delegate> calls = new List<Delegate>();
+        /// <summary>The listeners added at run time, in order (the host shows them).</summary>
+        public IReadOnlyList<Delegate> Listeners => calls;
+        public void RemoveAllListeners() => calls.Clear();
+    }
+
+    public class UnityEvent : UnityEventBase
+    {
+        public void AddListener(UnityAction call) => calls.Add(call);
+        public void RemoveListener(UnityAction call) => calls.Remove(call);
+        public void Invoke() { foreach (UnityAction call in calls.ToArray()) call(); }
+    }
+
+    public class UnityEvent<T0> : UnityEventBase
+    {
+        public void AddListener(UnityAction<T0> call) => calls.Add(call);
+        public void RemoveListener(UnityAction<T0> call) => calls.Remove(call);
+        public void Invoke(T0 arg0) { foreach (UnityAction<T0> call in calls.ToArray()) call(arg0); }
+    }
+}
+
+namespace UnityEngine.EventSystems
+{
+    /// <summary>What the pointer did; the host hands it to the handlers when a person presses or releases on an object.</summary>
+    public class PointerEventData { }
+    public interface IPointerDownHandler { void OnPointerDown(PointerEventData eventData); }
+    public interface IPointerUpHandler { void OnPointerUp(PointerEventData eventData); }
+}
+
+namespace UnityEngine.SceneManagement
+{
+    // nothing of it is used; a type makes the namespace exist for the code's using lines
+    internal static class SceneManagementNamespace { }
+}
