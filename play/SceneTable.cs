@@ -1,5 +1,7 @@
 using System;
+using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
 /// The scene table: what the root object of each scene holds (scenes and prefabs are not written:
@@ -11,6 +13,7 @@ public static class SceneTable
 
     public static void Fill()
     {
+        FillPrefabs();
         Engine.Scenes.Clear();
         Engine.Scenes["Splash"] = new[] { typeof(ServiceFactory), typeof(SplashScreenController), typeof(NavigationController) };
         Add("GPGS", typeof(GPGSController));
@@ -49,6 +52,24 @@ public static class SceneTable
         Add("Squad", typeof(SquadController));
         Add("SquadWages", typeof(SquadWageController));
         Add("Fixtures", typeof(FixturesListController));
+    }
+
+    /// <summary>What the scenes and prefabs hold that a blank placeholder does not.</summary>
+    static void FillPrefabs()
+    {
+        Engine.Prefabs.Clear();
+        Engine.Prefabs["NavBar"] = navBar =>
+        {
+            new GameObject("Back").AddComponent<Button>().transform.SetParent(navBar.transform, false);
+            new GameObject("Profile").AddComponent<Button>().transform.SetParent(navBar.transform, false);
+        };
+        Engine.Serialized.Clear();
+        Engine.Serialized[typeof(SetTicketPriceController)] = c =>
+        {
+            var controller = (SetTicketPriceController)c;
+            controller.series2Data = Enumerable.Repeat(new Vector2(0f, 0f), 5).ToList();
+            controller.series3Data = Enumerable.Repeat(new Vector2(0f, 0f), 5).ToList();
+        };
     }
 
     static void Add(string scene, Type controller)

@@ -15,6 +15,10 @@ namespace UnityEngine
         public static readonly Dictionary<string, Type[]> Scenes = new Dictionary<string, Type[]>();
         /// <summary>Folder that Resources.Load reads.</summary>
         public static string ResourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
+        /// <summary>What the host's prefabs hold beyond a blank object (path -> builder of its children and components).</summary>
+        public static readonly Dictionary<string, Action<GameObject>> Prefabs = new Dictionary<string, Action<GameObject>>();
+        /// <summary>Values a scene or prefab gives a component's serialized fields (type -> setter), set before the blank placeholders.</summary>
+        public static readonly Dictionary<Type, Action<Component>> Serialized = new Dictionary<Type, Action<Component>>();
         /// <summary>Exceptions thrown by game code that the engine called (logged, and the game goes on, as in Unity).</summary>
         public static readonly List<Exception> Errors = new List<Exception>();
         /// <summary>The live root objects of the scene, in order.</summary>
@@ -138,8 +142,9 @@ namespace UnityEngine
 
         // Gives the empty serialized fields what loading a scene or prefab would: strings "", empty lists and arrays,
         // a blank child object named after the field for a GameObject or component (its own fields filled in turn, to FillDepth).
-        static void Fill(Component c, int depth)
+        static void Fill(Component c, int depth, bool scene = true)
         {
+            if (scene && Serialized.TryGetValue(c.GetType(), out var set)) set(c);
             if (depth > FillDepth) return;
             for (var type = c.GetType(); type.Assembly != typeof(Engine).Assembly; type = type.BaseType)
                 foreach (var f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
@@ -149,9 +154,18 @@ namespace UnityEngine
                     if (t == typeof(string)) f.SetValue(c, "");
                     else if (t.IsArray) f.SetValue(c, Array.CreateInstance(t.GetElementType(), 0));
                     else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(t));
-                    else if (t == typeof(GameObject)) f.SetValue(c, NewChild(c.transform, f.Name));
-                    else if (typeof(Component).IsAssignableFrom(t) && !t.IsAbstract) f.SetValue(c, Add(NewChild(c.transform, f.Name), t, depth + 1));
+                    else if (t == typeof(GameObject)) f.SetValue(c, Placeholder(c, f.Name));
+                    else if (typeof(Component).IsAssignableFrom(t) && !t.IsAbstract) f.SetValue(c, Add(Placeholder(c, f.Name), t, depth + 1));
                 }
+        }
+
+        // A field named as a prefab stands for an asset that the code copies: a blank one, not in the scene;
+        // any other field stands for a part of the object: a blank child.
+        static GameObject Placeholder(Component c, string field)
+        {
+            if (field.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) < 0) return NewChild(c.transform, field);
+            assetMode++;
+            try { return new GameObject(field); } finally { assetMode--; }
         }
 
         // A blank prefab per path (not in the scene); for a component type, that component on it.
@@ -160,7 +174,12 @@ namespace UnityEngine
             if (!prefabs.TryGetValue(path, out var g))
             {
                 assetMode++;
-                try { prefabs[path] = g = new GameObject(path.TrimEnd('/').Split('/').Last()); } finally { assetMode--; }
+                try
+                {
+                    prefabs[path] = g = new GameObject(path.TrimEnd('/').Split('/').Last());
+                    if (Prefabs.TryGetValue(path, out var build)) build(g);
+                }
+                finally { assetMode--; }
             }
             if (!typeof(Component).IsAssignableFrom(type)) return g;
             return g.components.FirstOrDefault(type.IsInstanceOfType) ?? Add(g, type, 0);
@@ -236,7 +255,7 @@ namespace UnityEngine
                 copy = CopyTree(source, map);
                 copy.name = source.name + "(Clone)";
                 foreach (var pair in map.ToList()) if (pair.Key is Component c) CopyFields(c, (Component)pair.Value, map);
-                foreach (var c in map.Values.OfType<Component>().ToList()) Fill(c, FillDepth);
+                foreach (var c in map.Values.OfType<Component>().ToList()) Fill(c, FillDepth, false);
                 if (parent != null) copy.transform.Attach(parent, -1);
             }
             finally { building--; }
