@@ -81,11 +81,13 @@ public static class Host
 
     static string PathOf(GameObject g) => g.transform.parent == null ? g.name : PathOf(g.transform.parent.gameObject) + "/" + g.name;
 
-    /// <summary>The topmost object named so (or whose path ends so) that holds a T.</summary>
+    /// <summary>The topmost object named so (or whose path ends so) that holds a T; "name#n" is the n-th of them.</summary>
     static T Find<T>(string name, TextWriter output) where T : Component
     {
+        string[] parts = name.Split('#');
+        int skip = parts.Length > 1 ? int.Parse(parts[1]) - 1 : 0;
         foreach (GameObject g in Objects())
-            if ((g.name == name || PathOf(g).EndsWith("/" + name)) && g.GetComponents<T>().FirstOrDefault() is T found)
+            if ((g.name == parts[0] || PathOf(g).EndsWith("/" + parts[0])) && g.GetComponents<T>().FirstOrDefault() is T found && skip-- == 0)
                 return found;
         output.WriteLine("no " + typeof(T).Name + " named " + name);
         return null;
@@ -128,11 +130,11 @@ public static class Host
         if (navigation != null && navigation.titleObject != null && navigation.titleObject.gameObject.activeInHierarchy)
             title = navigation.title;
         output.WriteLine("== " + Application.loadedLevelName + (title != "" ? " — " + title : ""));
-        foreach (GameObject root in Engine.Roots.Where(r => r.activeSelf && !r.GetComponents<MonoBehaviour>().Any(c => c is IService || c is ServiceFactory)))
+        foreach (GameObject root in Engine.Roots.Where(r => r.activeSelf && !(r.GetComponents<MonoBehaviour>().Any() && r.GetComponents<MonoBehaviour>().All(c => c is IService))))
             Print(root, 0, output);
     }
 
-    static bool Print(GameObject g, int depth, TextWriter output)
+    static void Print(GameObject g, int depth, TextWriter output)
     {
         var lines = new List<string>();
         foreach (Component c in g.GetComponents<Component>())
@@ -140,18 +142,12 @@ public static class Host
             string line = Describe(c);
             if (line != null) lines.Add(line);
         }
-        var children = new StringWriter();
-        bool any = false;
+        output.WriteLine(new string(' ', depth * 2) + g.name + (lines.Count > 0 ? ": " + string.Join("; ", lines) : ""));
         for (int i = 0; i < g.transform.childCount; i++)
         {
             GameObject child = g.transform.GetChild(i).gameObject;
-            if (child.activeSelf) any |= Print(child, depth + 1, children);
+            if (child.activeSelf) Print(child, depth + 1, output);
         }
-        if (lines.Count == 0 && !any) return false;
-        string indent = new string(' ', depth * 2);
-        output.WriteLine(indent + g.name + (lines.Count > 0 ? ": " + string.Join("; ", lines) : ""));
-        output.Write(children.ToString());
-        return true;
     }
 
     static string Describe(Component c)
@@ -163,7 +159,7 @@ public static class Host
             case InputField f: return "input \"" + f.text + "\"";
             case Toggle t: return "toggle " + (t.isOn ? "on" : "off") + (t.IsInteractable() ? "" : " (disabled)");
             case Slider s: return "slider " + s.value.ToString(CultureInfo.InvariantCulture) + " [" + s.minValue.ToString(CultureInfo.InvariantCulture) + ".." + s.maxValue.ToString(CultureInfo.InvariantCulture) + "]";
-            case Button b: return b.onClick.Listeners.Count > 0 ? "button" + (b.IsInteractable() ? "" : " (disabled)") : null;
+            case Button b: return "button" + (b.IsInteractable() ? "" : " (disabled)");
         }
         if (c is MonoBehaviour && c.GetType().Assembly == typeof(ServiceFactory).Assembly)
         {

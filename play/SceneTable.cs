@@ -47,7 +47,7 @@ public static class SceneTable
         Add("Negotiation", typeof(NegotiationController));
         Add("Facilities", typeof(FacilitiesLandingController));
         Add("Stadium", typeof(BuildingController));
-        Add("StandManagement", Type.GetType("StandManagementController, Assembly-CSharp"));
+        Add("StandManagement", typeof(StandManagementController));
         Add("OnField", typeof(OnFieldController));
         Add("Squad", typeof(SquadController));
         Add("SquadWages", typeof(SquadWageController));
@@ -63,6 +63,20 @@ public static class SceneTable
             new GameObject("Back").AddComponent<Button>().transform.SetParent(navBar.transform, false);
             new GameObject("Profile").AddComponent<Button>().transform.SetParent(navBar.transform, false);
         };
+        Engine.SceneContents.Clear();
+        Engine.SceneContents["Introduction"] = scene =>
+            Text(scene, "Welcome Text", "The board of {0} has been rocked by scandal: the last CEO is gone, the club is in debt and the fans are restless. The board wants you to take charge.");
+        Engine.SceneContents["Dashboard"] = scene =>
+        {
+            Transform form = scene.transform.Find("form");
+            for (int i = 1; i <= 11; i++)
+            {
+                var result = new GameObject("Result" + i);
+                result.AddComponent<Image>();
+                result.transform.SetParent(form, false);
+                Text(result, "Text", "");
+            }
+        };
         Engine.Serialized.Clear();
         Engine.Serialized[typeof(SetTicketPriceController)] = c =>
         {
@@ -70,6 +84,13 @@ public static class SceneTable
             controller.series2Data = Enumerable.Repeat(new Vector2(0f, 0f), 5).ToList();
             controller.series3Data = Enumerable.Repeat(new Vector2(0f, 0f), 5).ToList();
         };
+    }
+
+    static void Text(GameObject parent, string name, string text)
+    {
+        var child = new GameObject(name);
+        child.transform.SetParent(parent.transform, false);
+        child.AddComponent<Text>().text = text;
     }
 
     static void Add(string scene, Type controller)

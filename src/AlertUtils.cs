@@ -359,9 +359,9 @@ public class AlertUtils : MonoBehaviour {
 
         t_leagueRelegationAlert.GetComponent<FullPageAlertView>().subTitle = Singleton<StaticDataService>.Instance.content[string.Format("leagueRelegationAlertSubtitle_{0}", (league))];
 
-        t_leagueRelegationAlert.GetComponent<FullPageAlertView>().nextText = Singleton<StaticDataService>.Instance.content[string.Format("leagueRelegationAlertDescription_{0}", (league))];
+        t_leagueRelegationAlert.GetComponent<FullPageAlertView>().nextText = Singleton<StaticDataService>.Instance.content[string.Format("leagueRelegationAlertNextText_{0}", (league))];
 
-        t_leagueRelegationAlert.GetComponent<FullPageAlertView>().description = Singleton<StaticDataService>.Instance.content[string.Format("leagueRelegationAlertNextText_{0}", (league))];
+        t_leagueRelegationAlert.GetComponent<FullPageAlertView>().description = Singleton<StaticDataService>.Instance.content[string.Format("leagueRelegationAlertDescription_{0}", (league))];
 
         t_leagueRelegationAlert.GetComponent<FullPageAlertView>().imageSprite = Resources.Load<Sprite>(Singleton<StaticDataService>.Instance.content[string.Format("leagueRelegationAlertImageSprite_{0}", (league))]);
 

@@ -73,7 +73,7 @@ public class MatchService : Singleton<MatchService>, IService, IMatchService
 
         for (int awayScoreIndex = 0; awayScoreIndex < awayScore + 1; awayScoreIndex++)
         {
-            homeHolderList.Add(MatchEventHolderType.Home);
+            awayHolderList.Add(MatchEventHolderType.Home);
         }
 
         // For each goal we generate a random place for the root of a goal decision tree.

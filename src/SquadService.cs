@@ -305,8 +305,8 @@ public class SquadService : Singleton<SquadService>, IService, ISquadService
     public void squadWagesBoost(float percentChange)
     {
         League league = gameService.progress.club.seasons[gameService.progress.club.season_id].leagueData;
-        float maxSquadWage = this.calculateTraining(league.squadWageBudgetMaxSkill);
-        float minSquadWage = this.calculateTraining(league.squadWageMinSkill);
+        float maxSquadWage = this.calculateWageFromSkill(league.squadWageBudgetMaxSkill);
+        float minSquadWage = this.calculateWageFromSkill(league.squadWageMinSkill);
         float onePercentSquadWage = (float)gameService.progress.club.squadWage / 100f;
         var newSquadWage = (onePercentSquadWage * (100 + percentChange));
 

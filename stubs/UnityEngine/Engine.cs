@@ -17,6 +17,8 @@ namespace UnityEngine
         public static string ResourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
         /// <summary>What the host's prefabs hold beyond a blank object (path -> builder of its children and components).</summary>
         public static readonly Dictionary<string, Action<GameObject>> Prefabs = new Dictionary<string, Action<GameObject>>();
+        /// <summary>What a scene holds beyond its root's components (scene name -> builder of its objects).</summary>
+        public static readonly Dictionary<string, Action<GameObject>> SceneContents = new Dictionary<string, Action<GameObject>>();
         /// <summary>Values a scene or prefab gives a component's serialized fields (type -> setter), set before the blank placeholders.</summary>
         public static readonly Dictionary<Type, Action<Component>> Serialized = new Dictionary<Type, Action<Component>>();
         /// <summary>Exceptions thrown by game code that the engine called (logged, and the game goes on, as in Unity).</summary>
@@ -91,7 +93,12 @@ namespace UnityEngine
             foreach (var r in roots.ToArray()) if (!r.kept) DestroyNow(r);
             building++;
             var root = new GameObject(name);
-            try { foreach (var t in types) Add(root, t, 0); } finally { building--; }
+            try
+            {
+                foreach (var t in types) Add(root, t, 0);
+                if (SceneContents.TryGetValue(name, out var build)) build(root);
+            }
+            finally { building--; }
             Application.loadedLevelName = name;
             Refresh(root);
             if (first) return;

@@ -1,0 +1,43 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// A game run as a person runs it: booted through play/'s host, driven by its commands. Each run
+/// gets its own data folder; the statics of the last run (the Messenger's listeners) are cleared, as
+/// a new start of the program would.
+/// </summary>
+public class GameRun
+{
+    public readonly string DataDir = Path.Combine(Path.GetTempPath(), "ceo-tests-" + Guid.NewGuid().ToString("N"));
+
+    public GameRun(string dataDir = null)
+    {
+        if (dataDir != null) DataDir = dataDir;
+        Directory.CreateDirectory(DataDir);
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
+        ((IDictionary)typeof(Messenger).GetField("eventTable", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+        Host.Boot();
+    }
+
+    /// <summary>Runs the commands, one a line, and gives back what they print.</summary>
+    public string Do(params string[] commands)
+    {
+        var output = new StringWriter();
+        foreach (string command in commands) Host.Execute(command, output);
+        return output.ToString();
+    }
+
+    public string Show() => Do("show");
+
+    public string Scene => Application.loadedLevelName;
+
+    public static T Service<T>() => ServiceFactory.getInstance<T>();
+
+    public GameProgress Progress => Service<IGameService>().progress;
+}
