@@ -37,6 +37,25 @@ public class GameRun
 
     public string Scene => Application.loadedLevelName;
 
+    /// <summary>A new game made as a person makes it (Splash, GPGS, WhoIsViability, EnterDetails), with the first shield taken.</summary>
+    public static GameRun NewGame(string first = "Alex", string last = "Morgan", string club = "Riverside Town")
+    {
+        var run = new GameRun();
+        run.Do("call SplashScreenController.onContinue", "call GPGSController.onContinue",
+            "call NavigationController.goToScene EnterDetails",
+            "type firstNameInput " + first, "type lastNameInput " + last, "type clubNameInput " + club,
+            "call EnterDetailsScreenView.onContinue");
+        return run;
+    }
+
+    /// <summary>A new game taken on to the Dashboard (shield, Introduction, Welcome).</summary>
+    public static GameRun OnDashboard()
+    {
+        GameRun run = NewGame();
+        run.Do("click shieldItemPrefab(Clone)", "call IntroControler.onContinue", "call NavigationController.goToSceneWithTabAndProfile Dashboard");
+        return run;
+    }
+
     public static T Service<T>() => ServiceFactory.getInstance<T>();
 
     public GameProgress Progress => Service<IGameService>().progress;

@@ -3,20 +3,10 @@ using Xunit;
 
 public class StartTests
 {
-    public static GameRun NewGame(string first = "Alex", string last = "Morgan", string club = "Riverside Town")
-    {
-        var run = new GameRun();
-        run.Do("call SplashScreenController.onContinue", "call GPGSController.onContinue",
-            "call NavigationController.goToScene EnterDetails",
-            "type firstNameInput " + first, "type lastNameInput " + last, "type clubNameInput " + club,
-            "call EnterDetailsScreenView.onContinue");
-        return run;
-    }
-
     [Fact]
     public void NewGameIsCreatedFromTheTypedDetailsAndOpensShieldSelection()
     {
-        GameRun run = NewGame();
+        GameRun run = GameRun.NewGame();
         Assert.Equal("ShieldSelection", run.Scene);
         GameProgress progress = run.Progress;
         Assert.Equal("Riverside Town", progress.club.Name);
@@ -33,7 +23,7 @@ public class StartTests
     [InlineData("A club name of more than twenty letters")]
     public void MissingOrTooLongDetailsShowTheAlertAndMakeNoGame(string club)
     {
-        GameRun run = NewGame(club: club);
+        GameRun run = GameRun.NewGame(club: club);
         Assert.Equal("EnterDetails", run.Scene);
         Assert.Null(run.Progress);
         Assert.Contains("Required or Incorrect Fields", run.Show());
