@@ -19,6 +19,8 @@ public static class Host
         Engine.Reset();
         SceneTable.Fill();
         Engine.Boot(SceneTable.FirstScene);
+        // what the inspector gives the personnel service
+        PersonnelService.Instance.hirePersonnelPrefab = Resources.Load<HirePersonnelView>("Prefabs/HirePersonnel");
         Settle();
     }
 
@@ -159,6 +161,7 @@ public static class Host
             case InputField f: return "input \"" + f.text + "\"";
             case Toggle t: return "toggle " + (t.isOn ? "on" : "off") + (t.IsInteractable() ? "" : " (disabled)");
             case Slider s: return "slider " + s.value.ToString(CultureInfo.InvariantCulture) + " [" + s.minValue.ToString(CultureInfo.InvariantCulture) + ".." + s.maxValue.ToString(CultureInfo.InvariantCulture) + "]";
+            case Image i: return i.sprite != null ? "image " + i.sprite.name : null;
             case Button b: return "button" + (b.IsInteractable() ? "" : " (disabled)");
         }
         if (c is MonoBehaviour && c.GetType().Assembly == typeof(ServiceFactory).Assembly)

@@ -77,7 +77,16 @@ public static class SceneTable
                 Text(result, "Text", "");
             }
         };
+        Engine.Prefabs["Prefabs/NewFacilitySpaces"] = spaces => spaces.AddComponent<FacilitySpacesView>().titleText = spaces.AddComponent<Text>();
         Engine.Serialized.Clear();
+        // the title of a list of spaces to choose from sits beside the list: the list's children are its items only
+        Engine.Serialized[typeof(InitiativeSpacesView)] = c => ((InitiativeSpacesView)c).titleText = c.gameObject.AddComponent<Text>();
+        Engine.Serialized[typeof(CVView)] = c => ((CVView)c).cvPointsTextList = Enumerable.Range(1, 3).Select(i =>
+        {
+            var point = new GameObject("Point" + i);
+            point.transform.SetParent(c.transform, false);
+            return point.AddComponent<Text>();
+        }).ToList();
         Engine.Serialized[typeof(SetTicketPriceController)] = c =>
         {
             var controller = (SetTicketPriceController)c;
