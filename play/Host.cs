@@ -121,7 +121,7 @@ public static class Host
         for (Type t = type; t != null && t.Assembly == typeof(ServiceFactory).Assembly; t = t.BaseType)
             foreach (MethodInfo m in t.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly))
                 if (!m.IsSpecialName && m.GetParameters().Length <= 1 && m.GetParameters().All(p =>
-                        p.ParameterType.IsPrimitive || p.ParameterType == typeof(string) || p.ParameterType.IsEnum))
+                        p.ParameterType.IsPrimitive || p.ParameterType == typeof(string) || p.ParameterType.IsEnum || p.ParameterType == typeof(UnityEngine.EventSystems.PointerEventData)))
                     yield return m;
     }
 
@@ -152,6 +152,14 @@ public static class Host
         }
     }
 
+    /// <summary>A plain image's colour (when not white) and the share of it filled (when not full).</summary>
+    static string Tint(Image i)
+    {
+        string colour = i.color.r == 1 && i.color.g == 1 && i.color.b == 1 ? "" : "colour #" + string.Concat(new[] { i.color.r, i.color.g, i.color.b }.Select(v => ((int)Math.Round(v * 255)).ToString("X2")));
+        string fill = i.fillAmount < 1 ? "fill " + i.fillAmount.ToString("0.##", CultureInfo.InvariantCulture) : "";
+        return colour + fill == "" ? null : (colour + " " + fill).Trim();
+    }
+
     static string Describe(Component c)
     {
         switch (c)
@@ -161,8 +169,10 @@ public static class Host
             case InputField f: return "input \"" + f.text + "\"";
             case Toggle t: return "toggle " + (t.isOn ? "on" : "off") + (t.IsInteractable() ? "" : " (disabled)");
             case Slider s: return "slider " + s.value.ToString(CultureInfo.InvariantCulture) + " [" + s.minValue.ToString(CultureInfo.InvariantCulture) + ".." + s.maxValue.ToString(CultureInfo.InvariantCulture) + "]";
-            case Image i: return i.sprite != null ? "image " + i.sprite.name : null;
+            case Image i: return i.sprite != null ? "image " + i.sprite.name : Tint(i);
             case Button b: return "button" + (b.IsInteractable() ? "" : " (disabled)");
+            case WMG_Series s: return s.pointValues.Count > 0 ? "points " + string.Join(" ", s.pointValues.Select(p => "(" + p.x.ToString(CultureInfo.InvariantCulture) + ", " + p.y.ToString("0.##", CultureInfo.InvariantCulture) + ")")) : null;
+            case WMG_Axis_Graph g: return g.xAxis.axisLabels.Any(l => l != "") ? "x labels " + string.Join(" | ", g.xAxis.axisLabels) : null;
         }
         if (c is MonoBehaviour && c.GetType().Assembly == typeof(ServiceFactory).Assembly)
         {

@@ -69,7 +69,7 @@ public class LoanController : MonoBehaviour {
 
 	public void onPriceChangeCancel()
 	{
-		sliderWithLabel.slider.value =gameService.progress.club.seasons [gameService.progress.club.season_id].defaultWeekStats.metaData ["loanRepayment"];
+		sliderWithLabelView.slider.value =gameService.progress.club.seasons [gameService.progress.club.season_id].defaultWeekStats.metaData ["loanRepayment"];
 	}
 
 	public void onPriceChangeApply(float price)

@@ -378,6 +378,7 @@ public class NavigationService : Singleton<NavigationService>, IService, INaviga
 				node.displayed = true;
 				tutorialPosition++;
 			}
+			tutorialTextPosition = 0;
 			this.message = (GameObject)Instantiate (Resources.Load ("TutorialMessage"));
 			this.continueBtn = (GameObject)Instantiate (Resources.Load ("Prefabs/TutorialContinueButton"));
 			this.continueBtn.GetComponent<Button> ().onClick.AddListener (this.onTutorialNext);

@@ -5,6 +5,7 @@ public class Objective
 {
     public float id;
     public string name;
+    public string description;
     public string GPGSID;
     public float currentValue;
     public bool achieved;

@@ -1,10 +1,12 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Content of the objectives alert: one heading per objective section, then the name of each
-/// objective completed in it.
+/// Content of the objectives alert: one heading per objective section, then the description of each
+/// objective completed in it. A group comes once per step it completed: it is shown once, by the
+/// description of its last completed step.
 /// </summary>
 public class ObjectivesAlertView : MonoBehaviour
 {
@@ -13,9 +15,10 @@ public class ObjectivesAlertView : MonoBehaviour
         foreach (KeyValuePair<string, List<Objective>> section in objectives)
         {
             addLine(section.Key);
-            foreach (Objective objective in section.Value)
+            foreach (Objective objective in section.Value.Distinct())
             {
-                addLine(objective.name);
+                ObjectiveGroup group = objective as ObjectiveGroup;
+                addLine(group != null ? group.objectives.Last(x => x.achieved).description : objective.description);
             }
         }
     }

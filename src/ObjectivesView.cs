@@ -36,7 +36,7 @@ public class ObjectivesView : MonoBehaviour
                 foreach (Objective step in steps)
                 {
                     ObjectiveLeaf leaf = step as ObjectiveLeaf;
-                    string line = step.name;
+                    string line = step.description;
                     if (showProgress && leaf != null)
                     {
                         line += string.Format(" ({0}/{1})", (group ?? step).currentValue, leaf.value);

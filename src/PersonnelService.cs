@@ -454,7 +454,7 @@ public class PersonnelService : Singleton<PersonnelService>, IService, IPersonne
         var availableJobseekerEmployees = getAvailableEmployees ();
         availableJobseekerEmployees.RemoveAll (x => x.salary == 0);
 
-        var availableEmployees = availableVolunteerEmployees.GetRange (0, volunteers - 1).Concat(availableJobseekerEmployees).ToList();
+        var availableEmployees = availableVolunteerEmployees.GetRange (0, volunteers).Concat(availableJobseekerEmployees).ToList();
         return availableEmployees;
     }
     public List<Department> getDepartmentsFromStatic(){

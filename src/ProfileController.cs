@@ -195,7 +195,8 @@ public class ProfileController : MonoBehaviour {
 			workBar.DOFillAmount(workFillAmount, 1.5f);
 		}
 		else {
-			sleepBar.fillAmount = healthBar.fillAmount = healthFillAmount;
+			sleepBar.fillAmount = sleepFillAmount;
+			healthBar.fillAmount = healthFillAmount;
 			socialBar.fillAmount = socialFillAmount;
 			workBar.fillAmount = workFillAmount;
 		}

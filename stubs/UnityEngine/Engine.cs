@@ -287,13 +287,15 @@ namespace UnityEngine
         }
 
         // Copies field values; references into the copied tree point at the copies; lists and arrays are copied;
-        // listeners (delegates, UnityEvents) are not: the copy keeps the fresh ones its constructor made.
+        // listeners (delegates, UnityEvents) are not: the copy keeps the fresh ones its constructor made, plus, as a
+        // prefab's wiring is kept in Unity, the UnityEvent listeners of a prefab asset.
         static void CopyFields(Component source, Component copy, Dictionary<object, object> map)
         {
             for (var type = source.GetType(); type != typeof(Object); type = type.BaseType)
                 foreach (var f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     object v = f.GetValue(source);
+                    if (v is Events.UnityEventBase e && source.gameObject.asset && f.GetValue(copy) is Events.UnityEventBase own) own.CopyListeners(e, map);
                     if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute)) || v is Delegate || v is Events.UnityEventBase) continue;
                     if (v != null && map.TryGetValue(v, out var mapped)) v = mapped;
                     else if (v is IList list && (v is Array || v.GetType().IsGenericType && v.GetType().GetGenericTypeDefinition() == typeof(List<>)))

@@ -13,6 +13,13 @@ namespace UnityEngine.Events
         /// <summary>The listeners added at run time, in order (the host shows them).</summary>
         public IReadOnlyList<Delegate> Listeners => calls;
         public void RemoveAllListeners() => calls.Clear();
+
+        // The listeners a prefab was wired with, given to its copy: those on an object of the copied tree call the copy's.
+        internal void CopyListeners(UnityEventBase from, Dictionary<object, object> map)
+        {
+            foreach (Delegate call in from.calls)
+                calls.Add(call.Target != null && map.TryGetValue(call.Target, out object target) ? Delegate.CreateDelegate(call.GetType(), target, call.Method) : call);
+        }
     }
 
     public class UnityEvent : UnityEventBase
