@@ -35,11 +35,17 @@ namespace UnityEngine
         public static Object FindObjectOfType(Type type) => Engine.FindObject(type);
     }
 
+    public class MissingReferenceException : Exception
+    {
+        public MissingReferenceException(string message) : base(message) { }
+    }
+
     public class Component : Object
     {
         [NonSerialized] internal GameObject owner;
-        public GameObject gameObject => owner;
-        public Transform transform => owner.transform;
+        // as in Unity, a destroyed component's object can no longer be reached
+        public GameObject gameObject => destroyed ? throw new MissingReferenceException("The " + GetType().Name + " has been destroyed") : owner;
+        public Transform transform => gameObject.transform;
         public override string name { get => owner.name; set => owner.name = value; }
         public T GetComponent<T>() => owner.GetComponent<T>();
         public Component GetComponent(Type type) => owner.GetComponent(type);
