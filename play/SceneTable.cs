@@ -182,6 +182,9 @@ public static class SceneTable
         // prefabs that the loan and sponsorship screens copy (no blank ones in the scene); a sponsor area's header is its first child
         Engine.Serialized[typeof(LoanController)] = c => ((LoanController)c).sliderWithLabel = Resources.Load<SliderWithLabelView>("Prefabs/SliderWithLabel");
         Engine.Serialized[typeof(SponsorshipController)] = c => ((SponsorshipController)c).componentWithHeader = Resources.Load<FacilitySpacesView>("Prefabs/ComponentWithHeader");
+        // a sponsor row's Negotiate button carries the negotiations lock, so every copy of the row is locked outside the off-season
+        Engine.Serialized[typeof(SponsorShipItemView)] = c =>
+            Lock((((SponsorShipItemView)c).negotiationButton = c.transform.Find("negotiationButton").gameObject.AddComponent<Button>()).gameObject, "negotiationsLock", "Sponsors negotiate in the off-season");
         // the wage screen's sliderWithLabel holds the prefab until Start puts the copy there (no blank one in the scene)
         Engine.Serialized[typeof(SquadWageController)] = c =>
             ((SquadWageController)c).sliderWithLabel = ((SquadWageController)c).sliderWithLabelPrefab = Resources.Load<SliderWithLabelView>("Prefabs/SliderWithLabel");

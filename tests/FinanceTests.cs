@@ -8,6 +8,13 @@ public class FinanceTests
 
     static float WorkedHours(GameRun run) => run.Progress.player.levelProgress.timeAllocation["workedHours"];
 
+    /// <summary>Sponsors negotiate in the off-season (the negotiations lock), which only the other edition reaches: week 38, after the last fixtures.</summary>
+    static void ToOffSeason(GameRun run)
+    {
+        Singleton<StaticDataService>.Instance.content["version"] = "Full";
+        run.Progress.club.week = 38;
+    }
+
     [Fact]
     public void TheFinanceMenuSetsANewTicketPriceForItsFeeAndTime()
     {
@@ -97,6 +104,7 @@ public class FinanceTests
     public void APotentialSponsorIsNegotiatedIntoAWeeklyIncomeThatExpires()
     {
         GameRun run = GameRun.OnDashboard();
+        ToOffSeason(run);
         var sponsorship = GameRun.Service<ISponsorshipService>();
         for (int i = 0; i < 1000 && run.Progress.club.proposedSponsors.Count == 0; i++) sponsorship.checkAndAddPotentialSponsors();
         Sponsorship area = run.Progress.club.proposedSponsors[0];
@@ -113,8 +121,7 @@ public class FinanceTests
         Assert.DoesNotContain(area, run.Progress.club.proposedSponsors);
         foreach (string expiry in new[] { "markSponsorShipExpiring", "markSponsorShipExpired" })
             Assert.Contains(run.Progress.futureEvents, e => e.incidentEvent == expiry && ((FutureValueEvent)e).value == area.id);
-        run.Do("call NavigationController.goToSceneWithTabAndProfile Dashboard", "call DashBoardController.goToNextMatch", "call MatchScreenController.onContinue 1",
-            "call MatchScreenController.onContinue", "wait 2", "call MatchScreenController.continueToFixtures");
+        run.Do("call NavigationController.goToSceneWithTabAndProfile Dashboard", "call DashBoardController.goToOffSeasonNextPeriod", "call AccountsController.OnNextScene");
         Assert.Equal(item.details.Last().price / item.contractDurationInWeeks, run.Progress.club.seasons[0].weekStats.Last().revenue["Sponsorship"], 2);
         run.Do("call NavigationController.goToSceneWithProfile Sponsorship");
         Assert.Contains("Deal Value", run.Show());
@@ -137,10 +144,23 @@ public class FinanceTests
         sponsorship.addInitialOfferByCoutnerParty(item);
         area.sponsorshipItems = new List<SponsorshipItem> { item };
         run.Progress.club.proposedSponsors.Add(area);
+        ToOffSeason(run);
         run.Do("call NavigationController.goToSceneWithProfile Sponsorship", "click negotiationButton");
         for (int i = 0; i < times; i++)
             run.Do("slide offerSlider " + offer, "click makeOfferButton", "click Answer" + (int)reason);
         Assert.Contains(shown, run.Show());
         Assert.Equal(shown == "Deal Declined", !area.sponsorshipItems.Contains(item));
+    }
+
+    [Fact]
+    public void InSeasonTheNegotiateButtonIsLockedWithItsDescription()
+    {
+        GameRun run = GameRun.OnDashboard();
+        for (int i = 0; i < 1000 && run.Progress.club.proposedSponsors.Count == 0; i++) GameRun.Service<ISponsorshipService>().checkAndAddPotentialSponsors();
+        string shown = run.Do("call NavigationController.goToSceneWithProfile Sponsorship", "show", "click negotiationButton");
+        Assert.Contains("negotiationButton: button (disabled)", shown);
+        Assert.Contains("lockDescriptionText: \"Sponsors negotiate in the off-season\"", shown);
+        Assert.Contains("not interactable: negotiationButton", shown);
+        Assert.Equal("Sponsorship", run.Scene);
     }
 }
