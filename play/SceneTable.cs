@@ -78,6 +78,9 @@ public static class SceneTable
         Engine.SceneContents.Clear();
         Engine.SceneContents["Introduction"] = scene =>
             Text(scene, "Welcome Text", "The board of {0} has been rocked by scandal: the last CEO is gone, the club is in debt and the fans are restless. The board wants you to take charge.");
+        // the job offer: accepting goes on to the Dashboard, declining to RejectedJobOffer (NavigationController's routes)
+        Engine.SceneContents["Welcome"] = scene =>
+            Text(scene, "Offer Text", "The board offers you the post of CEO. Accept to take charge of the club, or decline the offer.");
         Engine.SceneContents["Dashboard"] = scene =>
         {
             Transform form = scene.transform.Find("form");
