@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: UnityEngine.Events (runtime listeners only), the pointer handlers of UnityEngine.EventSystems, and UnityEngine.SceneManagement (imported only).
+// Stand-in for the Unity engine: UnityEngine.Events (listeners added in code; a prefab's go with its copies), the pointer handlers of UnityEngine.EventSystems, and UnityEngine.SceneManagement (imported only).
 using System;
 using System.Collections.Generic;
 
