@@ -130,6 +130,8 @@ public static class SceneTable
         {
             var profile = scene.GetComponent<ProfileController>();
             foreach (var slider in new[] { profile.socialSlider, profile.healthSlider, profile.sleepSlider }) slider.maxValue = 100;
+            // the hospital and counselling notes sit in their panel
+            foreach (var note in new[] { profile.hospital, profile.counselling }) note.transform.SetParent(profile.hospitalAndCounselling.transform, false);
         };
         Engine.SceneContents["Objectives"] = scene =>
         {

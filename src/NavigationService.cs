@@ -410,18 +410,14 @@ public class NavigationService : Singleton<NavigationService>, IService, INaviga
 
 			case "Back":
 				backButtonObject = button;
-				if (pathStack.Count() > 0 && !node.isOrphan) {
-					backButtonObject.gameObject.SetActive(true);
-					backButtonObject.gameObject.GetComponent<LongPressEventTrigger> ().onLongPress.AddListener (() => {
-						goBackToRouteRoot ();
-					});
+				backButtonObject.gameObject.SetActive(pathStack.Count() > 0 && !node.isOrphan);
+				backButtonObject.gameObject.GetComponent<LongPressEventTrigger> ().onLongPress.AddListener (() => {
+					goBackToRouteRoot ();
+				});
 
-					backButtonObject.gameObject.GetComponent<Button> ().onClick.AddListener (() => {
-						goBackToPreviousScene ();
-					});
-				} else {
-					backButtonObject.gameObject.SetActive(false);
-				}
+				backButtonObject.gameObject.GetComponent<Button> ().onClick.AddListener (() => {
+					goBackToPreviousScene ();
+				});
 				break;
 			}
 		}
@@ -515,6 +511,7 @@ public class NavigationService : Singleton<NavigationService>, IService, INaviga
 	public void addToPathStack(PanelNode node)
 	{
 		pathStack.Push(node);
+		backButtonObject.gameObject.SetActive(true);
 	}
 
 	public void goBackToSplash()
@@ -537,6 +534,7 @@ public class NavigationService : Singleton<NavigationService>, IService, INaviga
 				PanelNode panel = (PanelNode)(node);
 				try
 				{
+					backButtonObject.gameObject.SetActive(!pathStack.Peek().isOrphan);
 					Messenger.Broadcast (panel.closeEventName);
 				}
 				catch(Exception)

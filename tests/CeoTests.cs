@@ -64,7 +64,7 @@ public class CeoTests
         GameRun run = AtLevelOne();
         run.Progress.player.levelProgress.health["exercise"] = 30;
         run.Progress.player.levelProgress.health["social"] = 30;
-        run.Do(Profile);
+        Assert.DoesNotMatch("(?m)^ *(hospitalAndCounselling|hospital|counselling)$", run.Do(Profile, "show"));
         Do(run, "call ProfileController.onExerciseAllocationDecrease", 14);
         Do(run, "call ProfileController.onSocialAllocationDecrease", 20);
         run.Do("click Back");
@@ -78,7 +78,7 @@ public class CeoTests
         Assert.Equal(16, progress.health["exercise"]);
         Assert.Equal(10, progress.health["social"]);
         shown = run.Do(Profile, "show");
-        Assert.Contains("hospitalAndCounselling", shown);
+        Assert.Contains("hospitalAndCounselling\n    hospital\n    counselling\n", shown);
         Assert.Contains("healthSlider: slider 16 [0..100]", shown);
 
         // a week of rest brings both back

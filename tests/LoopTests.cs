@@ -34,7 +34,9 @@ public class LoopTests
     /// <summary>A message may open the hire dialog on the Dashboard: a person closes it (nav-bar Back) before going on.</summary>
     static void CloseHireDialog(GameRun run)
     {
-        if (UnityEngine.Object.FindObjectOfType<HirePersonnelView>() != null) run.Do("click Back");
+        if (UnityEngine.Object.FindObjectOfType<HirePersonnelView>() == null) return;
+        run.Do("click Back");
+        Assert.Null(UnityEngine.Object.FindObjectOfType<HirePersonnelView>());
     }
 
     /// <summary>From the Dashboard to Accounts as the warnings' Next leads, the match's scores made by the kick-off's own call.</summary>
@@ -107,6 +109,22 @@ public class LoopTests
         run.Do("wait 0.2");
         Assert.Equal("MatchScreen", run.Scene);
         Assert.Contains("== MatchScreen — Match Day", run.Show());
+    }
+
+    [Fact]
+    public void ACvListThatAMessageOpensOnTheRouteRootClosesWithBack()
+    {
+        var run = new GameRun(GameRun.OnDashboard().DataDir);
+        run.Do("call SplashScreenController.onLoadGame");    // the Dashboard as the route root, as after the tutorial
+        Week(run);
+        Week(run);
+        Assert.Contains("== Dashboard — Volunteer CVs", run.Show());
+        CloseHireDialog(run);
+        string shown = run.Show();
+        Assert.Contains("== Dashboard — Riverside Town", shown);
+        Assert.DoesNotContain("Back: button", shown);
+        run.Do("call DashBoardController.goToNextMatch");
+        Assert.Equal("MatchScreen", run.Scene);
     }
 
     [Fact]

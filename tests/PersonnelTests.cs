@@ -221,6 +221,9 @@ public class PersonnelTests
         Assert.Equal(count, Regex.Matches(screen, @"cvViewPrefab\(Clone\)").Count);
         Assert.DoesNotContain("hireButton", screen);
         Assert.DoesNotContain("doItMyselfButton", screen);
+        run.Do("click Back");
+        Assert.Null(UnityEngine.Object.FindObjectOfType<HirePersonnelView>());
+        Assert.Contains("== Personnel — Personnel", run.Show());
     }
 
     [Theory]
