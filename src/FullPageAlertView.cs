@@ -74,12 +74,12 @@ public class FullPageAlertView : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// The order is event, broadcast, then close. With both invokeEventOnNext and cloneOnNext set,
-	/// Click runs twice because onClose raises it again.
+	/// The order is event, broadcast, then close. With cloneOnNext set, Click runs once, when
+	/// onClose raises it.
 	/// </summary>
 	public void onNext(){
 
-		if (this.invokeEventOnNext) {
+		if (this.invokeEventOnNext && !this.cloneOnNext) {
 			// Requires a Click subscriber whenever invokeEventOnNext is set.
 			Click ();
 		}

@@ -7,6 +7,7 @@ public class StadiumUpgradeData
     public int stadiumLevel;
     public int standNumber;
     public int capacity;
+    public float price;
     public float costPerMember;
     public float unavoidableVariableCostPortion;
     public float unavoidableFixedCostPortion;

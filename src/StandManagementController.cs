@@ -3,13 +3,14 @@ using UnityEngine.UI;
 
 /// <summary>
 /// Manages the stand chosen on the Stadium screen (facilitiesService.activeStand): shows its next
-/// level and upgrades it once the player confirms.
+/// level and buys the upgrade once the player confirms.
 /// </summary>
 public class StandManagementController : MonoBehaviour
 {
 	private IGameService gameService;
 	private INavigationService navigationService;
 	private IFacilitiesService facilitiesService;
+	private IFinanceService financeService;
 
 	public Text standLevel;
 	public Text nextLevel;
@@ -20,6 +21,7 @@ public class StandManagementController : MonoBehaviour
 		this.gameService = ServiceFactory.getInstance<IGameService> ();
 		this.navigationService = ServiceFactory.getInstance<INavigationService> ();
 		this.facilitiesService = ServiceFactory.getInstance<IFacilitiesService> ();
+		this.financeService = ServiceFactory.getInstance<IFinanceService> ();
 		this.navigationService.title = string.Format ("{0} Stand", this.facilitiesService.activeStand.type);
 		this.upgradeButton.onClick.AddListener (this.onUpgrade);
 		this.render ();
@@ -39,8 +41,12 @@ public class StandManagementController : MonoBehaviour
 		Stand stand = this.facilitiesService.activeStand;
 		StadiumUpgradeData next = this.facilitiesService.getStandNextLevelData (stand.type, stand.level);
 		float availableFunds = this.gameService.progress.club.seasons [this.gameService.progress.club.season_id].defaultWeekStats.metaData ["availableFunds"];
-		AlertViewTwoButton alert = AlertUtils.DisplayStadiumPurchaseAlert (next.capacity.ToString (), CurrencyUtils.convertWithDecimal (next.costPerMember, false, 2, false), CurrencyUtils.convertDefault (availableFunds));
+		AlertViewTwoButton alert = AlertUtils.DisplayStadiumPurchaseAlert (next.capacity.ToString (), CurrencyUtils.convertDefault (next.price), CurrencyUtils.convertDefault (availableFunds));
 		alert.Click += () => {
+			if (!this.financeService.oneOffPurchase (stand.type + "StandUpgrade", next.price)) {
+				AlertUtils.DisplayMoneyAlert ();
+				return;
+			}
 			this.facilitiesService.upgradeStand (stand.type);
 			this.render ();
 		};

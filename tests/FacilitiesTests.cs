@@ -17,22 +17,26 @@ public class FacilitiesTests
     static Stand Stand(GameRun run, StandType type) => run.Progress.club.stadium.stands.Find(s => s.type == type);
 
     [Theory]
-    [InlineData("confirmBtn", 2, "Level 2: 800 seats")]
-    [InlineData("cancelBtn", 1, "Level 1: 500 seats")]
-    public void AStandChosenOnTheStadiumIsUpgradedOnceConfirmed(string button, int level, string shown)
+    [InlineData("confirmBtn", 50000f, 2, "Level 2: 800 seats")]
+    [InlineData("cancelBtn", 50000f, 1, "Level 1: 500 seats")]
+    [InlineData("confirmBtn", 7000f, 1, "titleText: \"Not Enough Money\"")]
+    public void AStandChosenOnTheStadiumIsBoughtOnceConfirmed(string button, float funds, int level, string shown)
     {
         GameRun run = GameRun.OnDashboard();
+        Week(run).metaData["availableFunds"] = funds;
         run.Do(Facilities, "click stadiumMenuItem", "toggle eastStandSelectToggle on");
         Assert.Contains("\"East Stand: level 1, 500 seats\"", run.Show());
         Assert.Contains("nameText: \"East Stand\"", run.Show());
         Assert.Contains("stadiumCapacity: \"2600\"", run.Show());
 
         run.Do("click manageButton", "click upgradeButton");
-        Assert.Contains("newCapacityText: \"800\"", run.Show());
+        Assert.Contains("newCapacityText: \"800\"\n        costText: \"£7,500\"", run.Show());
         run.Do("click " + button);
 
         Assert.Equal("StandManagement", run.Scene);
         Assert.Equal(level, Stand(run, StandType.East).level);
+        Assert.Equal(level == 2 ? funds - 7500 : funds, Week(run).metaData["availableFunds"]);
+        Assert.Equal(level == 2, Week(run).oneOffExpenses.ContainsKey("EastStandUpgrade"));
         Assert.Contains(shown, run.Show());
     }
 

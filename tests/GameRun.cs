@@ -38,14 +38,16 @@ public class GameRun
     public string Scene => Application.loadedLevelName;
 
     /// <summary>A new game made as a person makes it (Splash, GPGS, WhoIsViability, EnterDetails), with the first shield taken.</summary>
-    public static GameRun NewGame(string first = "Alex", string last = "Morgan", string club = "Riverside Town")
+    public static GameRun NewGame(string first = "Alex", string last = "Morgan", string club = "Riverside Town") => new GameRun().NewCareer(first, last, club);
+
+    /// <summary>The same from the Splash of this run.</summary>
+    public GameRun NewCareer(string first = "Alex", string last = "Morgan", string club = "Riverside Town")
     {
-        var run = new GameRun();
-        run.Do("call SplashScreenController.onContinue", "call GPGSController.onContinue",
+        Do("call SplashScreenController.onContinue", "call GPGSController.onContinue",
             "call NavigationController.goToScene EnterDetails",
             "type firstNameInput " + first, "type lastNameInput " + last, "type clubNameInput " + club,
             "call EnterDetailsScreenView.onContinue");
-        return run;
+        return this;
     }
 
     /// <summary>A new game taken on to the Dashboard (shield, Introduction, Welcome).</summary>

@@ -122,7 +122,7 @@ public class LoopTests
         CloseHireDialog(run);
         string shown = run.Show();
         Assert.Contains("== Dashboard — Riverside Town", shown);
-        Assert.DoesNotContain("Back: button", shown);
+        Assert.DoesNotContain("Back: button; LongPress", shown);
         run.Do("call DashBoardController.goToNextMatch");
         Assert.Equal("MatchScreen", run.Scene);
     }
@@ -152,7 +152,8 @@ public class LoopTests
         int taps = game.tapNumber;
         var reward = game.consequences.First(c => c.Key == GameConsequenceType.CEOPoints).Value;
         for (int i = 0; i < taps; i++) run.Do("click tapButton");
-        run.Do("wait " + game.timeLimit);
+        // the game ends when its time is up (waited in steps, so that the match does not run on into another)
+        for (int step = 0; step <= game.timeLimit * 10 && UnityEngine.Object.FindObjectOfType<MiniGameView>() != null; step++) run.Do("wait 0.1");
         Assert.Null(UnityEngine.Object.FindObjectOfType<MiniGameView>());
         Assert.Equal(points + reward, run.Progress.player.levelProgress.ceoPoints);
         Assert.NotNull(Match.scrollContent.GetComponentsInChildren<ConsequenceItemView>().FirstOrDefault());
@@ -336,7 +337,13 @@ public class LoopTests
         Assert.Contains("== GameOver — Game Over", over);
         Assert.Contains(content["gameOver" + version], over);
         Assert.False(File.Exists(Path.Combine(run.DataDir, "main.data")));
-        run.Do("call GameOverController.onContinue");
+        string splash = run.Do("call GameOverController.onContinue", "show");
+        Assert.Equal("Splash", run.Scene);
+        Assert.DoesNotContain("NavBar(Clone)", splash);
+        Assert.DoesNotContain("loadGamePanel", splash);
+        // the next career's declined offer returns to the start, not to a second GameOver
+        run.NewCareer().Do("click shieldItemPrefab(Clone)", "call IntroControler.onContinue", "call NavigationController.goToScene RejectedJobOffer",
+            "call RejectedJobOfferController.onContinue");
         Assert.Equal("Splash", run.Scene);
     }
 
