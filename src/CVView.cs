@@ -21,7 +21,7 @@ public class CVView : MonoBehaviour {
 
 	public string image {
 		get {
-			return profileImage.name;
+			return profileImage.sprite == null ? null : profileImage.sprite.name;
 		}
 		set {
 			profileImage.sprite = Resources.Load<Sprite> (value);

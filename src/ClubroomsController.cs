@@ -113,6 +113,7 @@ public class ClubroomsController : MonoBehaviour
     {
         DestroyAllChildren(customStoreViewContainer);
         DestroyAllChildren(content);
+        RenderClubroom();
         RenderView();
 
         if (navigationService.isOnTutorialRoute())

@@ -45,7 +45,7 @@ public class ConsequenceItemView : MonoBehaviour {
 	/// <value>The set img.</value>
 	public string setImg {
 		get {
-			return img.name;
+			return img.sprite == null ? null : img.sprite.name;
 		}
 		set {
 			// Resources.Load gives null for a missing path, which clears the sprite.

@@ -65,8 +65,9 @@ public class ConsequenceView : MonoBehaviour {
 	/// Notifies listeners and closes the view
 	/// </summary>
 	public void onNext () {
-		// Click needs a subscriber; invoking it with none throws.
-		Click();
+		if (Click != null) {
+			Click();
+		}
 		onClose();
 	}
 

@@ -171,7 +171,7 @@ public class DashBoardController : MonoBehaviour {
             gameService.progress.club.seasons[gameService.progress.club.season_id] = fixturesService.addNextSeason ();
 
             nextGame = gameService.progress.club.seasons[gameService.progress.club.season_id].fixtures.Find(x => x.weekNumber == gameService.progress.club.week && (x.awayTeam_id == gameService.progress.club.team_id || x.homeTeam_id == gameService.progress.club.team_id));
-			this.isInOffSeason = fixturesService.isInOffSeason(gameService.progress.club.week, fixtures);
+			this.isInOffSeason = fixturesService.isInOffSeason(gameService.progress.club.week, gameService.progress.club.seasons[gameService.progress.club.season_id].fixtures);
 
         }
 

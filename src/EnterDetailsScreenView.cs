@@ -115,7 +115,7 @@ public class EnterDetailsScreenView : MonoBehaviour
 
     public void onContinue()
     {
-            if(string.IsNullOrEmpty(firstName) || string.IsNullOrEmpty(lastName) || string.IsNullOrEmpty(clubName) || clubName.Length > 20 || lastName.Length > 20 || firstName.Length > 20)
+            if(string.IsNullOrWhiteSpace(firstName) || string.IsNullOrWhiteSpace(lastName) || string.IsNullOrWhiteSpace(clubName) || clubName.Length > 20 || lastName.Length > 20 || firstName.Length > 20)
             {
                 ShowValidationAlert();
             }else

@@ -104,7 +104,7 @@ public class FacilityView : MonoBehaviour {
 	{
 		get
 		{
-			return this.descriptionImage.name;
+			return this.descriptionImage.sprite == null ? null : this.descriptionImage.sprite.name;
 		}
 		set
 		{

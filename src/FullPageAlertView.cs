@@ -79,8 +79,7 @@ public class FullPageAlertView : MonoBehaviour {
 	/// </summary>
 	public void onNext(){
 
-		if (this.invokeEventOnNext && !this.cloneOnNext) {
-			// Requires a Click subscriber whenever invokeEventOnNext is set.
+		if (this.invokeEventOnNext && !this.cloneOnNext && Click != null) {
 			Click ();
 		}
 

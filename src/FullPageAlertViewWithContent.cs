@@ -92,7 +92,7 @@ public class FullPageAlertViewWithContent : MonoBehaviour {
 	/// </summary>
 	public void onNext(){
 
-		if (this.invokeEventOnNext) {
+		if (this.invokeEventOnNext && Click != null) {
 			Click ();
 		}
 
@@ -107,9 +107,14 @@ public class FullPageAlertViewWithContent : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Back closes the alert only when cloneOnNext is set.
+	/// Back raises BackClick when invokeEventOnBack is set, and closes the alert only when
+	/// cloneOnNext is set.
 	/// </summary>
 	public void onBack(){
+
+		if (this.invokeEventOnBack && BackClick != null) {
+			BackClick ();
+		}
 
 		if (this.cloneOnNext) {			
 			this.onClose ();

@@ -26,7 +26,7 @@ public class HeadlineView : MonoBehaviour {
 	{
 		get
 		{
-			return headlineImage.name;
+			return headlineImage.sprite == null ? null : headlineImage.sprite.name;
 		}
 		set
 		{

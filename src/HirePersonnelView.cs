@@ -31,7 +31,7 @@ public class HirePersonnelView : MonoBehaviour
     {
         if (cvScrollView != null)
         {
-            GameObjectUtils.DestroyAllChildren(cvScrollView.gameObject);
+            DestroyImmediate(cvScrollView.gameObject);
         }
     }
 

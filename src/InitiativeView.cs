@@ -65,7 +65,7 @@ public class InitiativeView : MonoBehaviour
     {
         get
         {
-            return initiativeImage.name;
+            return initiativeImage.sprite == null ? null : initiativeImage.sprite.name;
         }
         set
         {

@@ -113,7 +113,7 @@ public class LeagueView : MonoBehaviour
     {
         get
         {
-            return shieldImage.name;
+            return shieldImage.sprite == null ? null : shieldImage.sprite.name;
         }
         set
         {

@@ -60,8 +60,8 @@ public class LoanController : MonoBehaviour {
 		interestRate.text = string.Format("{0:P}",interestRateAmount);
 		repaymentAmount.text = CurrencyUtils.convertDefault(repaymentValue);
 
-		int loanTermYear = Mathf.FloorToInt(loanTermValue/(float)52);
-		int loanTermWeek = Mathf.RoundToInt(loanTermValue%(float)52);
+		int loanTermYear = Mathf.RoundToInt(loanTermValue)/52;
+		int loanTermWeek = Mathf.RoundToInt(loanTermValue)%52;
 		loanTerm.text = string.Format("{0} year{1} and {2} weeks",loanTermYear,loanTermYear == 1 ? string.Empty : "s", loanTermWeek);
 		sliderWithLabelView.Click += new SliderWithLabelView.ClickHandler(onPriceChangeApply);
 		sliderWithLabelView.ClickCancel += new SliderWithLabelView.ClickHandlerCancel (onPriceChangeCancel);
@@ -111,8 +111,8 @@ public class LoanController : MonoBehaviour {
 			interestRate.text = string.Format("{0:P}",interestRateAmount);
 			repaymentAmount.text = CurrencyUtils.convertDefault(repaymentValue);
 			
-			int loanTermYear = Mathf.FloorToInt(loanTermValue/(float)52);
-			int loanTermWeek = Mathf.RoundToInt(loanTermValue%(float)52);
+			int loanTermYear = Mathf.RoundToInt(loanTermValue)/52;
+			int loanTermWeek = Mathf.RoundToInt(loanTermValue)%52;
 			loanTerm.text = string.Format("{0} year{1} and {2} weeks",loanTermYear,loanTermYear == 1 ? string.Empty : "s", loanTermWeek);	
 
 			sliderWithLabelView.hideConfirmationButtonsPanel ();

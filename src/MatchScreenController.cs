@@ -141,7 +141,7 @@ public class MatchScreenController : MonoBehaviour {
 		if (isGameInProgress) {
 			continueButton.interactable = false;	
 			StopAllCoroutines ();
-			StartCoroutine (playGame (0, gamePlayMinuteElapsed));
+			StartCoroutine (playGame (0, gamePlayMinuteElapsed + 1));
 		}
 	}
 
@@ -269,7 +269,9 @@ public class MatchScreenController : MonoBehaviour {
 			if(Mathf.RoundToInt(staticDataService.values["matchGamePlayInitialDuration"]) / 2 == timeElapsed)
 			{
 				insertMatchGamePlayMilestoneEvent("Half Time");
+				gamePlayMinuteElapsed = timeElapsed - 1;
 				yield return new WaitForSeconds(waitStep == 0 ? 0: 2);
+				gamePlayMinuteElapsed = timeElapsed;
 			}
 
 			if (fixture.matchEventDetails.ContainsKey (timeElapsed)) {

@@ -89,11 +89,12 @@ public class MessagesController : MonoBehaviour {
 								messageView.message = message.actionDescription;
 			
 							} else {
+								string replyMessage = message.actionTaken.replyMessage;
 								if(message.actionTaken.type == "ActionInput")
 								{
-									message.actionTaken.replyMessage = String.Format(message.actionTaken.replyMessage,message.actionTaken.stringValue);
+									replyMessage = String.Format(message.actionTaken.replyMessage,message.actionTaken.stringValue);
 								}
-                                messageView.message = message.actionTaken.replyMessage;
+                                messageView.message = replyMessage;
 								if(message.actionTaken.counterpartyReplies != null)
 								{
 									foreach(MessageContent content in message.actionTaken.counterpartyReplies)

@@ -152,13 +152,13 @@ public class ProfileController : MonoBehaviour {
 	private void UpdateHealthLevelExercise() {
 		healthSlider.value = gameService.progress.player.levelProgress.health["exercise"];
 		healthSlider.maxValue = 100;
-		socialSlider.minValue = 0;
+		healthSlider.minValue = 0;
 	}
 	
 	private void UpdateHealthLevelSleep() {
 		sleepSlider.value = gameService.progress.player.levelProgress.health["sleep"];
 		sleepSlider.maxValue = 100;
-		socialSlider.minValue = 0;
+		sleepSlider.minValue = 0;
 	}
 	
 	private void UpdateTimeAllocationIndicator(string element, string key) {

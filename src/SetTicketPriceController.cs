@@ -135,6 +135,7 @@ public class SetTicketPriceController : MonoBehaviour
         // slider with label pass in current ticket price and max ticket price allowed
         sliderWithLabel.initialise(gameService.progress.club.seasons[gameService.progress.club.season_id].defaultWeekStats.metaData["ticketPrice"], gameService.progress.club.seasons[gameService.progress.club.season_id].leagueData.maxTicketPrice, 0);
         prevPrice = sliderWithLabel.slider.value;
+        changeButtonContainer = sliderWithLabel.confirmationButtonsPanel;
 
         if (navigationService.isOnTutorialRoute())
         {

@@ -90,14 +90,15 @@ public class SquadController : MonoBehaviour
     }
     else
     {
-      var managerGrade = grades.Where(x => Mathf.RoundToInt((float)(managerPosition.employee.skillLevel + managerPosition.employee.training.Where(y=>y.department== managerPosition.parent.name).Sum(e=>e.addedSkill))) >= x.rangeStart && Mathf.RoundToInt((float)managerPosition.employee.skillLevel) <= x.rangeEnd).FirstOrDefault();
+      var managerSkill = Mathf.RoundToInt((float)(managerPosition.employee.skillLevel + managerPosition.employee.training.Where(y=>y.department== managerPosition.parent.name).Sum(e=>e.addedSkill)));
+      var managerGrade = grades.Where(x => managerSkill >= x.rangeStart && managerSkill <= x.rangeEnd).FirstOrDefault();
       if (managerGrade == null)
       {
-        if (managerPosition.employee.skillLevel < 0)
+        if (managerSkill < 0)
         {
           managerGrade = grades.Where(x => 0 == x.rangeStart).FirstOrDefault();
         }
-        else if (managerPosition.employee.skillLevel > 100)
+        else if (managerSkill > 100)
         {
           managerGrade = grades.Where(x => 100 == x.rangeEnd).FirstOrDefault();
         }

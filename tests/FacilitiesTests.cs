@@ -115,6 +115,7 @@ public class FacilitiesTests
         Assert.Same(run.Progress.player, Stand(run, StandType.North).facilities[0].manager.employee);
         Assert.Contains("subtitlePrimaryText: \"Alex Morgan\"", run.Show());
         Assert.DoesNotContain("closedPanel", run.Show());
+        Assert.Equal(menu == "clubroomsMenuItem", run.Show().Contains("ClubroomView(Clone)"));
     }
 
     [Fact]

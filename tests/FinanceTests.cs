@@ -31,6 +31,15 @@ public class FinanceTests
         Assert.Equal(hours + 2, WorkedHours(run));
     }
 
+    [Fact]
+    public void APriceHandedToTheTicketScreenShowsItsConfirmButtons()
+    {
+        GameRun run = GameRun.OnDashboard();
+        Assert.DoesNotContain("error", run.Do("call NavigationController.goToSceneWithProfile SetTicketPrice", "call SetTicketPriceController.onTicketPriceChange 22"));
+        run.Do("click ConfirmButton");
+        Assert.Contains("Change Confirmation", run.Show());
+    }
+
     [Theory]
     [InlineData("SetTicketPrice", "slider 15 [0..30]", "slide slider 25", "click CancelButton")]
     [InlineData("SetTicketPrice", "slider 25 [0..30]", "slide slider 25", "click ConfirmButton", "click closeBtn")]

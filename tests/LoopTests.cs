@@ -166,6 +166,25 @@ public class LoopTests
         Assert.Equal("FixturesScene", run.Scene);
     }
 
+    [Fact]
+    public void SkippingRightAfterAnEventShowsEachEventAndGoalOnce()
+    {
+        GameRun run = GameRun.OnDashboard();
+        run.Do("call DashBoardController.goToNextMatch", "call MatchScreenController.onContinue");
+        int Shown() => Match.scrollContent.GetComponentsInChildren<MatchGamePlayEventView>().Length;
+        do
+        {
+            while (UnityEngine.Object.FindObjectOfType<MiniGameView>() != null) run.Do("wait 1");
+            int before = Shown();
+            while (Shown() == before) run.Do("wait 0.05");
+        } while (UnityEngine.Object.FindObjectOfType<MiniGameView>() != null);
+        run.Do("call MatchScreenController.skipGamePlayToEnd", "wait 6");
+        Assert.True(FullTime);
+        Fixture fixture = GameRun.Service<IFixturesService>().getOurClubFixtureForCurrentWeek();
+        Assert.Equal(fixture.matchEventDetails.Values.Count(e => e.type != MatchEventType.None), Shown());
+        Assert.Equal(fixture.matchScores.homeScore + " - " + fixture.matchScores.awayScore, Match.matchGamePlayStatisticsView.homeTeamScore + " - " + Match.matchGamePlayStatisticsView.awayTeamScore);
+    }
+
     [Theory]
     [InlineData(1, 4, 2)]
     [InlineData(-1, 2, 4)]

@@ -67,11 +67,13 @@ public class OnFieldTests
     [InlineData(42, 32, 32, "satisfied")]
     [InlineData(32, 32, 32, "content")]
     [InlineData(5, 5, 5, "rage")]
-    public void CaptainsSatisfactionSumsTheManagerTrainingAndWagesGrades(int manager, int training, int wages, string emote)
+    [InlineData(42, 32, 32, "satisfied", 5)]
+    public void CaptainsSatisfactionSumsTheManagerTrainingAndWagesGrades(int manager, int training, int wages, string emote, int managersCourse = 0)
     {
         GameRun run = GameRun.OnDashboard();
         ISquadService squadService = GameRun.Service<ISquadService>();
-        Manager(run).employee = Cv(manager);
+        Manager(run).employee = Cv(manager - managersCourse);
+        Manager(run).employee.training.Add(new Training { department = "Football", addedSkill = managersCourse });
         OurTeam(run).weight = 32f;
         run.Progress.club.trainingBudget = squadService.calculateTraining(training);
         run.Progress.club.squadWage = squadService.calculateWageFromSkill(wages);
