@@ -94,7 +94,7 @@ public class MatchService : Singleton<MatchService>, IService, IMatchService
             if (startMinute <= fixture.matchDuration / 2 && endMinute >= fixture.matchDuration / 2)
             {
                 // Choosing interval which is closer to the center of the match.
-                if (startMinute - fixture.matchDuration / 2 > endMinute - fixture.matchDuration / 2)
+                if (Mathf.Abs(startMinute - fixture.matchDuration / 2) > Mathf.Abs(endMinute - fixture.matchDuration / 2))
                 {
                     endMinute = fixture.matchDuration / 2 - 1;
                 }
@@ -219,9 +219,10 @@ public class MatchService : Singleton<MatchService>, IService, IMatchService
             return clonedTree;
         }
 
-        // Assigning tree probability intervals to child nodes.
+        // Assigning tree probability intervals to child nodes, in ascending order of probability.
+        List<MatchEventNode> sortedChildren = originalTree.children.OrderBy(child => child.randomProbability).ToList();
         List<float> childProbabilities = new List<float>();
-        originalTree.children.All(child =>
+        sortedChildren.All(child =>
         {
             childProbabilities.Add(child.randomProbability);
             return true;
@@ -248,7 +249,7 @@ public class MatchService : Singleton<MatchService>, IService, IMatchService
         );
 
         // Only go one level under, because we only add one child to each tree.
-        clonedTree.children.Add(determineTreeDecision(originalTree.children[match], holder, isRoot: false));
+        clonedTree.children.Add(determineTreeDecision(sortedChildren[match], holder, isRoot: false));
         return clonedTree;
     }
 

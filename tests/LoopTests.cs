@@ -185,6 +185,18 @@ public class LoopTests
         Assert.Equal(home ? 1 : 0, Club(run).seasons[0].weekStats[0].metaData["matchType"]);
     }
 
+    // A match event's branch is drawn by its own probability, whatever the order of the children in the data.
+    [Fact]
+    public void AMatchEventsBranchIsDrawnByItsOwnProbability()
+    {
+        new GameRun();
+        MatchService match = Singleton<MatchService>.Instance;
+        MatchEventNode tree = match.getNoGoalDecisionTree();
+        tree.children.Reverse();
+        List<MatchEventType> drawn = Enumerable.Range(0, 100).Select(_ => match.determineTreeDecision(tree, MatchEventHolderType.Home, false).children[0].type).ToList();
+        Assert.True(drawn.Count(t => t == MatchEventType.Miss) > drawn.Count(t => t == MatchEventType.RedCard));
+    }
+
     [Fact]
     public void AWeekEndsWithTheResultsTheLeagueTableAndTheAccounts()
     {
