@@ -86,9 +86,9 @@ public class FanService : Singleton<FanService>, IService,IFanService {
 		if (scoreDiff > 0) {
 			return Mathf.Min (Mathf.Max ((75 + weightDiff) + scoreDiff, 50), 100);
 		} else if (scoreDiff < 0) {
-			return Mathf.Min (Mathf.Max (50 + weightDiff, 25), 75);
-		} else {
 			return Mathf.Min (Mathf.Max ((25 + weightDiff) + scoreDiff, 0), 50);
+		} else {
+			return Mathf.Min (Mathf.Max (50 + weightDiff, 25), 75);
 		}
 	}
 
@@ -102,7 +102,7 @@ public class FanService : Singleton<FanService>, IService,IFanService {
 		int currentWeek		= club.week + 1;
 		int lastWeek		= 38;
 		if (this.gameService.progress.club.season_id > 1) {
-			lastWeek	=	club.seasons [club.season_id - 1].fixtures.Count;
+			lastWeek	=	club.seasons [club.season_id - 1].fixtures.Max (x => x.weekNumber) + 1;
 		}
 
 		return Mathf.Log (lastWeek) / 10 - Mathf.Log (currentWeek) / 10;
@@ -113,7 +113,7 @@ public class FanService : Singleton<FanService>, IService,IFanService {
 		double numberOfTeams	=	club.leagues [0].teamData.Count;
 		int position			=	10;
 		Dictionary<int, Season> seasons = club.seasons;
-		if (seasons != null && seasons.Count - 1 <= season_id) {
+		if (seasons != null && seasons.ContainsKey (season_id)) {
 			numberOfTeams =	club.seasons [season_id].leagueData.teamData.Count;
 			List<LeagueStats> leagueStats =	leagueService.getLeagueInfoForPeriod (seasons [season_id].fixtures.ToList<Fixture> ());
 			for (int i = 0; i < leagueStats.Count; i++) {

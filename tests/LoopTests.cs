@@ -185,6 +185,23 @@ public class LoopTests
         Assert.Equal(home ? 1 : 0, Club(run).seasons[0].weekStats[0].metaData["matchType"]);
     }
 
+    // Against an equal side the fans take a draw at 50, a loss at 25 less the goal difference.
+    [Theory]
+    [InlineData(1, 50f)]
+    [InlineData(0, 24f)]
+    public void TheFansRankADrawAboveALoss(int ourGoals, float sentiment)
+    {
+        GameRun run = GameRun.OnDashboard();
+        CloseHireDialog(run);
+        run.Do("call DashBoardController.goToNextMatch");
+        Fixture ours = GameRun.Service<IFixturesService>().getOurClubFixtureForCurrentWeek();
+        GameRun.Service<IFixturesService>().generateMatchesForFixtureList(Club(run).seasons[0].fixtures.FindAll(f => f.weekNumber == 0));
+        ours.matchScores = ours.homeTeam_id == Club(run).team_id ? new Match(ourGoals, 1) : new Match(1, ourGoals);
+        Club(run).seasons[0].leagueData.teamData.ForEach(t => t.weight = 30f);
+        run.Do("call MatchScreenController.continueToFixtures");
+        Assert.Equal(sentiment, Club(run).seasons[0].weekStats[0].metaData["matchSentiment"]);
+    }
+
     // A match event's branch is drawn by its own probability, whatever the order of the children in the data.
     [Fact]
     public void AMatchEventsBranchIsDrawnByItsOwnProbability()
@@ -327,6 +344,23 @@ public class LoopTests
         Assert.Equal("Riverside Town", Club(run).seasons[2].leagueData.teamData[Club(run).team_id].name);
         Assert.Contains("titleObject: \"" + content["leagueRelegationAlertTitle_0"] + "\"", relegated);
         Assert.Matches("Match Type: \"(Home|Away) match in the National League\"", relegated);
+    }
+
+    // Last season's place weighs on the fans: the first season's (bottom of 20, 0%) counts in the second,
+    // and the weight has run out by the last of the 38 weeks.
+    [Fact]
+    public void LastSeasonsPlaceWeighsOnTheFansUntilTheSeasonsLastWeek()
+    {
+        GameRun run = GameRun.OnDashboard();
+        for (int season = 1; season <= 2; season++)
+        {
+            SkipTo(run, 51, ourGoals: 0);
+            run.Do("call DashBoardController.goToOffSeasonNextPeriod", "call AccountsController.OnNextScene");
+            Assert.Equal(season, Club(run).season_id);
+            Assert.Equal(0.0, GameRun.Service<IFanService>().calculateLeaguePercentile(season - 1));
+        }
+        SkipTo(run, 37);
+        Assert.Equal(0.0, Singleton<FanService>.Instance.calculateLastLeagueWeight(), 6);
     }
 
     [Theory]
