@@ -499,7 +499,7 @@ public class PlayerService : Singleton<PlayerService>, IService, IPlayerService
          return true;
       }
 
-      if(canPerformPlayerAction() == PerformActionOptions.WithNoTimeRearragement) {
+      if(canPerformPlayerAction(value) == PerformActionOptions.WithNoTimeRearragement) {
          gameService.progress.player.levelProgress.timeAllocation["workedHours"] += value;
          Messenger<int>.Broadcast("energyChange", value);
          return true;
@@ -744,12 +744,12 @@ public class PlayerService : Singleton<PlayerService>, IService, IPlayerService
             float exerciseREsult = gameService.progress.player.levelProgress.timeAllocation["exercise"] - exerciseDiff;
             float socialResult = gameService.progress.player.levelProgress.timeAllocation["social"] - socialDiff;
             if(exerciseREsult < 0) {
-               gameService.progress.player.levelProgress.timeAllocation["exercise"] = Mathf.Min(0, exerciseREsult);
-               socialResult -= exerciseREsult;
+               gameService.progress.player.levelProgress.timeAllocation["exercise"] = Mathf.Max(0, exerciseREsult);
+               socialResult += exerciseREsult;
                gameService.progress.player.levelProgress.timeAllocation["social"] = socialResult;
             } else if (socialResult < 0) {
-               gameService.progress.player.levelProgress.timeAllocation["exercise"] = Mathf.Min(0, exerciseREsult);
-               socialResult -= exerciseREsult;
+               gameService.progress.player.levelProgress.timeAllocation["exercise"] = exerciseREsult + socialResult;
+               socialResult = Mathf.Max(0, socialResult);
                gameService.progress.player.levelProgress.timeAllocation["social"] = socialResult; 
             } else {
                gameService.progress.player.levelProgress.timeAllocation["exercise"] = exerciseREsult;
