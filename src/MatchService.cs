@@ -104,7 +104,7 @@ public class MatchService : Singleton<MatchService>, IService, IMatchService
                 }
             }
 
-            MatchEventHolderType currentHolder = homeHolderList[Singleton<RandomNumberService>.Instance.Range(0, homeHolderList.Count - 1)];
+            MatchEventHolderType currentHolder = homeHolderList[Singleton<RandomNumberService>.Instance.Range(0, homeHolderList.Count)];
             homeHolderList.Remove(currentHolder);
 
             int minute = Singleton<RandomNumberService>.Instance.Range(startMinute, endMinute);
@@ -128,7 +128,7 @@ public class MatchService : Singleton<MatchService>, IService, IMatchService
             int additionalMinutes = 0;
 
             MatchEventHolderType currentHolder =
-                awayHolderList[Singleton<RandomNumberService>.Instance.Range(0, awayHolderList.Count - 1)];
+                awayHolderList[Singleton<RandomNumberService>.Instance.Range(0, awayHolderList.Count)];
             MatchEventNode decisionTree = this.determineTreeDecision(noGoalDecisionTree, currentHolder, true);
 
             bool resideInFirstHalf = firstMinuteAvailable - noGoalDecisionTreeDepth <= fixture.matchDuration / 2 &&

@@ -202,6 +202,27 @@ public class LoopTests
         Assert.Equal(sentiment, Club(run).seasons[0].weekStats[0].metaData["matchSentiment"]);
     }
 
+    // Over 20 goalless matches the home side has mini-games too (not only cards, which go against the side that fouled),
+    // and over 20 at 1-1 either side may score first.
+    [Fact]
+    public void BothSidesShareTheMiniGamesAndTheFirstGoal()
+    {
+        new GameRun();
+        List<MatchEventNode> goalless = new List<MatchEventNode>();
+        List<MatchEventHolderType> firstScorers = new List<MatchEventHolderType>();
+        for (int i = 0; i < 20; i++)
+        {
+            Fixture fixture = new Fixture { matchScores = new Match(0, 0) };
+            Singleton<MatchService>.Instance.createMatchGamePlayForFixture(fixture);
+            goalless.AddRange(fixture.matchEventDetails.Values);
+            fixture = new Fixture { matchScores = new Match(1, 1) };
+            Singleton<MatchService>.Instance.createMatchGamePlayForFixture(fixture);
+            firstScorers.Add(fixture.matchEventDetails.Values.First(e => e.type == MatchEventType.Goal).holder);
+        }
+        Assert.Contains(goalless, e => e.holder == MatchEventHolderType.Home && e.type != MatchEventType.None && e.type != MatchEventType.RedCard && e.type != MatchEventType.YellowCard);
+        Assert.Equal(2, firstScorers.Distinct().Count());
+    }
+
     // A match event's branch is drawn by its own probability, whatever the order of the children in the data.
     [Fact]
     public void AMatchEventsBranchIsDrawnByItsOwnProbability()
