@@ -94,7 +94,7 @@ public class MatchService : Singleton<MatchService>, IService, IMatchService
             if (startMinute <= fixture.matchDuration / 2 && endMinute >= fixture.matchDuration / 2)
             {
                 // Choosing interval which is closer to the center of the match.
-                if (startMinute - fixture.matchDuration / 2 > endMinute - fixture.matchDuration / 2)
+                if (Mathf.Abs(startMinute - fixture.matchDuration / 2) > Mathf.Abs(endMinute - fixture.matchDuration / 2))
                 {
                     endMinute = fixture.matchDuration / 2 - 1;
                 }
@@ -104,7 +104,7 @@ public class MatchService : Singleton<MatchService>, IService, IMatchService
                 }
             }
 
-            MatchEventHolderType currentHolder = homeHolderList[Singleton<RandomNumberService>.Instance.Range(0, homeHolderList.Count - 1)];
+            MatchEventHolderType currentHolder = homeHolderList[Singleton<RandomNumberService>.Instance.Range(0, homeHolderList.Count)];
             homeHolderList.Remove(currentHolder);
 
             int minute = Singleton<RandomNumberService>.Instance.Range(startMinute, endMinute);
@@ -128,7 +128,7 @@ public class MatchService : Singleton<MatchService>, IService, IMatchService
             int additionalMinutes = 0;
 
             MatchEventHolderType currentHolder =
-                awayHolderList[Singleton<RandomNumberService>.Instance.Range(0, awayHolderList.Count - 1)];
+                awayHolderList[Singleton<RandomNumberService>.Instance.Range(0, awayHolderList.Count)];
             MatchEventNode decisionTree = this.determineTreeDecision(noGoalDecisionTree, currentHolder, true);
 
             bool resideInFirstHalf = firstMinuteAvailable - noGoalDecisionTreeDepth <= fixture.matchDuration / 2 &&
@@ -219,9 +219,10 @@ public class MatchService : Singleton<MatchService>, IService, IMatchService
             return clonedTree;
         }
 
-        // Assigning tree probability intervals to child nodes.
+        // Assigning tree probability intervals to child nodes, in ascending order of probability.
+        List<MatchEventNode> sortedChildren = originalTree.children.OrderBy(child => child.randomProbability).ToList();
         List<float> childProbabilities = new List<float>();
-        originalTree.children.All(child =>
+        sortedChildren.All(child =>
         {
             childProbabilities.Add(child.randomProbability);
             return true;
@@ -248,7 +249,7 @@ public class MatchService : Singleton<MatchService>, IService, IMatchService
         );
 
         // Only go one level under, because we only add one child to each tree.
-        clonedTree.children.Add(determineTreeDecision(originalTree.children[match], holder, isRoot: false));
+        clonedTree.children.Add(determineTreeDecision(sortedChildren[match], holder, isRoot: false));
         return clonedTree;
     }
 
