@@ -434,7 +434,7 @@ public class PlayerService : Singleton<PlayerService>, IService, IPlayerService
          updateObjective("tutorialTicketRevenueObjective", defaultFinances.revenue.ContainsKey("TicketSales") ? defaultFinances.revenue["TicketSales"] : 0, false);
          updateObjective("tutorialCateringRevenueObjective", defaultFinances.revenue.ContainsKey("Catering") ? defaultFinances.revenue["Catering"] : 0, false);
          updateObjective("tutorialMerchandiseRevenueObjective", defaultFinances.revenue.ContainsKey("Merchandise") ? defaultFinances.revenue["Merchandise"] : 0, false);
-         updateObjective("matchdayProfitObjective", defaultFinances.metaData.ContainsKey("Profit") ? defaultFinances.metaData["Profit"] : 0, false, defaultFinances.metaData["Profit"] > 0f ? true : false);
+         updateObjective("matchdayProfitObjective", defaultFinances.metaData.ContainsKey("Profit") ? defaultFinances.metaData["Profit"] : 0, false, defaultFinances.metaData.ContainsKey("Profit") && defaultFinances.metaData["Profit"] > 0f ? true : false);
          updateObjective("availableFundsObjective", defaultFinances.metaData.ContainsKey("availableFunds") ? defaultFinances.metaData["availableFunds"] : 0, false);
       }
       
