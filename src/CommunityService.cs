@@ -112,7 +112,7 @@ public class CommunityService : Singleton<CommunityService>,IService,ICommunityS
     private void actionInitiativePurchase(float id)
     {
         List<Initiative> initiatives = getInitiatives().ToList();
-        Initiative initiative = initiatives.Find(x => x.id == id);
+        Initiative initiative = ObjectCopier.Clone(initiatives.Find(x => x.id == id));
         initiative.position.parent = initiative;
         Dictionary<Position, int> positions = new Dictionary<Position, int>();
         bool moreCommunityManagerAdded = false;
@@ -136,6 +136,7 @@ public class CommunityService : Singleton<CommunityService>,IService,ICommunityS
             if (entry.Value >= staticDataService.values["communityStaffLimit"] || !entry.Key.title.Equals(initiative.position.title))
             {
                 keysToRemove.Add(entry.Key);
+                moreCommunityManagerAdded |= entry.Key.title.Equals(initiative.position.title);
             }
         }
         foreach (Position keyToRemove in keysToRemove)
@@ -259,7 +260,7 @@ public class CommunityService : Singleton<CommunityService>,IService,ICommunityS
         float multiplictiveModifer = this.effectOfEmployeeSkillOnValue
             .Find(x => x.rangeStart <= averageSkill && x.rangeEnd >= averageSkill)
             .effectChange;
-        newFansEffect = (value / 1000) * (100f + multiplictiveModifer);
+        newFansEffect = (value / 100) * (100f + multiplictiveModifer);
 
         return newFansEffect;
     }

@@ -430,7 +430,7 @@ public class DashBoardController : MonoBehaviour {
 		if (!personnelService.hasManager ()) {
 			warnings.Add(staticDataService.warnings.Find (x => x.title.Equals ("No Football Manager")));
 		}
-		if (!personnelService.hasUnfilledMandatoryPositions ()) {
+		if (personnelService.hasUnfilledMandatoryPositions ()) {
 			warnings.Add(staticDataService.warnings.Find (x => x.title.Equals ("Unstaffed Mandatory Positions")));
 		} 
 		if (personnelService.getVacantFacilityPositions () >= 1) {
@@ -486,7 +486,7 @@ public class DashBoardController : MonoBehaviour {
 		if (!personnelService.hasManager ()) {
 			warnings.Add(staticDataService.warnings.Find (x => x.title.Equals ("No Football Manager")));
 		}
-		if (!personnelService.hasUnfilledMandatoryPositions ()) {
+		if (personnelService.hasUnfilledMandatoryPositions ()) {
 			warnings.Add(staticDataService.warnings.Find (x => x.title.Equals ("Unstaffed Mandatory Positions")));
 		} 
 		if (personnelService.getVacantFacilityPositions () >= 1) {

@@ -76,8 +76,8 @@ public class FacilitiesService : Singleton<FacilitiesService>, IService, IFacili
 		Facility facility = ObjectCopier.Clone(this.getFacilitiesFromStatic().Find(x=>x.id==id));
 		if (facility.manager != null) {		
 			facility.manager.parent = facility;
+			facility.manager.employee	=	null;
 		}
-		facility.manager.employee	=	null;
 		this.gameService.progress.club.stadium.stands.Find(x=>x.type==type).facilities.Add(facility);
 	}
 
@@ -197,7 +197,7 @@ public class FacilitiesService : Singleton<FacilitiesService>, IService, IFacili
 		
 		foreach (Stand stand in this.getStandStaticData()) {
 			for(int i = 0 ; i < stand.facilities.Count ; i++) {
-				stand.facilities[i] = this.getFacilitiesFromStatic().Find(x=>x.id==stand.facilities[i].id);
+				stand.facilities[i] = ObjectCopier.Clone(this.getFacilitiesFromStatic().Find(x=>x.id==stand.facilities[i].id));
 				if (stand.facilities[i].manager != null) {
 					stand.facilities[i].manager.parent = stand.facilities[i];
 				}
@@ -318,8 +318,8 @@ public class FacilitiesService : Singleton<FacilitiesService>, IService, IFacili
 			return true;
 		});
 		banquetHalls.All(banquetHallsItem=>{
-			int probability = (int)(1 - 0.02 * (rentalPrice - 1000));
-			for(int i = 0 ; i <= banquetHalls.Count() ; i++) {
+			double probability = 1 - 0.02 * (rentalPrice - 1000);
+			for(int i = 1 ; i < banquetHalls.Count() ; i++) {
 				probability /= 2;
 			}
 			int randomNumber = Singleton<RandomNumberService>.Instance.Range(1, 101);
@@ -329,8 +329,8 @@ public class FacilitiesService : Singleton<FacilitiesService>, IService, IFacili
 			return true;
 		});
 		ballrooms.All(ballroomsItem=>{
-			int probability = (int)(1 - 0.02 * (rentalPrice - 5000));
-			for(int i = 0 ; i <= ballrooms.Count() ; i++) {
+			double probability = 1 - 0.02 * (rentalPrice - 5000);
+			for(int i = 1 ; i < ballrooms.Count() ; i++) {
 				probability /= 2;
 			}
 			int randomNumber = Singleton<RandomNumberService>.Instance.Range(1, 101);

@@ -484,7 +484,7 @@ public class FinanceService : Singleton<FinanceService>, IService, IFinanceServi
 		float improvementAffect = Mathf.Max(0f, 1f - skillSumFinal / (75f * (gameService.progress.club.seasons[gameService.progress.club.season_id].league_id + 1)));
 		
 		
-		float fixedCost = capacity * awayFixedCostModifier;
+		float fixedCost = capacity * (homeMatch ? homeFixedCostModifier : awayFixedCostModifier);
 		float scaledPerCapitaCost = (1 - unavoidableFixedCostPortion) * fixedCost;
 		float scaledFixedCost = unavoidableFixedCostPortion * fixedCost;
 		float stadiumOperatingCosts = scaledPerCapitaCost * improvementAffect + scaledFixedCost;
@@ -559,7 +559,7 @@ public class FinanceService : Singleton<FinanceService>, IService, IFinanceServi
 		
 		float repaymentTerm = debt * interestRate/52f/repaymentValue;
 		
-		if (repaymentTerm < 0) {
+		if (repaymentTerm < 0 || repaymentTerm >= 1) {
 			return -1;	
 		}
 		

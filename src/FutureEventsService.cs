@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Threading;
 
 /**
  * Service that takes care of all things relating to the future events of the game.
@@ -16,6 +15,7 @@ public class FutureEventsService : Singleton<FutureEventsService>, IService, IFu
     private IGameService gameService;
     private IFixturesService fixtureService;
     private object futureEventLock = new object();
+    private bool checkRequested;
 
     public void initialiseServices(){
 
@@ -106,8 +106,7 @@ public class FutureEventsService : Singleton<FutureEventsService>, IService, IFu
 
     /**
      * Will check under a lock which events need to be actioned for the current
-     * season and week and broadcast them, the lock is needed as lists and
-     * dictionaries are not thread safe.
+     * season and week and broadcast them.
      */
     private void _checkAndActionEvents()
     {
@@ -140,13 +139,22 @@ public class FutureEventsService : Singleton<FutureEventsService>, IService, IFu
     }
 
     /**
-     * Wrapper for the thread caller
+     * Asks for the check, which runs on the main thread at the next frame, so that the listeners
+     * may touch engine objects
      */
     public void checkAndActionEvents()
     {
 
-        Thread t  = new Thread(new ThreadStart(this._checkAndActionEvents));
-        t.Start();
+        this.checkRequested = true;
+    }
+
+    void Update()
+    {
+        if (this.checkRequested)
+        {
+            this.checkRequested = false;
+            this._checkAndActionEvents();
+        }
     }
 
 }

@@ -229,7 +229,7 @@ public class MessagesService : Singleton<MessagesService>, IService, IMessagesSe
                 if(msg.league == gameService.progress.club.seasons[gameService.progress.club.season_id].league_id || msg.league < 0)
                 {
                     int randomProbability = Singleton<RandomNumberService>.Instance.Range(0, 100);
-                    if (msg.sendProbability >= randomProbability) //The message has a percentage chance of falling through
+                    if (msg.sendProbability > randomProbability) //The message has a percentage chance of falling through
                     {
                         // used to limit messages to one per game (Limit of -1 prevents any limits)
                         if (msgTrigger.limit == -1 || (gameService.progress.player.receivedMessages.FindAll(x => x.id == msg.id).Count() < msgTrigger.limit))
@@ -259,7 +259,6 @@ public class MessagesService : Singleton<MessagesService>, IService, IMessagesSe
             {
                 message.senderCV = message.sender.employee;
                 this.sendMessage(message);
-                messageStack.Push(message);
             }
             else
             {
@@ -270,7 +269,6 @@ public class MessagesService : Singleton<MessagesService>, IService, IMessagesSe
                         message = ObjectCopier.Clone(message);
                         message.senderCV = personnelService.searchForEmployeeInDepartments(message.senderSectionLocation, message.sender.title);
                         this.sendMessage(message);
-                        messageStack.Push(message);
                         break;
                     }
                     case "facility":
@@ -278,7 +276,6 @@ public class MessagesService : Singleton<MessagesService>, IService, IMessagesSe
                         message = ObjectCopier.Clone(message);
                         message.senderCV = personnelService.searchForEmployeeInFacilities(message.senderSectionLocation);
                         this.sendMessage(message);
-                        messageStack.Push(message);
                         break;
                     }
                     default:
@@ -291,7 +288,6 @@ public class MessagesService : Singleton<MessagesService>, IService, IMessagesSe
         else if (message.senderLocation == null && message.senderSectionLocation == null)
         {
             this.sendMessage(message);
-            messageStack.Push(message);
         }
     }
 

@@ -102,12 +102,12 @@ public class PersonnelService : Singleton<PersonnelService>, IService, IPersonne
 		if (club == null){
 			return false;
 		}
-		bool hasUnfilledMandatoryPositions = true;
+		bool hasUnfilledMandatoryPositions = false;
 		List<Position> positions = getAllPositions ();
 		positions.All (position => {
 			if (position.isMandatory){
 				if (position.employee == null){
-					hasUnfilledMandatoryPositions = false;
+					hasUnfilledMandatoryPositions = true;
 				}
 			}
 			return true;

@@ -61,7 +61,10 @@ public class SponsorshipService : Singleton<SponsorshipService>, IService, ISpon
 	}
 	public void markAsExpiring(float id)
 	{
-		this.gameService.progress.club.activeSponsors.Find(x => x.id == Mathf.RoundToInt(id)).sponsorshipItems[0].isComingUpForExpiry = true;
+		if (this.gameService.progress.club.activeSponsors.Find(x => x.id == Mathf.RoundToInt(id)) != null)
+		{
+			this.gameService.progress.club.activeSponsors.Find(x => x.id == Mathf.RoundToInt(id)).sponsorshipItems[0].isComingUpForExpiry = true;
+		}
 	}
 	public void markAsExpired(float id)
 	{
@@ -113,7 +116,7 @@ public class SponsorshipService : Singleton<SponsorshipService>, IService, ISpon
 				{
 					int leagueId = this.gameService.progress.club.seasons[this.gameService.progress.club.season_id].league_id;
 					Sponsorship proposedSponsorArea = this.gameService.progress.club.proposedSponsors.Find(x => x.id == SponsorShipArea.id);
-					List<SponsorshipCompany> companies = SponsorShipArea.companies[leagueId];
+					List<SponsorshipCompany> companies = SponsorShipArea.companies[leagueId].ToList();
 					if (proposedSponsorArea != null)
 					{
 						for (var i = 0; i < companies.Count; i++)
@@ -126,10 +129,14 @@ public class SponsorshipService : Singleton<SponsorshipService>, IService, ISpon
 							}
 						}
 					}
-					SponsorshipCompany company = companies[Singleton<RandomNumberService>.Instance.Range(0, companies.Count - 1)];
+					if (companies.Count == 0)
+					{
+						continue;
+					}
+					SponsorshipCompany company = companies[Singleton<RandomNumberService>.Instance.Range(0, companies.Count)];
 					if (!this.gameService.progress.club.proposedSponsors.Exists(x => x.id == SponsorShipArea.id))
 					{
-						this.gameService.progress.club.proposedSponsors.Add(SponsorShipArea);
+						this.gameService.progress.club.proposedSponsors.Add(ObjectCopier.Clone(SponsorShipArea));
 						proposedSponsorArea = this.gameService.progress.club.proposedSponsors.Find(x => x.id == SponsorShipArea.id);
 					}
 					if (proposedSponsorArea.sponsorshipItems == null)
@@ -219,7 +226,7 @@ public class SponsorshipService : Singleton<SponsorshipService>, IService, ISpon
 					sponsorShipItem.details.Where(x => x.party == MatchEventOppositionType.OurClub).Last().isStrike = true;
 				}
 			}
-			else if (lastClubOffer <= lastOppositionOffer && lastClubOffer >= sponsorShipItem.maxPrice)
+			else if (lastClubOffer >= lastOppositionOffer && lastClubOffer <= sponsorShipItem.maxPrice)
 			{
 				this.addCounterPartyOfferByReasoning(sponsorShipItem, sponsorShipItem.details.Where(x => x.party == MatchEventOppositionType.OurClub).Last().questionAnswer);
 			}

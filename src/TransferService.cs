@@ -56,11 +56,11 @@ public class TransferService : Singleton<TransferService>, IService, ITransferSe
                 list = club.seasons[club.season_id].leagueData.offSeasonTransferBudgets;
             }
             int num = Mathf.RoundToInt(list.Find((TransferBudget x) => x.budgetAmount == transferBudget).transferProbability * 100f);
-            int num2 = RandomNumberService.Instance.Range(0, 101);
+            int num2 = RandomNumberService.Instance.Range(1, 101);
             if (num2 <= num)
             {
                 num2 = RandomNumberService.Instance.Range(0, this.transferNews.Count);
-                Transfer transfer = this.transferNews[num2];
+                Transfer transfer = ObjectCopier.Clone(this.transferNews[num2]);
                 transfer.newsHeadline = transfer.newsHeadline.Replace("TeamName", club.Name);
                 transfer.newsContent = transfer.newsContent.Replace("TeamName", club.Name);
                 transfer.newsContent = transfer.newsContent.Replace("CEOName", this.gameService.progress.player.FirstName + " " + this.gameService.progress.player.LastName);
@@ -71,7 +71,7 @@ public class TransferService : Singleton<TransferService>, IService, ITransferSe
                     value = employee.FirstName + " " + employee.LastName;
                 }
                 transfer.newsContent = transfer.newsContent.Replace("ManagerName", value);
-                num2 = RandomNumberService.Instance.Range(0, this.fixturesService.getTeamList().Count - 1);
+                num2 = RandomNumberService.Instance.Range(0, this.fixturesService.getTeamList().Count);
                 transfer.newsContent = transfer.newsContent.Replace("TeamInDivision", this.fixturesService.getTeamList()[num2].name);
                 transfer.newsContent = transfer.newsContent.Replace("TransferPlayer", "Joe Bloggs");
                 AlertUtils.DisplayTransferNewsAlert(transfer.newsHeadline, transfer.newsContent);

@@ -44,7 +44,7 @@ public class CommunityTests
         Initiative initiative = community.getInitiatives().Find(i => i.id == id);
         community.requestInitiativePurchase(initiative);
         if (managerWorking) run.Progress.club.departments.Find(d => d.name == "Community").positions[0].employee = new EmployeeCV { skillLevel = 50, training = new List<Training>() };
-        if (staffed) initiative.position.employee = new EmployeeCV { skillLevel = 50, training = new List<Training>() };
+        if (staffed) run.Progress.club.communityInitiatives.Last().position.employee = new EmployeeCV { skillLevel = 50, training = new List<Training>() };
         return run;
     }
 
@@ -98,7 +98,7 @@ public class CommunityTests
     [Theory]
     [InlineData(3f, true, false)]
     [InlineData(1f, false, true)]
-    public void ASecondInitiativeSharesThePostUnderTheStaffLimitElseGetsANewJob(float limit, bool shared, bool newJobAlert)
+    public void ASecondInitiativeSharesThePostUnderTheStaffLimitElseNeedsAnAdditionalJob(float limit, bool shared, bool additionalJobAlert)
     {
         GameRun run = WithCommunityManager();
         GameRun.Service<IStaticDataService>().values["communityStaffLimit"] = limit;
@@ -108,7 +108,7 @@ public class CommunityTests
         List<Initiative> owned = run.Progress.club.communityInitiatives;
         Assert.Equal(2, owned.Count);
         Assert.Equal(shared, ReferenceEquals(owned[0].position, owned[1].position));
-        Assert.Equal(newJobAlert, run.Show().Contains("New Job Created"));
+        Assert.Equal(additionalJobAlert, run.Show().Contains("Additional Job Needed"));
     }
 
     [Fact]
@@ -149,8 +149,8 @@ public class CommunityTests
     }
 
     [Theory]
-    [InlineData(2f, true, true, 12, "Great", 10010)]
-    [InlineData(1f, true, true, 10, "Adequate", 10010)]
+    [InlineData(2f, true, true, 30, "Great", 10200)]
+    [InlineData(1f, true, true, 10, "Adequate", 10190)]
     [InlineData(2f, false, true, 9, "Inadequate", 9990)]
     [InlineData(2f, true, false, 9, "Inadequate", 9990)]
     public void OnlyStaffedManagedInitiativesMoveTheConcernAndTheFanBase(float id, bool managerWorking, bool staffed, int progress, string funding, int fans)

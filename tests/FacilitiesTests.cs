@@ -74,6 +74,19 @@ public class FacilitiesTests
         Assert.Equal(2, run.Show().Split("closedPanel").Length - 1);
     }
 
+    // A staffed banquet hall is rented about one week in five at the opening clubroom price (50): 1 - 0.02 * (50 - 1000) = 20%.
+    [Fact]
+    public void AStaffedBanquetHallIsRentedAtItsFullChance()
+    {
+        GameRun run = GameRun.OnDashboard();
+        var facilities = GameRun.Service<IFacilitiesService>();
+        Facility hall = ObjectCopier.Clone(facilities.getFacilitiesFromStatic("Clubroom").Find(f => f.name == "Banquet Hall"));
+        hall.manager.employee = run.Progress.player;
+        Stand(run, StandType.North).facilities.Add(hall);
+        int rented = Enumerable.Range(0, 400).Count(_ => facilities.getRentedRooms().Contains(hall));
+        Assert.InRange(rented, 50, 120);
+    }
+
     [Fact]
     public void AFacilityTheClubCannotAffordIsNotBuilt()
     {

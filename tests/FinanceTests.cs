@@ -99,6 +99,34 @@ public class FinanceTests
     }
 
     [Fact]
+    public void ARepaymentBelowTheWeeklyInterestIsRefusedAndTheDebtKept()
+    {
+        GameRun run = GameRun.OnDashboard();
+        Week(run).metaData["debt"] = 200000f;
+        run.Do("call NavigationController.goToSceneWithProfile Loan", "slide slider 100", "click ConfirmButton", "click continueBtn");
+        Assert.Equal(1000f, Week(run).metaData["loanRepayment"]);
+        Assert.Equal(-1f, GameRun.Service<IFinanceService>().calculateLoanTerm(200000f, 0.05f, 100f));
+    }
+
+    [Fact]
+    public void AHomeMatchPaysTheStandsHomeFixedCost()
+    {
+        GameRun.OnDashboard();
+        var finance = GameRun.Service<IFinanceService>();
+        Assert.Equal(finance.calculateStadiumOperatingCostFixed(false) * 0.6f / 0.5f, finance.calculateStadiumOperatingCostFixed(true), 2);
+    }
+
+    [Fact]
+    public void EachCompanyOfAnAreaIsProposedOnceAndThenNoMore()
+    {
+        GameRun run = GameRun.OnDashboard();
+        var sponsorship = GameRun.Service<ISponsorshipService>();
+        for (int i = 0; i < 1500; i++) sponsorship.checkAndAddPotentialSponsors();
+        foreach (Sponsorship area in run.Progress.club.proposedSponsors)
+            Assert.Equal(area.companies[0].Select(c => c.id).OrderBy(id => id), area.sponsorshipItems.Select(item => item.company.id).OrderBy(id => id));
+    }
+
+    [Fact]
     public void ALoanChangeThatFailsItsCheckSendsTheMessageAndKeepsTheRepayment()
     {
         GameRun run = GameRun.OnDashboard();
@@ -144,12 +172,13 @@ public class FinanceTests
     [InlineData(14000, NegotiationReasoningType.BAD, 1, "You: £14,000\nThem: £10,000")]
     [InlineData(18000, NegotiationReasoningType.GOOD, 1, "You: £18,000 (rejected)")]
     [InlineData(18000, NegotiationReasoningType.GOOD, 3, "Deal Declined")]
-    public void TheSponsorAnswersAnOfferByItsPriceAndReason(int offer, NegotiationReasoningType reason, int times, string shown)
+    [InlineData(14000, NegotiationReasoningType.GOOD, 1, "Them: £12,000", 16000)]
+    public void TheSponsorAnswersAnOfferByItsPriceAndReason(int offer, NegotiationReasoningType reason, int times, string shown, int fairPrice = 12500)
     {
         GameRun run = GameRun.OnDashboard();
         var sponsorship = GameRun.Service<ISponsorshipService>();
         Sponsorship area = sponsorship.getSponsorShipStaticData()[0];
-        var item = new SponsorshipItem { company = area.companies[0][0], fairPrice = 12500, referencePrice = 10000, minOffer = 5000, maxOffer = 20000, contractDurationInWeeks = 52 };
+        var item = new SponsorshipItem { company = area.companies[0][0], fairPrice = fairPrice, referencePrice = 10000, minOffer = 5000, maxOffer = 20000, contractDurationInWeeks = 52 };
         sponsorship.addInitialOfferByCoutnerParty(item);
         area.sponsorshipItems = new List<SponsorshipItem> { item };
         run.Progress.club.proposedSponsors.Add(area);

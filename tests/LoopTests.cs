@@ -433,6 +433,30 @@ public class LoopTests
         Assert.Equal("Splash", run.Scene);
     }
 
+    // What one career staffed, bought and was offered stays with it: the next career starts from the game's own data.
+    [Fact]
+    public void ANewCareerStartsWithNoneOfTheLastCareersStaffOrSponsors()
+    {
+        GameRun run = GameRun.OnDashboard();
+        var community = GameRun.Service<ICommunityService>();
+        var sponsorship = GameRun.Service<ISponsorshipService>();
+        int[] companies = sponsorship.getSponsorShipStaticData().Select(a => a.companies[0].Count).ToArray();
+        Club(run).stadium.stands.Find(s => s.type == StandType.North).facilities[0].manager.employee = run.Progress.player;
+        community.requestInitiativePurchase(community.getInitiatives()[0]);
+        Club(run).communityInitiatives[0].position.employee = run.Progress.player;
+        for (int i = 0; i < 1000 && !Club(run).proposedSponsors.Any(a => a.sponsorshipItems.Count > 1); i++) sponsorship.checkAndAddPotentialSponsors();
+
+        GameRun.Service<IGameService>().gameOver();
+        run.Do("wait 0.2", "call GameOverController.onContinue");
+        run.NewCareer().Do("click shieldItemPrefab(Clone)", "call IntroControler.onContinue", "call NavigationController.goToSceneWithTabAndProfile Dashboard");
+        Assert.Null(Club(run).stadium.stands.Find(s => s.type == StandType.North).facilities[0].manager.employee);
+        community.requestInitiativePurchase(community.getInitiatives()[0]);
+        Assert.Null(Club(run).communityInitiatives.Single().position.employee);
+        for (int i = 0; i < 1000 && Club(run).proposedSponsors.Count == 0; i++) sponsorship.checkAndAddPotentialSponsors();
+        Assert.Single(Club(run).proposedSponsors[0].sponsorshipItems);
+        Assert.Equal(companies, sponsorship.getSponsorShipStaticData().Select(a => a.companies[0].Count));
+    }
+
     [Theory]
     [InlineData(0.5f, "severeBankruptcyWarningAlertTitle")]
     [InlineData(2f, "approachingBankruptcyAlertTitle")]
