@@ -176,6 +176,10 @@ public class NavigationService : Singleton<NavigationService>, IService, INaviga
 			Text hasNewMessageText = this.tabBarPrefab.transform.FindChild("TabBarHorizontalLayout").Find("Messages").FindChild("Image").FindChild("HasNewMessage").FindChild("Text").GetComponent<Text>();
 			hasNewMessageText.text = messageService.getMessageCount().ToString();
 		}
+		else if(tabBarPrefab != null)
+		{
+			this.tabBarPrefab.transform.FindChild ("TabBarHorizontalLayout").FindChild ("Messages").FindChild ("Image").FindChild ("HasNewMessage").gameObject.SetActive (false);
+		}
 
 	}
 
@@ -285,6 +289,7 @@ public class NavigationService : Singleton<NavigationService>, IService, INaviga
 		node.isOrphan = true;
 		node.showProfile = profile;
 		node.isRouteRoot = root;
+		node.hideNavigation = hideNavBar;
 		queue.Enqueue (node);
 		Application.LoadLevel(node.Name);
 	}
