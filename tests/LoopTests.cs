@@ -433,6 +433,17 @@ public class LoopTests
         Assert.Equal("Splash", run.Scene);
     }
 
+    [Fact]
+    public void AScheduledEventIsBroadcastOnTheGamesOwnThread()
+    {
+        GameRun run = GameRun.OnDashboard();
+        int thread = -1;
+        Messenger<float>.AddListener("scheduledForTest", _ => thread = Environment.CurrentManagedThreadId);
+        GameRun.Service<IFutureEventsService>().addFutureValueEvent("scheduledForTest", 0, 1f);
+        run.Do("wait 0.1");
+        Assert.Equal(Environment.CurrentManagedThreadId, thread);
+    }
+
     // What one career staffed, bought and was offered stays with it: the next career starts from the game's own data.
     [Fact]
     public void ANewCareerStartsWithNoneOfTheLastCareersStaffOrSponsors()
