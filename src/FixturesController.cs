@@ -112,8 +112,11 @@ public class FixturesController : MonoBehaviour
             fi.homeTeamName = teamList[fixture.homeTeam_id].name;
             fi.awayTeamName = teamList[fixture.awayTeam_id].name;
 
-            fi.awayTeamScore = fixture.matchScores.awayScore;
-            fi.homeTeamScore = fixture.matchScores.homeScore;
+            if (fixture.matchScores != null)
+            {
+                fi.awayTeamScore = fixture.matchScores.awayScore;
+                fi.homeTeamScore = fixture.matchScores.homeScore;
+            }
 
             fi.awayShieldSprite = Resources.Load<Sprite>(teamList[fixture.awayTeam_id].shieldImageAsset);
             fi.homeShieldSprite = Resources.Load<Sprite>(teamList[fixture.homeTeam_id].shieldImageAsset);

@@ -255,6 +255,16 @@ public class LoopTests
     }
 
     [Fact]
+    public void TheResultsOfAWeekNotYetPlayedListItsFixturesWithoutScores()
+    {
+        GameRun run = GameRun.OnDashboard();
+        string results = run.Do("call DashBoardController.goToNextMatch", "call MatchScreenController.continueToFixtures", "show");
+        Assert.Equal("FixturesScene", run.Scene);
+        Assert.DoesNotContain("error", results);
+        Assert.Equal(Club(run).seasons[0].fixtures.Count(f => f.weekNumber == 0), Regex.Matches(results, "fixturePrefab\\(Clone\\)").Count);
+    }
+
+    [Fact]
     public void AWeekEndsWithTheResultsTheLeagueTableAndTheAccounts()
     {
         GameRun run = GameRun.OnDashboard();
