@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Threading;
 using Xunit;
 
 /// <summary>The CEO: time and health (Profile), property, objectives and levels, and freeing time.</summary>
@@ -146,11 +145,6 @@ public class CeoTests
         PlayWeek(run);
         Assert.Equal(500 + salary - 10, player.bankBalance);
         shown = run.Show();
-        // the week's events are broadcast from a worker thread: one that comes late shows on the next Dashboard
-        if (!shown.Contains("Allotment Demolished") && SpinWait.SpinUntil(() => player.properties.Count == 0, 5000))
-        {
-            shown = run.Do("call NavigationController.goToSceneWithTabAndProfile Dashboard", "show");
-        }
         Assert.Contains("titleText: \"Allotment Demolished\"", shown);
         Assert.Empty(player.properties);
     }

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
 using Newtonsoft.Json;
 using UnityEngine;
 using Xunit;
@@ -19,9 +18,6 @@ public class MessagesTests
     static void Send(float id) => Messenger<float>.Broadcast("sendMessageById", id);
 
     static Message Received(GameRun run, float id) => run.Progress.player.receivedMessages.FindLast(m => m.id == id);
-
-    /// <summary>Scheduled events of the current week fire on a thread of their own (FutureEventsService): wait for what they do.</summary>
-    static void Eventually(Func<bool> condition) => Assert.True(SpinWait.SpinUntil(condition, 5000));
 
     static Finances Week(GameRun run) => run.Progress.club.seasons[run.Progress.club.season_id].defaultWeekStats;
 
@@ -123,7 +119,7 @@ public class MessagesTests
         Message message = Received(run, id);
         Assert.Contains("messageText: \"" + message.actionTaken.replyMessage + "\"", shown);
         Assert.Equal(message.availableActions[action - 1].name, message.actionTaken.name);
-        Eventually(() => Week(run).metaData["availableFunds"] == funds + fundsChange);
+        Assert.Equal(funds + fundsChange, Week(run).metaData["availableFunds"]);
         Assert.Equal(transferBudget, run.Progress.club.transferBudget);
         Assert.Equal(scheduled != null, run.Progress.futureEvents.OfType<FutureValueEvent>().Any(e => e.incidentEvent == scheduled && e.incidentWeek == run.Progress.club.week + 1));
     }
@@ -190,7 +186,7 @@ public class MessagesTests
         PlayWeek(run);
         Assert.Contains("== Dashboard — Volunteer CVs", run.Show());
         Assert.NotNull(Received(run, 3));
-        Eventually(() => Received(run, 7).expired);
+        Assert.True(Received(run, 7).expired);
         Assert.Null(Received(run, 7).availableActions);
         run.Do("click Back", "call NavigationController.goToSceneWithProfile Inbox");
         string shown = run.Do("click InboxMessagePrefab(Clone)#" + (Array.IndexOf(Rows(run), 7f) + 1), "show");
