@@ -195,7 +195,7 @@ public class MessagesTests
     }
 
     // Every name that the messages broadcast or schedule has a listener taking its kind of value (a broadcast
-    // that nobody hears throws, on the events' own thread too).
+    // that nobody hears throws, scheduled ones too).
     [Fact]
     public void EveryEventTheMessagesRaiseHasAListener()
     {

@@ -190,8 +190,6 @@ public class PersonnelTests
         run.Do("click Back", "call DashBoardController.goToNextMatch", "call MatchScreenController.onContinue", "call MatchScreenController.skipGamePlayToEnd",
             "wait 2", "call MatchScreenController.continueToFixtures", "call FixturesController.onNextWeek", "call LeagueScreenController.onNextWeek",
             "call AccountsController.OnNextScene", "wait 1");
-        // the week's events are broadcast from a worker thread
-        System.Threading.SpinWait.SpinUntil(() => !employee.onTraining, 2000);
 
         Assert.False(employee.onTraining);
         Assert.Contains(employee.training, t => t.department == "Football" && t.addedSkill == 5);
