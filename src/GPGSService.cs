@@ -44,8 +44,8 @@ public class GPGSService : Singleton<GPGSService>, IService, IGPGSService
     /**
      * Calls the signin for google services.
      *
-     * @param Constants.DeferredPlayerActionHandler onSuccess   function to call if successful.
-     * @param Constants.DeferredPlayerActionHandler onError     function to call if error.
+     * @param DeferredPlayerActionHandler onSuccess   function to call if successful.
+     * @param DeferredPlayerActionHandler onError     function to call if error.
      *
      * @return void
      */

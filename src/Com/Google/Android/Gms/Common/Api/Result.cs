@@ -6,7 +6,7 @@ namespace Com.Google.Android.Gms.Common.Api
 	public interface Result
 	{
 
-		global::Com.Google.Android.Gms.Common.Api.Status getStatus();
+		Status getStatus();
 	}
 
 }
