@@ -3,7 +3,7 @@ using UnityEngine.UI;
 
 public class GPGSController : MonoBehaviour{
 
-	private IGPGSService googlePlayService;
+	private IGPGSService gpgsService;
     private IGameService gameService;
     private IStaticDataService staticDataService;
 	private INavigationService navigationService;
@@ -19,7 +19,7 @@ public class GPGSController : MonoBehaviour{
     void Start()
     {
         gameService = ServiceFactory.getInstance<IGameService>();
-        googlePlayService = ServiceFactory.getInstance<IGPGSService>();
+        gpgsService = ServiceFactory.getInstance<IGPGSService>();
         navigationService = ServiceFactory.getInstance<INavigationService>();
         staticDataService = ServiceFactory.getInstance<IStaticDataService>();
 
@@ -61,7 +61,7 @@ public class GPGSController : MonoBehaviour{
         loadingView = Instantiate(loadingViewPrefab);
         loadingView.description = "Please wait while we sign you in";
 
-        googlePlayService.authenticate(removeGPGSButton, onErrorGPGS);
+        gpgsService.authenticate(removeGPGSButton, onErrorGPGS);
 
     }
 
