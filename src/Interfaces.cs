@@ -413,7 +413,7 @@ public interface ISponsorshipService : IService {
 	SponsorshipItem activeSponsorShipItemForNegotiation { get; set; }
 
 	float calculateFairPrice();
-	float calculateReferencePriceByStandardDiviationPercent(float price, int percent);
+	float calculateReferencePriceByStandardDeviationPercent(float price, int percent);
 	SponsorshipItemDetail getLastOfferByCounterPartyType(SponsorshipItem sponsorShipItem, MatchEventOppositionType type);
 	List<Sponsorship> getSponsorShipStaticData();
 	void checkAndAddPotentialSponsors();
@@ -422,15 +422,15 @@ public interface ISponsorshipService : IService {
 	/// floats.
 	/// </summary>
 	void addSponsorShipDetail(SponsorshipItem item, MatchEventOppositionType party, int price);
-	void addInitialOfferByCoutnerParty(SponsorshipItem sponsorShipItem);
-	bool isReadyToPrivideReasoning(SponsorshipItem sponsorShipItem);
+	void addInitialOfferByCounterParty(SponsorshipItem sponsorShipItem);
+	bool isReadyToProvideReasoning(SponsorshipItem sponsorShipItem);
 	bool isLastOfferByCounterParty(SponsorshipItem sponsorShipItem);
 	void acceptCounterPartyOffer(SponsorshipItem sponsorShipItem);
 	/// <summary>
 	/// Sorted by enum value, so questions list in the order NOTANSWERED, GOOD, BAD, OK.
 	/// </summary>
 	SortedDictionary<NegotiationReasoningType, string> getReasoningQuestions(SponsorshipItem sponsorShipItem);
-	void addReasoningToLastOffer(SponsorshipItem item,NegotiationReasoningType questionAsponsnswer);
+	void addReasoningToLastOffer(SponsorshipItem item,NegotiationReasoningType questionAnswer);
 	float calculateInitialMaximum(SponsorshipItem sponsorShipItem);
 	void calculateCounterPartyResponse(SponsorshipItem sponsorShipItem);
 	bool isDealDeclined(SponsorshipItem sponsorShipItem);

@@ -41,7 +41,7 @@ public class NegotiationController : MonoBehaviour {
     if (sponsorshipService.isDealAgreed(sponsorshipService.activeSponsorShipItemForNegotiation) || sponsorshipService.isDealDeclined(sponsorshipService.activeSponsorShipItemForNegotiation)) {
       RenderDecisionView(sponsorshipService.isDealAgreed(sponsorshipService.activeSponsorShipItemForNegotiation));
     }
-    else if (sponsorshipService.isReadyToPrivideReasoning(sponsorshipService.activeSponsorShipItemForNegotiation)) {
+    else if (sponsorshipService.isReadyToProvideReasoning(sponsorshipService.activeSponsorShipItemForNegotiation)) {
       RenderReasoningView();
     }
     else {
@@ -77,7 +77,7 @@ public class NegotiationController : MonoBehaviour {
     NegotiationPriceView negotiationPriceView = Instantiate<NegotiationPriceView>(negotiationPriceViewPrefab);
     negotiationPriceView.transform.SetParent(mainContent.transform, false);
 
-    float offerPrice_ =  sponsorshipService.calculateReferencePriceByStandardDiviationPercent(sponsorshipService.activeSponsorShipItemForNegotiation.fairPrice * 0.8f, 10);
+    float offerPrice_ =  sponsorshipService.calculateReferencePriceByStandardDeviationPercent(sponsorshipService.activeSponsorShipItemForNegotiation.fairPrice * 0.8f, 10);
     negotiationPriceView.RequestOrAcceptOffer += onCounterPartyOffer;
     negotiationPriceView.MakeOffer += onMakeOffer;
     negotiationPriceView.renderView(sponsorshipService.activeSponsorShipItemForNegotiation, offerPrice_);
@@ -103,7 +103,7 @@ public class NegotiationController : MonoBehaviour {
         sponsorshipService.acceptCounterPartyOffer(sponsorshipService.activeSponsorShipItemForNegotiation);
       }
       else {
-        sponsorshipService.addInitialOfferByCoutnerParty(sponsorshipService.activeSponsorShipItemForNegotiation);
+        sponsorshipService.addInitialOfferByCounterParty(sponsorshipService.activeSponsorShipItemForNegotiation);
       }
       ReRenderView();
     }

@@ -73,7 +73,7 @@ public class SponsorshipService : Singleton<SponsorshipService>, IService, ISpon
 			this.gameService.progress.club.activeSponsors.Remove(this.gameService.progress.club.activeSponsors.Find(x => x.id == Mathf.RoundToInt(id)));
 		}
 	}
-	public float calculateReferencePriceByStandardDiviationPercent(float price, int percent)
+	public float calculateReferencePriceByStandardDeviationPercent(float price, int percent)
 	{
 		return Singleton<RandomNumberService>.Instance.Range(price + ((-1.0f) * price * ((float)percent / 100.0f)), price + ((price) * ((float)percent / 100.0f)));
 	}
@@ -144,11 +144,11 @@ public class SponsorshipService : Singleton<SponsorshipService>, IService, ISpon
 						proposedSponsorArea.sponsorshipItems = new List<SponsorshipItem>();
 					}
 					float fairPrice = this.calculateFairPrice();
-					float referencePrice = this.calculateReferencePriceByStandardDiviationPercent(fairPrice * 0.8f, company.deviationPercentage);
+					float referencePrice = this.calculateReferencePriceByStandardDeviationPercent(fairPrice * 0.8f, company.deviationPercentage);
 					float minOffer = fairPrice * 0.55f;
 					float maxOffer = fairPrice * 1.20f;
 					var sponsorShipItem = new SponsorshipItem { company = company, fairPrice = fairPrice, referencePrice = referencePrice, minOffer = minOffer, maxOffer = maxOffer, contractDurationInWeeks = company.contractDurationInWeeks };
-					this.decideAndAddInitialOfferByCoutnerParty(sponsorShipItem);
+					this.decideAndAddInitialOfferByCounterParty(sponsorShipItem);
 					proposedSponsorArea.sponsorshipItems.Add(sponsorShipItem);
 				}
 			}
@@ -156,17 +156,17 @@ public class SponsorshipService : Singleton<SponsorshipService>, IService, ISpon
 		}
 	}
 
-	private void decideAndAddInitialOfferByCoutnerParty(SponsorshipItem sponsorShipItem)
+	private void decideAndAddInitialOfferByCounterParty(SponsorshipItem sponsorShipItem)
 	{
 		int dice = Singleton<RandomNumberService>.Instance.Range(0, 100);
 
 		if (dice <= 50)
 		{
-			this.addInitialOfferByCoutnerParty(sponsorShipItem);
+			this.addInitialOfferByCounterParty(sponsorShipItem);
 		}
 	}
 
-	public bool isReadyToPrivideReasoning(SponsorshipItem sponsorShipItem)
+	public bool isReadyToProvideReasoning(SponsorshipItem sponsorShipItem)
 	{
 		if (sponsorShipItem.details == null)
 		{
@@ -199,7 +199,7 @@ public class SponsorshipService : Singleton<SponsorshipService>, IService, ISpon
 		var counterPartyOffer = sponsorShipItem.details.Where(x => x.party == MatchEventOppositionType.OppononentClub).LastOrDefault();
 		if (counterPartyOffer == null)
 		{
-			this.addInitialOfferByCoutnerParty(sponsorShipItem);
+			this.addInitialOfferByCounterParty(sponsorShipItem);
 		}
 		//Check Accepted
 
@@ -362,7 +362,7 @@ public class SponsorshipService : Singleton<SponsorshipService>, IService, ISpon
 		var lastCounterPartyOffer = sponsorShipItem.details.Where(x => x.party == MatchEventOppositionType.OppononentClub).Last().price;
 		var lastClubOffer = sponsorShipItem.details.Where(x => x.party == MatchEventOppositionType.OurClub).Last().price;
 
-		var maxPrice = lastCounterPartyOffer + ((lastClubOffer - lastCounterPartyOffer) * (this.calculateReferencePriceByStandardDiviationPercent(0.75f, 2)));
+		var maxPrice = lastCounterPartyOffer + ((lastClubOffer - lastCounterPartyOffer) * (this.calculateReferencePriceByStandardDeviationPercent(0.75f, 2)));
 
 		return maxPrice;
 	}
@@ -371,9 +371,9 @@ public class SponsorshipService : Singleton<SponsorshipService>, IService, ISpon
 	{
 		if (sponsorShipItem.details.First().party == MatchEventOppositionType.OurClub)
 		{
-			return sponsorShipItem.referencePrice * (1.0f + calculateReferencePriceByStandardDiviationPercent(.45f, 1));
+			return sponsorShipItem.referencePrice * (1.0f + calculateReferencePriceByStandardDeviationPercent(.45f, 1));
 		}
-		return sponsorShipItem.referencePrice * (1.0f + calculateReferencePriceByStandardDiviationPercent(.55f, 1));
+		return sponsorShipItem.referencePrice * (1.0f + calculateReferencePriceByStandardDeviationPercent(.55f, 1));
 	}
 
 	public void addReasoningToLastOffer(SponsorshipItem item, NegotiationReasoningType questionAnswer)
@@ -433,7 +433,7 @@ public class SponsorshipService : Singleton<SponsorshipService>, IService, ISpon
 		return ((sponsorShipItem.details[(sponsorShipItem.details.Count - 1)].party == MatchEventOppositionType.OppononentClub) || (sponsorShipItem.details[(sponsorShipItem.details.Count - 1)].party == MatchEventOppositionType.OurClub && sponsorShipItem.details[(sponsorShipItem.details.Count - 1)].questionAnswer != NegotiationReasoningType.NOTANSWERED));
 	}
 
-	public void addInitialOfferByCoutnerParty(SponsorshipItem sponsorShipItem)
+	public void addInitialOfferByCounterParty(SponsorshipItem sponsorShipItem)
 	{
 		if (sponsorShipItem.details == null)
 		{

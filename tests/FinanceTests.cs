@@ -179,7 +179,7 @@ public class FinanceTests
         var sponsorship = GameRun.Service<ISponsorshipService>();
         Sponsorship area = sponsorship.getSponsorShipStaticData()[0];
         var item = new SponsorshipItem { company = area.companies[0][0], fairPrice = fairPrice, referencePrice = 10000, minOffer = 5000, maxOffer = 20000, contractDurationInWeeks = 52 };
-        sponsorship.addInitialOfferByCoutnerParty(item);
+        sponsorship.addInitialOfferByCounterParty(item);
         area.sponsorshipItems = new List<SponsorshipItem> { item };
         run.Progress.club.proposedSponsors.Add(area);
         ToOffSeason(run);
