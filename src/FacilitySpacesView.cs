@@ -162,7 +162,7 @@ public class FacilitySpacesView : MonoBehaviour
                 sponsorShipItemView.isNewSponsor = true;
                 sponsorShipItemView.hasDescription = false;
             }
-            else if (sponsorShip.details.Count == 1  && sponsorShip.details[0].party == MatchEventOppositionType.OppononentClub)
+            else if (sponsorShip.details.Count == 1  && sponsorShip.details[0].party == MatchEventOppositionType.OpponentClub)
             {
                 sponsorShipItemView.negotiationButtonText = "Negotiate";
                 sponsorShipItemView.isNewSponsor = true;
@@ -183,7 +183,7 @@ public class FacilitySpacesView : MonoBehaviour
                 sponsorShipItemView.hasDescription = false;
 
                 var lastOurOfferForSponsorship = Singleton<SponsorshipService>.Instance.getLastOfferByCounterPartyType(sponsorShip, MatchEventOppositionType.OurClub);
-                var lastOpponentOfferForSponsorship = Singleton<SponsorshipService>.Instance.getLastOfferByCounterPartyType(sponsorShip, MatchEventOppositionType.OppononentClub);
+                var lastOpponentOfferForSponsorship = Singleton<SponsorshipService>.Instance.getLastOfferByCounterPartyType(sponsorShip, MatchEventOppositionType.OpponentClub);
 
                 if (lastOurOfferForSponsorship != null)
                 {

@@ -6,6 +6,6 @@ using UnityEngine;
 public enum MatchEventOppositionType {
 
 	OurClub,
-	OppononentClub,
+	OpponentClub,
 
 }

@@ -282,7 +282,7 @@ public class MatchScreenController : MonoBehaviour {
 						incrementScoreCount(fixture.matchEventDetails [timeElapsed].holder);
 					}
 								MatchEventOppositionType oppenentType = (fixture.homeTeam_id == gameService.progress.club.team_id && (MatchEventHolderType)fixture.matchEventDetails [timeElapsed].holder == MatchEventHolderType.Home) || (fixture.awayTeam_id == gameService.progress.club.team_id && fixture.matchEventDetails [timeElapsed].holder == MatchEventHolderType.Away)
-											? MatchEventOppositionType.OurClub : MatchEventOppositionType.OppononentClub;
+											? MatchEventOppositionType.OurClub : MatchEventOppositionType.OpponentClub;
 					if ((int)oppenentType == (int)MatchEventOppositionType.OurClub) {
 								if(fixture.matchEventDetails [timeElapsed].type == MatchEventType.RedCard )
 								{
@@ -302,7 +302,7 @@ public class MatchScreenController : MonoBehaviour {
 							StopAllCoroutines();
 							playMiniGame(matchGamePlayEventView, miniGameHome [fixture.matchEventDetails [timeElapsed].type]);
 						}
-					} else if(oppenentType == MatchEventOppositionType.OppononentClub) {						
+					} else if(oppenentType == MatchEventOppositionType.OpponentClub) {						
 						//opponent players event
 						if (miniGameAway.ContainsKey (fixture.matchEventDetails [timeElapsed].type) && waitStep > 0)
 						{	

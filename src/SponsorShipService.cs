@@ -86,7 +86,7 @@ public class SponsorshipService : Singleton<SponsorshipService>, IService, ISpon
 		}
 		var detail = new SponsorshipItemDetail { party = party, price = price };
 		item.details.Add(detail);
-		int counterPartyAttemptCount = item.details.Where(x => x.party == MatchEventOppositionType.OppononentClub).Count();
+		int counterPartyAttemptCount = item.details.Where(x => x.party == MatchEventOppositionType.OpponentClub).Count();
 		int ourAttemptCount = item.details.Where(x => x.party == MatchEventOppositionType.OurClub).Count();
 		if (counterPartyAttemptCount <= 1 && ourAttemptCount <= 1)
 		{
@@ -186,7 +186,7 @@ public class SponsorshipService : Singleton<SponsorshipService>, IService, ISpon
 		{
 			return;
 		}
-		if (sponsorShipItem.details[(sponsorShipItem.details.Count - 1)].party == MatchEventOppositionType.OppononentClub)
+		if (sponsorShipItem.details[(sponsorShipItem.details.Count - 1)].party == MatchEventOppositionType.OpponentClub)
 		{
 			return;
 		}
@@ -196,14 +196,14 @@ public class SponsorshipService : Singleton<SponsorshipService>, IService, ISpon
 			return;
 		}
 		//First Offer of Opposition
-		var counterPartyOffer = sponsorShipItem.details.Where(x => x.party == MatchEventOppositionType.OppononentClub).LastOrDefault();
+		var counterPartyOffer = sponsorShipItem.details.Where(x => x.party == MatchEventOppositionType.OpponentClub).LastOrDefault();
 		if (counterPartyOffer == null)
 		{
 			this.addInitialOfferByCounterParty(sponsorShipItem);
 		}
 		//Check Accepted
 
-		var lastOppositionOffer = sponsorShipItem.details.Where(x => x.party == MatchEventOppositionType.OppononentClub).Last().price;
+		var lastOppositionOffer = sponsorShipItem.details.Where(x => x.party == MatchEventOppositionType.OpponentClub).Last().price;
 		var lastClubOffer = sponsorShipItem.details.Where(x => x.party == MatchEventOppositionType.OurClub).Last().price;
 		float accepted = lastOppositionOffer + (lastOppositionOffer * 0.05f);
 
@@ -338,28 +338,28 @@ public class SponsorshipService : Singleton<SponsorshipService>, IService, ISpon
 	}
 	public void addCounterPartyOfferByReasoning(SponsorshipItem sponsorShipItem, NegotiationReasoningType reasoning)
 	{
-		var lastCounterPartyOffer = sponsorShipItem.details.Where(x => x.party == MatchEventOppositionType.OppononentClub).Last().price;
+		var lastCounterPartyOffer = sponsorShipItem.details.Where(x => x.party == MatchEventOppositionType.OpponentClub).Last().price;
 		var lastClubOffer = sponsorShipItem.details.Where(x => x.party == MatchEventOppositionType.OurClub).Last().price;
 
 		switch (reasoning)
 		{
 			case NegotiationReasoningType.OK:
-				var okCounterOffer = new SponsorshipItemDetail { party = MatchEventOppositionType.OppononentClub, price = lastCounterPartyOffer + ((lastClubOffer - lastCounterPartyOffer) * (0.25f)) };
+				var okCounterOffer = new SponsorshipItemDetail { party = MatchEventOppositionType.OpponentClub, price = lastCounterPartyOffer + ((lastClubOffer - lastCounterPartyOffer) * (0.25f)) };
 				sponsorShipItem.details.Add(okCounterOffer);
 				break;
 			case NegotiationReasoningType.GOOD:
-				var goodCounterOffer = new SponsorshipItemDetail { party = MatchEventOppositionType.OppononentClub, price = lastCounterPartyOffer + ((lastClubOffer - lastCounterPartyOffer) * (0.50f)) };
+				var goodCounterOffer = new SponsorshipItemDetail { party = MatchEventOppositionType.OpponentClub, price = lastCounterPartyOffer + ((lastClubOffer - lastCounterPartyOffer) * (0.50f)) };
 				sponsorShipItem.details.Add(goodCounterOffer);
 				break;
 			case NegotiationReasoningType.BAD:
-				var badCounterOffer = new SponsorshipItemDetail { party = MatchEventOppositionType.OppononentClub, price = lastCounterPartyOffer };
+				var badCounterOffer = new SponsorshipItemDetail { party = MatchEventOppositionType.OpponentClub, price = lastCounterPartyOffer };
 				sponsorShipItem.details.Add(badCounterOffer);
 				break;
 		}
 	}
 	public float calculatePostInitialMaximum(SponsorshipItem sponsorShipItem)
 	{
-		var lastCounterPartyOffer = sponsorShipItem.details.Where(x => x.party == MatchEventOppositionType.OppononentClub).Last().price;
+		var lastCounterPartyOffer = sponsorShipItem.details.Where(x => x.party == MatchEventOppositionType.OpponentClub).Last().price;
 		var lastClubOffer = sponsorShipItem.details.Where(x => x.party == MatchEventOppositionType.OurClub).Last().price;
 
 		var maxPrice = lastCounterPartyOffer + ((lastClubOffer - lastCounterPartyOffer) * (this.calculateReferencePriceByStandardDeviationPercent(0.75f, 2)));
@@ -430,7 +430,7 @@ public class SponsorshipService : Singleton<SponsorshipService>, IService, ISpon
 		{
 			return false;
 		}
-		return ((sponsorShipItem.details[(sponsorShipItem.details.Count - 1)].party == MatchEventOppositionType.OppononentClub) || (sponsorShipItem.details[(sponsorShipItem.details.Count - 1)].party == MatchEventOppositionType.OurClub && sponsorShipItem.details[(sponsorShipItem.details.Count - 1)].questionAnswer != NegotiationReasoningType.NOTANSWERED));
+		return ((sponsorShipItem.details[(sponsorShipItem.details.Count - 1)].party == MatchEventOppositionType.OpponentClub) || (sponsorShipItem.details[(sponsorShipItem.details.Count - 1)].party == MatchEventOppositionType.OurClub && sponsorShipItem.details[(sponsorShipItem.details.Count - 1)].questionAnswer != NegotiationReasoningType.NOTANSWERED));
 	}
 
 	public void addInitialOfferByCounterParty(SponsorshipItem sponsorShipItem)
@@ -439,7 +439,7 @@ public class SponsorshipService : Singleton<SponsorshipService>, IService, ISpon
 		{
 			sponsorShipItem.details = new List<SponsorshipItemDetail>();
 		}
-		var counterPartyOffer = new SponsorshipItemDetail { price = sponsorShipItem.referencePrice, party = MatchEventOppositionType.OppononentClub };
+		var counterPartyOffer = new SponsorshipItemDetail { price = sponsorShipItem.referencePrice, party = MatchEventOppositionType.OpponentClub };
 		sponsorShipItem.details.Add(counterPartyOffer);
 		sponsorShipItem.maxPrice = this.calculateInitialMaximum(sponsorShipItem);
 	}
