@@ -282,7 +282,7 @@ public class AccountsController : MonoBehaviour, IController
 		bool newOffSeason = fixturesService.isTransitioningToOffSeason (this.club.week, this.club.seasons[this.club.season_id].fixtures); 
 
 		if (newOffSeason == true) {
-			this.navigationService.provideOprhanRouteToScene ("SeasonEnd", false, false, false, false);
+			this.navigationService.provideOrphanRouteToScene ("SeasonEnd", false, false, false, false);
 		} else {
 			// Team skill is only adjusted on the in-season path. The season-end route skips it.
 			this.squadService.adjustTeamSkill ();

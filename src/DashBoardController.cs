@@ -476,7 +476,7 @@ public class DashBoardController : MonoBehaviour {
 			communityService.initiativeEffects (gameService.progress.club.communityConcerns.Find (x => x.name.Equals ("happiness")));
 		}
 
-		navigationService.provideOprhanRouteToScene ("MatchScreen", false, false, false, false);
+		navigationService.provideOrphanRouteToScene ("MatchScreen", false, false, false, false);
 	}
 
 	public void onOffSeasonNextPeriod() {
@@ -534,7 +534,7 @@ public class DashBoardController : MonoBehaviour {
             this.financeService.calculateOffSeasonFinances();
         }
 
-        this.navigationService.provideOprhanRouteToScene("Accounts", false, false, false, false);
+        this.navigationService.provideOrphanRouteToScene("Accounts", false, false, false, false);
 		this.playerService.progressPeriod ();
 	}
 

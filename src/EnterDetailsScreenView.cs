@@ -123,7 +123,7 @@ public class EnterDetailsScreenView : MonoBehaviour
                 loadingView = Instantiate(loadingViewPrefab);
                 loadingView.description = "Preparing for kick off...";
                 gameService.createNewGame(firstName.Trim(), lastName.Trim(), clubName.Trim(),imageFileName);
-                navigationService.provideOprhanRouteToScene("ShieldSelection");
+                navigationService.provideOrphanRouteToScene("ShieldSelection");
             }
 
 

@@ -136,7 +136,7 @@ public class FixturesController : MonoBehaviour
         continueBtn.interactable = false;
 
         //List For Compatbile scenes after leaving fixtures view is the LeagueTable
-        navigationService.provideOprhanRouteToScene("LeagueTable");
+        navigationService.provideOrphanRouteToScene("LeagueTable");
     }
 
 

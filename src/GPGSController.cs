@@ -29,7 +29,7 @@ public class GPGSController : MonoBehaviour{
         
     public void onContinue()
 	{
-        navigationService.provideOprhanRouteToScene("WhoIsViability");
+        navigationService.provideOrphanRouteToScene("WhoIsViability");
 	}
 
 	private void onErrorGPGS()

@@ -133,14 +133,14 @@ public class GameService : Singleton<GameService>, IService, IGameService
 
         //resolve the shield image for the teamdata
         this.progress.club.seasons[this.progress.club.season_id].leagueData.teamData[this.progress.club.team_id].shieldImageAsset = shieldImageRef;
-        this.navigationService.provideOprhanRouteToScene("Welcome", false, false, false, false);
+        this.navigationService.provideOrphanRouteToScene("Welcome", false, false, false, false);
     }
 
 
     public void gameOver () {
 
         this.progress = null;
-        this.navigationService.provideOprhanRouteToScene("GameOver", false, true, false, false);
+        this.navigationService.provideOrphanRouteToScene("GameOver", false, true, false, false);
 
         this.deleteSavedGame();
 

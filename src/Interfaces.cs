@@ -296,7 +296,7 @@ public interface INavigationService : IService {
 	/// <summary>
 	/// All flags default to false, so callers only name the ones they turn on.
 	/// </summary>
-	void provideOprhanRouteToScene(string scene, bool tab = false, bool root = false, bool profile = false, bool hideNavBar = false);
+	void provideOrphanRouteToScene(string scene, bool tab = false, bool root = false, bool profile = false, bool hideNavBar = false);
 	void goBackToPreviousScene();
 	void goBackToRouteRoot();
 

@@ -33,6 +33,6 @@ public class IntroControler : MonoBehaviour
 
     public void onContinue()
     {
-        navigationService.provideOprhanRouteToScene("Welcome");
+        navigationService.provideOrphanRouteToScene("Welcome");
     }
 }

@@ -62,7 +62,7 @@ public class LeagueScreenController : MonoBehaviour {
 	public void onNextWeek()
 	{
 		continueButton.interactable = false;
-		navigationService.provideOprhanRouteToScene("Accounts",false,false, false, false);
+		navigationService.provideOrphanRouteToScene("Accounts",false,false, false, false);
 	}
 
     

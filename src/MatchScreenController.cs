@@ -340,6 +340,6 @@ public class MatchScreenController : MonoBehaviour {
 	public void continueToFixtures()
 	{
 		continueButton.interactable = false;
-		navigationService.provideOprhanRouteToScene("FixturesScene",false,false, false, false);
+		navigationService.provideOrphanRouteToScene("FixturesScene",false,false, false, false);
 	}
 }

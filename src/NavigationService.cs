@@ -281,7 +281,7 @@ public class NavigationService : Singleton<NavigationService>, IService, INaviga
 		Application.LoadLevel(node.Name);
 	}
 
-	public void provideOprhanRouteToScene(string scene, bool tab = false, bool root = false, bool profile = false, bool hideNavBar = false)
+	public void provideOrphanRouteToScene(string scene, bool tab = false, bool root = false, bool profile = false, bool hideNavBar = false)
 	{
 		SceneNode node = new SceneNode ();
 		node.Name = scene;
@@ -463,7 +463,7 @@ public class NavigationService : Singleton<NavigationService>, IService, INaviga
 		{
 			tutorialGroup++;
 			gameService.progress.tutorialGroup = tutorialGroup;
-			this.provideOprhanRouteToScene ("Dashboard", true, true, true, false);
+			this.provideOrphanRouteToScene ("Dashboard", true, true, true, false);
 		}
 
 	}

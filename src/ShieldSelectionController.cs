@@ -36,7 +36,7 @@ public class ShieldSelectionController : MonoBehaviour
     {
         string imageName = viewObjects[id].name;
         gameService.progress.club.seasons[gameService.progress.club.season_id].leagueData.teamData[gameService.progress.club.team_id].shieldImageAsset = "Shields/"+imageName;
-        navigationService.provideOprhanRouteToScene("Introduction", false, false, false, false);
+        navigationService.provideOrphanRouteToScene("Introduction", false, false, false, false);
     }
 
 }

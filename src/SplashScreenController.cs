@@ -33,12 +33,12 @@ public class SplashScreenController : MonoBehaviour
 
     public void onLoadGame()
     {
-        navigationService.provideOprhanRouteToScene("Dashboard", true, true, true, false);
+        navigationService.provideOrphanRouteToScene("Dashboard", true, true, true, false);
     }
 
     public void onContinue()
     {
-        navigationService.provideOprhanRouteToScene("GPGS", false, false, false, false);
+        navigationService.provideOrphanRouteToScene("GPGS", false, false, false, false);
     }
 
     public void onWhoIsViAbility()
