@@ -7,6 +7,6 @@ public enum PerformActionOptions {
 
 	NotPossible,
 	WithTimeRearrangement,
-	WithNoTimeRearragement
+	WithNoTimeRearrangement
 
 }

@@ -470,7 +470,7 @@ public class PlayerService : Singleton<PlayerService>, IService, IPlayerService
 
    public PerformActionOptions canPerformPlayerAction(int value = 1) {
       if(navigationService.shouldTimeBeDisabled()) {
-         return PerformActionOptions.WithNoTimeRearragement;
+         return PerformActionOptions.WithNoTimeRearrangement;
       }
 
       if(gameService.progress.player.levelProgress.isHospitalised || gameService.progress.player.levelProgress.isInCounselling) {
@@ -479,7 +479,7 @@ public class PlayerService : Singleton<PlayerService>, IService, IPlayerService
 
       float availableWorkTime = calculateAvailableWorkTime();
       if(availableWorkTime - value >= 0) {
-         return PerformActionOptions.WithNoTimeRearragement;
+         return PerformActionOptions.WithNoTimeRearrangement;
       } 
 
       if(gameService.progress.player.levelProgress.timeAllocation["social"] + gameService.progress.player.levelProgress.timeAllocation["exercise"] +
@@ -499,7 +499,7 @@ public class PlayerService : Singleton<PlayerService>, IService, IPlayerService
          return true;
       }
 
-      if(canPerformPlayerAction(value) == PerformActionOptions.WithNoTimeRearragement) {
+      if(canPerformPlayerAction(value) == PerformActionOptions.WithNoTimeRearrangement) {
          gameService.progress.player.levelProgress.timeAllocation["workedHours"] += value;
          Messenger<int>.Broadcast("energyChange", value);
          return true;
@@ -613,7 +613,7 @@ public class PlayerService : Singleton<PlayerService>, IService, IPlayerService
                healthAlert = true;
                break;
             
-            case PerformActionOptions.WithNoTimeRearragement:
+            case PerformActionOptions.WithNoTimeRearrangement:
 
                performPlayerAction(timeCost);
                return true;
