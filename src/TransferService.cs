@@ -36,48 +36,47 @@ public class TransferService : Singleton<TransferService>, IService, ITransferSe
 
     public List<Transfer> initialiseFromStatic()
     {
-        List<Transfer> result = this.staticDataService.getStaticData<Transfer>("transfer", false);
-        return result;
+        return this.staticDataService.getStaticData<Transfer>("transfer", false);
     }
 
     public void checkForTransfers()
     {
         Club club = this.gameService.progress.club;
         float transferBudget = club.transferBudget;
-        List<TransferBudget> list = new List<TransferBudget>();
+        List<TransferBudget> transferBudgets = new List<TransferBudget>();
         if (this.gameService.progress.club.transferWindow && transferBudget != 0f)
         {
             if (club.transferWindowType.Equals("MidSeason"))
             {
-                list = club.seasons[club.season_id].leagueData.midSeasonTransferBudgets;
+                transferBudgets = club.seasons[club.season_id].leagueData.midSeasonTransferBudgets;
             }
             else if (club.transferWindowType.Equals("OffSeason"))
             {
-                list = club.seasons[club.season_id].leagueData.offSeasonTransferBudgets;
+                transferBudgets = club.seasons[club.season_id].leagueData.offSeasonTransferBudgets;
             }
-            int num = Mathf.RoundToInt(list.Find((TransferBudget x) => x.budgetAmount == transferBudget).transferProbability * 100f);
-            int num2 = RandomNumberService.Instance.Range(1, 101);
-            if (num2 <= num)
+            int transferChance = Mathf.RoundToInt(transferBudgets.Find(x => x.budgetAmount == transferBudget).transferProbability * 100f);
+            int roll = RandomNumberService.Instance.Range(1, 101);
+            if (roll <= transferChance)
             {
-                num2 = RandomNumberService.Instance.Range(0, this.transferNews.Count);
-                Transfer transfer = ObjectCopier.Clone(this.transferNews[num2]);
+                roll = RandomNumberService.Instance.Range(0, this.transferNews.Count);
+                Transfer transfer = ObjectCopier.Clone(this.transferNews[roll]);
                 transfer.newsHeadline = transfer.newsHeadline.Replace("TeamName", club.Name);
                 transfer.newsContent = transfer.newsContent.Replace("TeamName", club.Name);
                 transfer.newsContent = transfer.newsContent.Replace("CEOName", this.gameService.progress.player.FirstName + " " + this.gameService.progress.player.LastName);
-                EmployeeCV employee = club.departments.Find((Department x) => x.name.Equals("Football")).positions.Find((Position x) => x.title.Equals("Manager")).employee;
-                string value = string.Empty;
+                EmployeeCV employee = club.departments.Find(x => x.name.Equals("Football")).positions.Find(x => x.title.Equals("Manager")).employee;
+                string managerName = string.Empty;
                 if (employee != null)
                 {
-                    value = employee.FirstName + " " + employee.LastName;
+                    managerName = employee.FirstName + " " + employee.LastName;
                 }
-                transfer.newsContent = transfer.newsContent.Replace("ManagerName", value);
-                num2 = RandomNumberService.Instance.Range(0, this.fixturesService.getTeamList().Count);
-                transfer.newsContent = transfer.newsContent.Replace("TeamInDivision", this.fixturesService.getTeamList()[num2].name);
+                transfer.newsContent = transfer.newsContent.Replace("ManagerName", managerName);
+                roll = RandomNumberService.Instance.Range(0, this.fixturesService.getTeamList().Count);
+                transfer.newsContent = transfer.newsContent.Replace("TeamInDivision", this.fixturesService.getTeamList()[roll].name);
                 transfer.newsContent = transfer.newsContent.Replace("TransferPlayer", "Joe Bloggs");
                 AlertUtils.DisplayTransferNewsAlert(transfer.newsHeadline, transfer.newsContent);
                 this.transferTally++;
                 Team team = club.seasons[club.season_id].leagueData.teamData[club.team_id];
-                team.weight += list.Find((TransferBudget x) => x.budgetAmount == transferBudget).skillImprovement;
+                team.weight += transferBudgets.Find(x => x.budgetAmount == transferBudget).skillImprovement;
             }
         }
     }
