@@ -117,7 +117,7 @@ public class FutureEventsService : Singleton<FutureEventsService>, IService, IFu
                 && futureEvent.incidentSeason == this.gameService.progress.club.season_id
                 && futureEvent.incidentWeek == this.gameService.progress.club.week).ToList<FutureEvent>();
 
-                bool ANDVALUE = validFutureEvents.All(futureEvent =>
+                validFutureEvents.All(futureEvent =>
                 {
                     futureEvent.actioned = true;
                     if (futureEvent.GetType() == typeof(FutureStringEvent))
