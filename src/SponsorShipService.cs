@@ -42,8 +42,7 @@ public class SponsorshipService : Singleton<SponsorshipService>, IService, ISpon
 	public float calculateFairPrice()
 	{
 		League nextLeague = this.gameService.progress.club.leagues[this.leagueService.getNextLeagueId()];
-		float result = nextLeague.shirtSponsorReservationPrice + (this.fanService.calculateMaximumCrowd() * nextLeague.shirtSponsorFB) + (this.gameService.progress.player.level * nextLeague.shirtSponsorCEO) + 0.5f * nextLeague.shirtSponsorFS;
-		return result;
+		return nextLeague.shirtSponsorReservationPrice + (this.fanService.calculateMaximumCrowd() * nextLeague.shirtSponsorFB) + (this.gameService.progress.player.level * nextLeague.shirtSponsorCEO) + 0.5f * nextLeague.shirtSponsorFS;
 	}
 	public float calculateWeeklySponsorShipAmount()
 	{
