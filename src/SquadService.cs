@@ -153,28 +153,28 @@ public class SquadService : Singleton<SquadService>, IService, ISquadService
         }
 
         //Calcualte the department manager skill values:
-        Position headOfFootball = departmentFootball.positions.Where(e => e.title == "Head Scout").Take(1).FirstOrDefault();
-        Position huddleLeader = departmentFootball.positions.Where(e => e.title == "Physiotherapist").Take(1).FirstOrDefault();
-        Position deputyGM = departmentFootball.positions.Where(e => e.title == "Team Coach").Take(1).FirstOrDefault();
-        Position transferExpert = departmentFootball.positions.Where(e => e.title == "Team Goal Keeper Coach").Take(1).FirstOrDefault();
-        Position futureTalentSpotter = departmentFootball.positions.Where(e => e.title == "Performance Analyst").Take(1).FirstOrDefault();
-        Position communicationsPro = departmentFootball.positions.Where(e => e.title == "Kit Coordinator").Take(1).FirstOrDefault();
-        Position tacticalBrain = departmentFootball.positions.Where(e => e.title == "Fitness and Conditioning Coach").Take(1).FirstOrDefault();
-        Position operationsGod = departmentFootball.positions.Where(e => e.title == "Head of Football Operations").Take(1).FirstOrDefault();
-        Position technologyWhiz = departmentFootball.positions.Where(e => e.title == "Sports Psychologist ").Take(1).FirstOrDefault();
+        Position headScout = departmentFootball.positions.Where(e => e.title == "Head Scout").Take(1).FirstOrDefault();
+        Position physiotherapist = departmentFootball.positions.Where(e => e.title == "Physiotherapist").Take(1).FirstOrDefault();
+        Position teamCoach = departmentFootball.positions.Where(e => e.title == "Team Coach").Take(1).FirstOrDefault();
+        Position goalKeeperCoach = departmentFootball.positions.Where(e => e.title == "Team Goal Keeper Coach").Take(1).FirstOrDefault();
+        Position performanceAnalyst = departmentFootball.positions.Where(e => e.title == "Performance Analyst").Take(1).FirstOrDefault();
+        Position kitCoordinator = departmentFootball.positions.Where(e => e.title == "Kit Coordinator").Take(1).FirstOrDefault();
+        Position fitnessCoach = departmentFootball.positions.Where(e => e.title == "Fitness and Conditioning Coach").Take(1).FirstOrDefault();
+        Position headOfFootballOperations = departmentFootball.positions.Where(e => e.title == "Head of Football Operations").Take(1).FirstOrDefault();
+        Position sportsPsychologist = departmentFootball.positions.Where(e => e.title == "Sports Psychologist ").Take(1).FirstOrDefault();
 
 
-        int headOfFootballScore = headOfFootball == null ? 0 : headOfFootball.employee == null ? 0 : headOfFootball.employee.skillLevel + headOfFootball.employee.training.Where(x => x.department.Equals("Football")).Sum(e => e.addedSkill);
-        int huddleLeaderScore = huddleLeader == null ? 0 : huddleLeader.employee == null ? 0 : huddleLeader.employee.skillLevel + huddleLeader.employee.training.Where(x => x.department.Equals("Football")).Sum(e => e.addedSkill);
-        int deputyGMScore = deputyGM == null ? 0 : deputyGM.employee == null ? 0 : deputyGM.employee.skillLevel + deputyGM.employee.training.Where(x => x.department.Equals("Football")).Sum(e => e.addedSkill);
-        int transferExpertScore = transferExpert == null ? 0 : transferExpert.employee == null ? 0 : transferExpert.employee.skillLevel + transferExpert.employee.training.Where(x => x.department.Equals("Football")).Sum(e => e.addedSkill);
-        int futureTalentSpotterScore = futureTalentSpotter == null ? 0 : futureTalentSpotter.employee == null ? 0 : futureTalentSpotter.employee.skillLevel + futureTalentSpotter.employee.training.Where(x => x.department.Equals("Football")).Sum(e => e.addedSkill);
-        int communicationsProScore = communicationsPro == null ? 0 : communicationsPro.employee == null ? 0 : communicationsPro.employee.skillLevel + communicationsPro.employee.training.Where(x => x.department.Equals("Football")).Sum(e => e.addedSkill);
-        int tacticalBrainScore = tacticalBrain == null ? 0 : tacticalBrain.employee == null ? 0 : tacticalBrain.employee.skillLevel + tacticalBrain.employee.training.Where(x => x.department.Equals("Football")).Sum(e => e.addedSkill);
-        int operationsGodScore = operationsGod == null ? 0 : operationsGod.employee == null ? 0 : operationsGod.employee.skillLevel + operationsGod.employee.training.Where(x => x.department.Equals("Football")).Sum(e => e.addedSkill);
-        int technologyWhizScore = technologyWhiz == null ? 0 : technologyWhiz.employee == null ? 0 : technologyWhiz.employee.skillLevel + technologyWhiz.employee.training.Where(x => x.department.Equals("Football")).Sum(e => e.addedSkill);
+        int headScoutScore = headScout == null ? 0 : headScout.employee == null ? 0 : headScout.employee.skillLevel + headScout.employee.training.Where(x => x.department.Equals("Football")).Sum(e => e.addedSkill);
+        int physiotherapistScore = physiotherapist == null ? 0 : physiotherapist.employee == null ? 0 : physiotherapist.employee.skillLevel + physiotherapist.employee.training.Where(x => x.department.Equals("Football")).Sum(e => e.addedSkill);
+        int teamCoachScore = teamCoach == null ? 0 : teamCoach.employee == null ? 0 : teamCoach.employee.skillLevel + teamCoach.employee.training.Where(x => x.department.Equals("Football")).Sum(e => e.addedSkill);
+        int goalKeeperCoachScore = goalKeeperCoach == null ? 0 : goalKeeperCoach.employee == null ? 0 : goalKeeperCoach.employee.skillLevel + goalKeeperCoach.employee.training.Where(x => x.department.Equals("Football")).Sum(e => e.addedSkill);
+        int performanceAnalystScore = performanceAnalyst == null ? 0 : performanceAnalyst.employee == null ? 0 : performanceAnalyst.employee.skillLevel + performanceAnalyst.employee.training.Where(x => x.department.Equals("Football")).Sum(e => e.addedSkill);
+        int kitCoordinatorScore = kitCoordinator == null ? 0 : kitCoordinator.employee == null ? 0 : kitCoordinator.employee.skillLevel + kitCoordinator.employee.training.Where(x => x.department.Equals("Football")).Sum(e => e.addedSkill);
+        int fitnessCoachScore = fitnessCoach == null ? 0 : fitnessCoach.employee == null ? 0 : fitnessCoach.employee.skillLevel + fitnessCoach.employee.training.Where(x => x.department.Equals("Football")).Sum(e => e.addedSkill);
+        int headOfFootballOperationsScore = headOfFootballOperations == null ? 0 : headOfFootballOperations.employee == null ? 0 : headOfFootballOperations.employee.skillLevel + headOfFootballOperations.employee.training.Where(x => x.department.Equals("Football")).Sum(e => e.addedSkill);
+        int sportsPsychologistScore = sportsPsychologist == null ? 0 : sportsPsychologist.employee == null ? 0 : sportsPsychologist.employee.skillLevel + sportsPsychologist.employee.training.Where(x => x.department.Equals("Football")).Sum(e => e.addedSkill);
 
-        var newSkill = managerAddedSkill + managerFootballTraining + (0.2f) * headOfFootballScore + (0.2f) * huddleLeaderScore + (0.2f) * deputyGMScore + (0.1f) * transferExpertScore + (0.1f) * futureTalentSpotterScore + (0.1f) * communicationsProScore + (0.1f) * tacticalBrainScore + (0.05f) * operationsGodScore + (0.1f) * technologyWhizScore;
+        var newSkill = managerAddedSkill + managerFootballTraining + (0.2f) * headScoutScore + (0.2f) * physiotherapistScore + (0.2f) * teamCoachScore + (0.1f) * goalKeeperCoachScore + (0.1f) * performanceAnalystScore + (0.1f) * kitCoordinatorScore + (0.1f) * fitnessCoachScore + (0.05f) * headOfFootballOperationsScore + (0.1f) * sportsPsychologistScore;
 
         float trainingBudgetLog = calculateTrainingLog();
         float squadWageLog = calculateWageLog();
