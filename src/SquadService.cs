@@ -285,7 +285,7 @@ public class SquadService : Singleton<SquadService>, IService, ISquadService
         League league = gameService.progress.club.seasons[gameService.progress.club.season_id].leagueData;
         float maxTraining = this.calculateTraining(league.trainingBudgetMaxSkill);
         float minTraining = this.calculateTraining(league.trainingBudgetMinSkill);
-        float onePercentTraining = (float)gameService.progress.club.trainingBudget / 100f;
+        float onePercentTraining = gameService.progress.club.trainingBudget / 100f;
         var newTraining = (onePercentTraining * (100 + percentChange));
 
         if (newTraining > maxTraining)
@@ -307,7 +307,7 @@ public class SquadService : Singleton<SquadService>, IService, ISquadService
         League league = gameService.progress.club.seasons[gameService.progress.club.season_id].leagueData;
         float maxSquadWage = this.calculateWageFromSkill(league.squadWageBudgetMaxSkill);
         float minSquadWage = this.calculateWageFromSkill(league.squadWageMinSkill);
-        float onePercentSquadWage = (float)gameService.progress.club.squadWage / 100f;
+        float onePercentSquadWage = gameService.progress.club.squadWage / 100f;
         var newSquadWage = (onePercentSquadWage * (100 + percentChange));
 
         if (newSquadWage > maxSquadWage)
