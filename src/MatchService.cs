@@ -39,8 +39,8 @@ public class MatchService : Singleton<MatchService>, IService, IMatchService
 
     public void createMatchGamePlayForFixture(Fixture fixture)
     {
-        List<MatchEventHolderType> homeHolderList = new List<MatchEventHolderType>();
-         List<MatchEventHolderType> awayHolderList = new List<MatchEventHolderType>();
+        List<MatchEventHolderType> goalHolderList = new List<MatchEventHolderType>();
+         List<MatchEventHolderType> miniGameHolderList = new List<MatchEventHolderType>();
 
         SortedDictionary<int, MatchEventNode> matchGamePlayDetails = new SortedDictionary<int, MatchEventNode>();
 
@@ -56,24 +56,24 @@ public class MatchService : Singleton<MatchService>, IService, IMatchService
         // Adding home/away goal holders to list.
         for (int homeScoreIndex = 0; homeScoreIndex < homeScore; homeScoreIndex++)
         {
-            homeHolderList.Add(MatchEventHolderType.Home);
+            goalHolderList.Add(MatchEventHolderType.Home);
         }
 
         for (int awayScoreIndex = 0; awayScoreIndex < awayScore; awayScoreIndex++)
         {
-            homeHolderList.Add(MatchEventHolderType.Away);
+            goalHolderList.Add(MatchEventHolderType.Away);
         }
 
         // Adding away/home mini game holders to list.
         // For away mini games when home team scored.
         for (int homeScoreIndex = 0; homeScoreIndex < homeScore + 1; homeScoreIndex++)
         {
-            awayHolderList.Add(MatchEventHolderType.Away);
+            miniGameHolderList.Add(MatchEventHolderType.Away);
         }
 
         for (int awayScoreIndex = 0; awayScoreIndex < awayScore + 1; awayScoreIndex++)
         {
-            awayHolderList.Add(MatchEventHolderType.Home);
+            miniGameHolderList.Add(MatchEventHolderType.Home);
         }
 
         // For each goal we generate a random place for the root of a goal decision tree.
@@ -104,8 +104,8 @@ public class MatchService : Singleton<MatchService>, IService, IMatchService
                 }
             }
 
-            MatchEventHolderType currentHolder = homeHolderList[Singleton<RandomNumberService>.Instance.Range(0, homeHolderList.Count)];
-            homeHolderList.Remove(currentHolder);
+            MatchEventHolderType currentHolder = goalHolderList[Singleton<RandomNumberService>.Instance.Range(0, goalHolderList.Count)];
+            goalHolderList.Remove(currentHolder);
 
             int minute = Singleton<RandomNumberService>.Instance.Range(startMinute, endMinute);
 
@@ -128,7 +128,7 @@ public class MatchService : Singleton<MatchService>, IService, IMatchService
             int additionalMinutes = 0;
 
             MatchEventHolderType currentHolder =
-                awayHolderList[Singleton<RandomNumberService>.Instance.Range(0, awayHolderList.Count)];
+                miniGameHolderList[Singleton<RandomNumberService>.Instance.Range(0, miniGameHolderList.Count)];
             MatchEventNode decisionTree = this.determineTreeDecision(noGoalDecisionTree, currentHolder, true);
 
             bool resideInFirstHalf = firstMinuteAvailable - noGoalDecisionTreeDepth <= fixture.matchDuration / 2 &&
@@ -267,9 +267,9 @@ public class MatchService : Singleton<MatchService>, IService, IMatchService
 
         List<int> depths = new List<int>();
 
-        foreach (MatchEventNode d1 in rootNode.children)
+        foreach (MatchEventNode child in rootNode.children)
         {
-            int depth = 1 + getDecisionTreeDepth(d1);
+            int depth = 1 + getDecisionTreeDepth(child);
             depths.Add(depth);
         }
 
