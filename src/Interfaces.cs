@@ -209,7 +209,7 @@ public interface IGameService : IService {
 /// </summary>
 public interface ILeagueService : IService {
 
-	List<LeagueStats> getLeagueInfoForPeriod(List<Fixture> thisWeek);
+	List<LeagueStats> getLeagueInfoForPeriod(List<Fixture> fixtures);
 
 	int getNextLeagueId();
 

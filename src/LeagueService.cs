@@ -143,13 +143,13 @@ public class LeagueService : Singleton<LeagueService>, IService, ILeagueService
      */
     public int getNextLeagueId()
     {
-        List<LeagueStats> unsortedCurrentStandings = this.getLeagueInfoForPeriod(this.gameService.progress.club.seasons[this.gameService.progress.club.season_id].fixtures);
-        LeagueStats stats = unsortedCurrentStandings.Where(x => x.teamId == this.gameService.progress.club.team_id).FirstOrDefault<LeagueStats>();
+        List<LeagueStats> currentStandings = this.getLeagueInfoForPeriod(this.gameService.progress.club.seasons[this.gameService.progress.club.season_id].fixtures);
+        LeagueStats stats = currentStandings.Where(x => x.teamId == this.gameService.progress.club.team_id).FirstOrDefault<LeagueStats>();
         int currentLeague = this.gameService.progress.club.seasons[this.gameService.progress.club.season_id].league_id;
 
         int nextLeagueId = currentLeague;
         //work out where the club ranks in the table - sorted by ranking.
-        int position = unsortedCurrentStandings.FindIndex(league => league.team == stats.team);
+        int position = currentStandings.FindIndex(standing => standing.team == stats.team);
         if (position >= 0 && position < 3)
         {
             //move up a league
@@ -157,7 +157,7 @@ public class LeagueService : Singleton<LeagueService>, IService, ILeagueService
             nextLeagueId = Math.Min(nextLeagueId, this.gameService.progress.club.leagues.Count - 1);
 
         }
-        else if (position <= unsortedCurrentStandings.Count - 1 && position > unsortedCurrentStandings.Count - 4)
+        else if (position <= currentStandings.Count - 1 && position > currentStandings.Count - 4)
         {
             //move down league
             nextLeagueId--;
@@ -171,27 +171,27 @@ public class LeagueService : Singleton<LeagueService>, IService, ILeagueService
      * Ordered historical data for the clubs weeks in the league. This will give the 
      * scores and league standings for the specified period in the season.
      * 
-     * @param  List<Fixture>  thisWeek     The fixtures of the period of interest
+     * @param  List<Fixture>  fixtures     The fixtures of the period of interest
      * 
      * @return List<LeagueStats>  The standings ordered by ranking.
      */
-    public List<LeagueStats> getLeagueInfoForPeriod(List<Fixture> thisWeek)
+    public List<LeagueStats> getLeagueInfoForPeriod(List<Fixture> fixtures)
     {
 
         //initialise our leaguestats object for updating the information
         List<LeagueStats> leagueStats = this.initialiseLeagueStats();
      
         //cycle through the fixtures for the weeks specified
-        for (int i = 0; i < thisWeek.Count; i++)
+        for (int i = 0; i < fixtures.Count; i++)
         {
-            int homeTeamId = thisWeek[i].homeTeam_id;
-            int awayTeamId = thisWeek[i].awayTeam_id;
+            int homeTeamId = fixtures[i].homeTeam_id;
+            int awayTeamId = fixtures[i].awayTeam_id;
 
-            if (thisWeek[i].matchScores != null)
+            if (fixtures[i].matchScores != null)
             {
                 //update the league stats for the team where the score was for the home and away team
-                int homeScore = thisWeek[i].matchScores.homeScore;
-                int awayScore = thisWeek[i].matchScores.awayScore;
+                int homeScore = fixtures[i].matchScores.homeScore;
+                int awayScore = fixtures[i].matchScores.awayScore;
 
                 this.increasePoints(leagueStats, homeTeamId, awayTeamId, homeScore, awayScore);
 
