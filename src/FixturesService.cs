@@ -219,11 +219,11 @@ public class FixturesService : Singleton<FixturesService>, IService, IFixturesSe
         }
 
         //handle team relegation to league below
-        Dictionary<int, Team> teamsRelegatedFromLeagueBellow = new Dictionary<int, Team>();
+        Dictionary<int, Team> teamsRelegatedFromLeagueBelow = new Dictionary<int, Team>();
         foreach (LeagueStats stats in rankings.GetRange(rankings.Count() - 3, 3))
         {
             //get the original season data to look up the teams original position
-            teamsRelegatedFromLeagueBellow.Add(
+            teamsRelegatedFromLeagueBelow.Add(
                 currentSeason.leagueData.teamData.FindIndex(x => x == stats.team),
                 stats.team);
         }
@@ -240,24 +240,24 @@ public class FixturesService : Singleton<FixturesService>, IService, IFixturesSe
             teamsRelegatedFromLeagueAbove = new List<Team>();
         }
 
-        List<Team> teamsPromotedFromLeagueBellow;
+        List<Team> teamsPromotedFromLeagueBelow;
         if (currentSeason.league_id != 0) {
-            teamsPromotedFromLeagueBellow = leagues[currentSeason.league_id - 1].teamData.OrderByDescending(x => x.weight).Take<Team>(3).ToList<Team>();
+            teamsPromotedFromLeagueBelow = leagues[currentSeason.league_id - 1].teamData.OrderByDescending(x => x.weight).Take<Team>(3).ToList<Team>();
         } else {
             //no promotion of teams for our league
-            teamsPromotedFromLeagueBellow = new List<Team>();
+            teamsPromotedFromLeagueBelow = new List<Team>();
         }
 
         int index = 0;
-        for (int i = 0; i < teamsPromotedFromLeagueBellow.Count; i++)
+        for (int i = 0; i < teamsPromotedFromLeagueBelow.Count; i++)
         {
-            int leagueIndex = leagues[currentSeason.league_id - 1].teamData.FindIndex(x => x == teamsPromotedFromLeagueBellow[index]);
+            int leagueIndex = leagues[currentSeason.league_id - 1].teamData.FindIndex(x => x == teamsPromotedFromLeagueBelow[index]);
 
-            Team teamDemotedFromLeagueBellow = teamsRelegatedFromLeagueBellow.ElementAt(index).Value;
-            int originalTeamPosition = teamsRelegatedFromLeagueBellow.ElementAt(index).Key;
+            Team teamDemotedFromLeagueBelow = teamsRelegatedFromLeagueBelow.ElementAt(index).Value;
+            int originalTeamPosition = teamsRelegatedFromLeagueBelow.ElementAt(index).Key;
 
-            leagues[currentSeason.league_id - 1].teamData[leagueIndex] = teamDemotedFromLeagueBellow;
-            leagues[currentSeason.league_id].teamData[originalTeamPosition] = teamsPromotedFromLeagueBellow[index];
+            leagues[currentSeason.league_id - 1].teamData[leagueIndex] = teamDemotedFromLeagueBelow;
+            leagues[currentSeason.league_id].teamData[originalTeamPosition] = teamsPromotedFromLeagueBelow[index];
 
             index++;
         }
@@ -301,7 +301,7 @@ public class FixturesService : Singleton<FixturesService>, IService, IFixturesSe
 
 
         //if our team is relegated from our league then we should take the team to the new league
-        if (teamsRelegatedFromLeagueBellow.ContainsKey(club.team_id) && currentSeason.league_id != 0)
+        if (teamsRelegatedFromLeagueBelow.ContainsKey(club.team_id) && currentSeason.league_id != 0)
         {
             nextSeason.league_id = currentSeason.league_id - 1;
             nextSeason.leagueData = leagues[nextSeason.league_id];
@@ -317,11 +317,11 @@ public class FixturesService : Singleton<FixturesService>, IService, IFixturesSe
         // keep only the previous and the new season to limit the size of the save game
         if (this.gameService.progress.club.seasons.Count >= 2)
         {
-            Season nextRealSeason = this.gameService.progress.club.seasons[this.gameService.progress.club.season_id - 1];
+            Season previousSeason = this.gameService.progress.club.seasons[this.gameService.progress.club.season_id - 1];
             Season newSeason = this.gameService.progress.club.seasons[this.gameService.progress.club.season_id];
             this.gameService.progress.club.seasons = new Dictionary<int, Season>();
             this.gameService.progress.club.seasons[this.gameService.progress.club.season_id] = newSeason;
-            this.gameService.progress.club.seasons[this.gameService.progress.club.season_id - 1] = nextRealSeason;
+            this.gameService.progress.club.seasons[this.gameService.progress.club.season_id - 1] = previousSeason;
         }
 
         return nextSeason;
