@@ -104,7 +104,7 @@ public class NavigationService : Singleton<NavigationService>, IService, INaviga
 	public GameObject navigationPrefab { get; set; }
 	public GameObject navigationHolderPrefab { get; set; }
 	public GameObject tabBarPrefab { get; set; }
-    private static object _lock1 = new object();
+    private static object _loadLevelLock = new object();
 
 	private bool negotiationsCustomLock()
 	{
@@ -163,8 +163,8 @@ public class NavigationService : Singleton<NavigationService>, IService, INaviga
 			hideNavigation = true,
 		});
 
-        Messenger<int>.AddListener("energyChange", new System.Action<int>(UpdateProfileEnergy));
-		Messenger.AddListener("messageCountUpdate", new System.Action(messageCountUpdate));
+        Messenger<int>.AddListener("energyChange", UpdateProfileEnergy);
+		Messenger.AddListener("messageCountUpdate", messageCountUpdate);
 
 	}
 
@@ -184,7 +184,7 @@ public class NavigationService : Singleton<NavigationService>, IService, INaviga
 	}
 
 	IEnumerator LoadALevel(string levelName) {
-        lock (_lock1)
+        lock (_loadLevelLock)
         {
             async = Application.LoadLevelAsync(levelName);
             yield return async;
@@ -227,8 +227,8 @@ public class NavigationService : Singleton<NavigationService>, IService, INaviga
 		{
 			tutorialRoute = this.gameService.progress.tutorialRoutes; 
 		}
-		var t = tutorialRoute.Where (x => !x.shown).FirstOrDefault ();
-		if (t == null) {
+		var unshownTutorial = tutorialRoute.Where (x => !x.shown).FirstOrDefault ();
+		if (unshownTutorial == null) {
 			return;
 		}
 		tutorialGroupTemp = tutorialRoute.FindIndex(x => x ==  tutorialRoute.Where(y => !y.shown).First());
@@ -317,8 +317,8 @@ public class NavigationService : Singleton<NavigationService>, IService, INaviga
 	{
         GameObject profile = navigationPrefab.transform.FindChild("ProfileContainer").FindChild("Profile").gameObject;
         Image workBg = profile.transform.FindChild("TimeBg").FindChild("Work").GetComponent<Image>();
-		float max = gameService.progress.player.levelProgress.timeAllocation.Where (x => x.Key != "workedHours").Sum(x => x.Value);
-		float remaining = gameService.progress.player.levelProgress.timeAllocationMax - max;
+		float allocatedTime = gameService.progress.player.levelProgress.timeAllocation.Where (x => x.Key != "workedHours").Sum(x => x.Value);
+		float remaining = gameService.progress.player.levelProgress.timeAllocationMax - allocatedTime;
 		float newWorkState = this.playerService.calculateAvailableWorkTime() / remaining;
 
 		// We need to correct the actual work time once on initialization
