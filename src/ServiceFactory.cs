@@ -42,6 +42,6 @@ public class ServiceFactory : Singleton<ServiceFactory>
 
     static public T getInstance<T>()
     {
-        return (T)(object) instances [typeof(T)];
+        return (T) instances [typeof(T)];
     }
 }
