@@ -310,9 +310,9 @@ public class SponsorshipService : Singleton<SponsorshipService>, IService, ISpon
 		this.futureEventsService.addFutureValueEvent("markSponsorShipExpiring", agreedSponsorship.sponsorshipItems[0].contractDurationInWeeks - 5, agreedSponsorship.id);
 		this.futureEventsService.addFutureValueEvent("markSponsorShipExpired", agreedSponsorship.sponsorshipItems[0].contractDurationInWeeks, agreedSponsorship.id);
 	}
-	public bool isDealAgreed(SponsorshipItem agreedSponsorship)
+	public bool isDealAgreed(SponsorshipItem sponsorShipItem)
 	{
-		if (agreedSponsorship.details != null && agreedSponsorship.details[agreedSponsorship.details.Count - 1].isSigned && !agreedSponsorship.isComingUpForExpiry)
+		if (sponsorShipItem.details != null && sponsorShipItem.details[sponsorShipItem.details.Count - 1].isSigned && !sponsorShipItem.isComingUpForExpiry)
 		{
 			return true;
 		}
