@@ -171,9 +171,9 @@ public class SponsorshipService : Singleton<SponsorshipService>, IService, ISpon
 		{
 			return false;
 		}
-		SponsorshipItemDetail counterPartyLastOffer = sponsorShipItem.details.Where(x => x.party == MatchEventOppositionType.OurClub && x.questionAnswer == NegotiationReasoningType.NOTANSWERED).LastOrDefault();
+		SponsorshipItemDetail ourLastUnansweredOffer = sponsorShipItem.details.Where(x => x.party == MatchEventOppositionType.OurClub && x.questionAnswer == NegotiationReasoningType.NOTANSWERED).LastOrDefault();
 
-		if (counterPartyLastOffer != null && counterPartyLastOffer == sponsorShipItem.details[(sponsorShipItem.details.Count - 1)])
+		if (ourLastUnansweredOffer != null && ourLastUnansweredOffer == sponsorShipItem.details[(sponsorShipItem.details.Count - 1)])
 		{
 			return true;
 		}
