@@ -704,14 +704,14 @@ public class FinanceService : Singleton<FinanceService>, IService, IFinanceServi
 			return true;
 		});
 		
-		BonusSalary goneWonIt = canBeWon.Find(x => x.league.Equals(leagueWin));
+		BonusSalary bonus = canBeWon.Find(x => x.league.Equals(leagueWin));
 		
 		//if they have won something they have already claimed for, the bonus is not claimed again
-		if(goneWonIt == null) {
+		if(bonus == null) {
 			return;
 		}
 		
-		gameService.progress.player.bonusSalary += goneWonIt.bonusAmount;
+		gameService.progress.player.bonusSalary += bonus.bonusAmount;
 		//add the bonusSalary to the current to get annual salary to be counted into, monies input.
 		gameService.progress.player.annualSalary = gameService.progress.player.bonusSalary + gameService.progress.player.baseSalary;
 	}
@@ -719,9 +719,9 @@ public class FinanceService : Singleton<FinanceService>, IService, IFinanceServi
 	public void addBonusSalaryPlays(string leaguePlays)
 	{
 		BonusSalaryCondition bonusCondition = playerService.bonusSalaryList.Find(x => x.condition.Equals("plays"));
-		BonusSalary goneWonIt = bonusCondition.bonusSalaryCriteria.Find(x => x.league.Equals(leaguePlays));
+		BonusSalary bonus = bonusCondition.bonusSalaryCriteria.Find(x => x.league.Equals(leaguePlays));
 
-		gameService.progress.player.bonusSalary += goneWonIt.bonusAmount;
+		gameService.progress.player.bonusSalary += bonus.bonusAmount;
 		//add the bonusSalary to the current to get annual salary to be counted into, monies input.
 		gameService.progress.player.annualSalary = gameService.progress.player.bonusSalary + gameService.progress.player.baseSalary;
 	}
@@ -729,9 +729,9 @@ public class FinanceService : Singleton<FinanceService>, IService, IFinanceServi
 	public void removeBonusSalaryPlays(string leaguePlayed)
 	{
 		BonusSalaryCondition bonusCondition = playerService.bonusSalaryList.Find(x => x.condition.Equals("plays"));
-		BonusSalary goneWonIt = bonusCondition.bonusSalaryCriteria.Find(x => x.league.Equals(leaguePlayed));		
+		BonusSalary bonus = bonusCondition.bonusSalaryCriteria.Find(x => x.league.Equals(leaguePlayed));		
 		
-		gameService.progress.player.bonusSalary -= goneWonIt.bonusAmount;
+		gameService.progress.player.bonusSalary -= bonus.bonusAmount;
 
 		gameService.progress.player.annualSalary = gameService.progress.player.bonusSalary + gameService.progress.player.baseSalary;
 	}
