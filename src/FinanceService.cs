@@ -413,11 +413,11 @@ public class FinanceService : Singleton<FinanceService>, IService, IFinanceServi
 		float awayFixedCostModifier = awayFixedCostModifierItemisedPerStand.Average();
 		float costPerMember = costPerMemberItemisedPerStand.Average();
 
-		float improvementAffect = Mathf.Max(0f, 1f - skillSumFinal / (75f * (gameService.progress.club.seasons[gameService.progress.club.season_id].league_id + 1)));
+		float improvementEffect = Mathf.Max(0f, 1f - skillSumFinal / (75f * (gameService.progress.club.seasons[gameService.progress.club.season_id].league_id + 1)));
 		float scaledPerCapitaCost = unavoidableVariableCostPortion * costPerMember;
 		float scaledFixedCost = (1 - unavoidableVariableCostPortion) * costPerMember;
 		
-		float scaledPerCapitaCostImprove = (scaledFixedCost * improvementAffect + scaledPerCapitaCost);
+		float scaledPerCapitaCostImprove = (scaledFixedCost * improvementEffect + scaledPerCapitaCost);
 		float stadiumOperatingCosts = 0;
 		if(homeMatch){
 			float attendance =  fanService.calculateAttendance();
@@ -481,13 +481,13 @@ public class FinanceService : Singleton<FinanceService>, IService, IFinanceServi
 		float awayFixedCostModifier = awayFixedCostModifierItemisedPerStand.Average();
 		float costPerMember = costPerMemberItemisedPerStand.Average();
 
-		float improvementAffect = Mathf.Max(0f, 1f - skillSumFinal / (75f * (gameService.progress.club.seasons[gameService.progress.club.season_id].league_id + 1)));
+		float improvementEffect = Mathf.Max(0f, 1f - skillSumFinal / (75f * (gameService.progress.club.seasons[gameService.progress.club.season_id].league_id + 1)));
 		
 		
 		float fixedCost = capacity * (homeMatch ? homeFixedCostModifier : awayFixedCostModifier);
 		float scaledPerCapitaCost = (1 - unavoidableFixedCostPortion) * fixedCost;
 		float scaledFixedCost = unavoidableFixedCostPortion * fixedCost;
-		float stadiumOperatingCosts = scaledPerCapitaCost * improvementAffect + scaledFixedCost;
+		float stadiumOperatingCosts = scaledPerCapitaCost * improvementEffect + scaledFixedCost;
 		  
 		return stadiumOperatingCosts;
 	}
