@@ -413,11 +413,11 @@ public class FinanceService : Singleton<FinanceService>, IService, IFinanceServi
 		float awayFixedCostModifier = awayFixedCostModifierItemisedPerStand.Average();
 		float costPerMember = costPerMemberItemisedPerStand.Average();
 
-		float improvementAffect = Mathf.Max(0f, 1f - skillSumFinal / (75f * (gameService.progress.club.seasons[gameService.progress.club.season_id].league_id + 1)));
+		float improvementEffect = Mathf.Max(0f, 1f - skillSumFinal / (75f * (gameService.progress.club.seasons[gameService.progress.club.season_id].league_id + 1)));
 		float scaledPerCapitaCost = unavoidableVariableCostPortion * costPerMember;
 		float scaledFixedCost = (1 - unavoidableVariableCostPortion) * costPerMember;
 		
-		float scaledPerCapitaCostImprove = (scaledFixedCost * improvementAffect + scaledPerCapitaCost);
+		float scaledPerCapitaCostImprove = (scaledFixedCost * improvementEffect + scaledPerCapitaCost);
 		float stadiumOperatingCosts = 0;
 		if(homeMatch){
 			float attendance =  fanService.calculateAttendance();
@@ -481,13 +481,13 @@ public class FinanceService : Singleton<FinanceService>, IService, IFinanceServi
 		float awayFixedCostModifier = awayFixedCostModifierItemisedPerStand.Average();
 		float costPerMember = costPerMemberItemisedPerStand.Average();
 
-		float improvementAffect = Mathf.Max(0f, 1f - skillSumFinal / (75f * (gameService.progress.club.seasons[gameService.progress.club.season_id].league_id + 1)));
+		float improvementEffect = Mathf.Max(0f, 1f - skillSumFinal / (75f * (gameService.progress.club.seasons[gameService.progress.club.season_id].league_id + 1)));
 		
 		
 		float fixedCost = capacity * (homeMatch ? homeFixedCostModifier : awayFixedCostModifier);
 		float scaledPerCapitaCost = (1 - unavoidableFixedCostPortion) * fixedCost;
 		float scaledFixedCost = unavoidableFixedCostPortion * fixedCost;
-		float stadiumOperatingCosts = scaledPerCapitaCost * improvementAffect + scaledFixedCost;
+		float stadiumOperatingCosts = scaledPerCapitaCost * improvementEffect + scaledFixedCost;
 		  
 		return stadiumOperatingCosts;
 	}
@@ -704,14 +704,14 @@ public class FinanceService : Singleton<FinanceService>, IService, IFinanceServi
 			return true;
 		});
 		
-		BonusSalary goneWonIt = canBeWon.Find(x => x.league.Equals(leagueWin));
+		BonusSalary bonus = canBeWon.Find(x => x.league.Equals(leagueWin));
 		
 		//if they have won something they have already claimed for, the bonus is not claimed again
-		if(goneWonIt == null) {
+		if(bonus == null) {
 			return;
 		}
 		
-		gameService.progress.player.bonusSalary += goneWonIt.bonusAmount;
+		gameService.progress.player.bonusSalary += bonus.bonusAmount;
 		//add the bonusSalary to the current to get annual salary to be counted into, monies input.
 		gameService.progress.player.annualSalary = gameService.progress.player.bonusSalary + gameService.progress.player.baseSalary;
 	}
@@ -719,9 +719,9 @@ public class FinanceService : Singleton<FinanceService>, IService, IFinanceServi
 	public void addBonusSalaryPlays(string leaguePlays)
 	{
 		BonusSalaryCondition bonusCondition = playerService.bonusSalaryList.Find(x => x.condition.Equals("plays"));
-		BonusSalary goneWonIt = bonusCondition.bonusSalaryCriteria.Find(x => x.league.Equals(leaguePlays));
+		BonusSalary bonus = bonusCondition.bonusSalaryCriteria.Find(x => x.league.Equals(leaguePlays));
 
-		gameService.progress.player.bonusSalary += goneWonIt.bonusAmount;
+		gameService.progress.player.bonusSalary += bonus.bonusAmount;
 		//add the bonusSalary to the current to get annual salary to be counted into, monies input.
 		gameService.progress.player.annualSalary = gameService.progress.player.bonusSalary + gameService.progress.player.baseSalary;
 	}
@@ -729,9 +729,9 @@ public class FinanceService : Singleton<FinanceService>, IService, IFinanceServi
 	public void removeBonusSalaryPlays(string leaguePlayed)
 	{
 		BonusSalaryCondition bonusCondition = playerService.bonusSalaryList.Find(x => x.condition.Equals("plays"));
-		BonusSalary goneWonIt = bonusCondition.bonusSalaryCriteria.Find(x => x.league.Equals(leaguePlayed));		
+		BonusSalary bonus = bonusCondition.bonusSalaryCriteria.Find(x => x.league.Equals(leaguePlayed));		
 		
-		gameService.progress.player.bonusSalary -= goneWonIt.bonusAmount;
+		gameService.progress.player.bonusSalary -= bonus.bonusAmount;
 
 		gameService.progress.player.annualSalary = gameService.progress.player.bonusSalary + gameService.progress.player.baseSalary;
 	}

@@ -209,7 +209,7 @@ public interface IGameService : IService {
 /// </summary>
 public interface ILeagueService : IService {
 
-	List<LeagueStats> getLeagueInfoForPeriod(List<Fixture> thisWeek);
+	List<LeagueStats> getLeagueInfoForPeriod(List<Fixture> fixtures);
 
 	int getNextLeagueId();
 
@@ -296,7 +296,7 @@ public interface INavigationService : IService {
 	/// <summary>
 	/// All flags default to false, so callers only name the ones they turn on.
 	/// </summary>
-	void provideOprhanRouteToScene(string scene, bool tab = false, bool root = false, bool profile = false, bool hideNavBar = false);
+	void provideOrphanRouteToScene(string scene, bool tab = false, bool root = false, bool profile = false, bool hideNavBar = false);
 	void goBackToPreviousScene();
 	void goBackToRouteRoot();
 
@@ -413,7 +413,7 @@ public interface ISponsorshipService : IService {
 	SponsorshipItem activeSponsorShipItemForNegotiation { get; set; }
 
 	float calculateFairPrice();
-	float calculateReferencePriceByStandardDiviationPercent(float price, int percent);
+	float calculateReferencePriceByStandardDeviationPercent(float price, int percent);
 	SponsorshipItemDetail getLastOfferByCounterPartyType(SponsorshipItem sponsorShipItem, MatchEventOppositionType type);
 	List<Sponsorship> getSponsorShipStaticData();
 	void checkAndAddPotentialSponsors();
@@ -422,15 +422,15 @@ public interface ISponsorshipService : IService {
 	/// floats.
 	/// </summary>
 	void addSponsorShipDetail(SponsorshipItem item, MatchEventOppositionType party, int price);
-	void addInitialOfferByCoutnerParty(SponsorshipItem sponsorShipItem);
-	bool isReadyToPrivideReasoning(SponsorshipItem sponsorShipItem);
+	void addInitialOfferByCounterParty(SponsorshipItem sponsorShipItem);
+	bool isReadyToProvideReasoning(SponsorshipItem sponsorShipItem);
 	bool isLastOfferByCounterParty(SponsorshipItem sponsorShipItem);
 	void acceptCounterPartyOffer(SponsorshipItem sponsorShipItem);
 	/// <summary>
 	/// Sorted by enum value, so questions list in the order NOTANSWERED, GOOD, BAD, OK.
 	/// </summary>
 	SortedDictionary<NegotiationReasoningType, string> getReasoningQuestions(SponsorshipItem sponsorShipItem);
-	void addReasoningToLastOffer(SponsorshipItem item,NegotiationReasoningType questionAsponsnswer);
+	void addReasoningToLastOffer(SponsorshipItem item,NegotiationReasoningType questionAnswer);
 	float calculateInitialMaximum(SponsorshipItem sponsorShipItem);
 	void calculateCounterPartyResponse(SponsorshipItem sponsorShipItem);
 	bool isDealDeclined(SponsorshipItem sponsorShipItem);

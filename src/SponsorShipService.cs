@@ -42,8 +42,7 @@ public class SponsorshipService : Singleton<SponsorshipService>, IService, ISpon
 	public float calculateFairPrice()
 	{
 		League nextLeague = this.gameService.progress.club.leagues[this.leagueService.getNextLeagueId()];
-		float result = nextLeague.shirtSponsorReservationPrice + (this.fanService.calculateMaximumCrowd() * nextLeague.shirtSponsorFB) + (this.gameService.progress.player.level * nextLeague.shirtSponsorCEO) + 0.5f * nextLeague.shirtSponsorFS;
-		return result;
+		return nextLeague.shirtSponsorReservationPrice + (this.fanService.calculateMaximumCrowd() * nextLeague.shirtSponsorFB) + (this.gameService.progress.player.level * nextLeague.shirtSponsorCEO) + 0.5f * nextLeague.shirtSponsorFS;
 	}
 	public float calculateWeeklySponsorShipAmount()
 	{
@@ -73,7 +72,7 @@ public class SponsorshipService : Singleton<SponsorshipService>, IService, ISpon
 			this.gameService.progress.club.activeSponsors.Remove(this.gameService.progress.club.activeSponsors.Find(x => x.id == Mathf.RoundToInt(id)));
 		}
 	}
-	public float calculateReferencePriceByStandardDiviationPercent(float price, int percent)
+	public float calculateReferencePriceByStandardDeviationPercent(float price, int percent)
 	{
 		return Singleton<RandomNumberService>.Instance.Range(price + ((-1.0f) * price * ((float)percent / 100.0f)), price + ((price) * ((float)percent / 100.0f)));
 	}
@@ -86,7 +85,7 @@ public class SponsorshipService : Singleton<SponsorshipService>, IService, ISpon
 		}
 		var detail = new SponsorshipItemDetail { party = party, price = price };
 		item.details.Add(detail);
-		int counterPartyAttemptCount = item.details.Where(x => x.party == MatchEventOppositionType.OppononentClub).Count();
+		int counterPartyAttemptCount = item.details.Where(x => x.party == MatchEventOppositionType.OpponentClub).Count();
 		int ourAttemptCount = item.details.Where(x => x.party == MatchEventOppositionType.OurClub).Count();
 		if (counterPartyAttemptCount <= 1 && ourAttemptCount <= 1)
 		{
@@ -144,11 +143,11 @@ public class SponsorshipService : Singleton<SponsorshipService>, IService, ISpon
 						proposedSponsorArea.sponsorshipItems = new List<SponsorshipItem>();
 					}
 					float fairPrice = this.calculateFairPrice();
-					float referencePrice = this.calculateReferencePriceByStandardDiviationPercent(fairPrice * 0.8f, company.deviationPercentage);
+					float referencePrice = this.calculateReferencePriceByStandardDeviationPercent(fairPrice * 0.8f, company.deviationPercentage);
 					float minOffer = fairPrice * 0.55f;
 					float maxOffer = fairPrice * 1.20f;
 					var sponsorShipItem = new SponsorshipItem { company = company, fairPrice = fairPrice, referencePrice = referencePrice, minOffer = minOffer, maxOffer = maxOffer, contractDurationInWeeks = company.contractDurationInWeeks };
-					this.decideAndAddInitialOfferByCoutnerParty(sponsorShipItem);
+					this.decideAndAddInitialOfferByCounterParty(sponsorShipItem);
 					proposedSponsorArea.sponsorshipItems.Add(sponsorShipItem);
 				}
 			}
@@ -156,25 +155,25 @@ public class SponsorshipService : Singleton<SponsorshipService>, IService, ISpon
 		}
 	}
 
-	private void decideAndAddInitialOfferByCoutnerParty(SponsorshipItem sponsorShipItem)
+	private void decideAndAddInitialOfferByCounterParty(SponsorshipItem sponsorShipItem)
 	{
 		int dice = Singleton<RandomNumberService>.Instance.Range(0, 100);
 
 		if (dice <= 50)
 		{
-			this.addInitialOfferByCoutnerParty(sponsorShipItem);
+			this.addInitialOfferByCounterParty(sponsorShipItem);
 		}
 	}
 
-	public bool isReadyToPrivideReasoning(SponsorshipItem sponsorShipItem)
+	public bool isReadyToProvideReasoning(SponsorshipItem sponsorShipItem)
 	{
 		if (sponsorShipItem.details == null)
 		{
 			return false;
 		}
-		SponsorshipItemDetail counterPartyLastOffer = sponsorShipItem.details.Where(x => x.party == MatchEventOppositionType.OurClub && x.questionAnswer == NegotiationReasoningType.NOTANSWERED).LastOrDefault();
+		SponsorshipItemDetail ourLastUnansweredOffer = sponsorShipItem.details.Where(x => x.party == MatchEventOppositionType.OurClub && x.questionAnswer == NegotiationReasoningType.NOTANSWERED).LastOrDefault();
 
-		if (counterPartyLastOffer != null && counterPartyLastOffer == sponsorShipItem.details[(sponsorShipItem.details.Count - 1)])
+		if (ourLastUnansweredOffer != null && ourLastUnansweredOffer == sponsorShipItem.details[(sponsorShipItem.details.Count - 1)])
 		{
 			return true;
 		}
@@ -186,7 +185,7 @@ public class SponsorshipService : Singleton<SponsorshipService>, IService, ISpon
 		{
 			return;
 		}
-		if (sponsorShipItem.details[(sponsorShipItem.details.Count - 1)].party == MatchEventOppositionType.OppononentClub)
+		if (sponsorShipItem.details[(sponsorShipItem.details.Count - 1)].party == MatchEventOppositionType.OpponentClub)
 		{
 			return;
 		}
@@ -196,14 +195,14 @@ public class SponsorshipService : Singleton<SponsorshipService>, IService, ISpon
 			return;
 		}
 		//First Offer of Opposition
-		var counterPartyOffer = sponsorShipItem.details.Where(x => x.party == MatchEventOppositionType.OppononentClub).LastOrDefault();
+		var counterPartyOffer = sponsorShipItem.details.Where(x => x.party == MatchEventOppositionType.OpponentClub).LastOrDefault();
 		if (counterPartyOffer == null)
 		{
-			this.addInitialOfferByCoutnerParty(sponsorShipItem);
+			this.addInitialOfferByCounterParty(sponsorShipItem);
 		}
 		//Check Accepted
 
-		var lastOppositionOffer = sponsorShipItem.details.Where(x => x.party == MatchEventOppositionType.OppononentClub).Last().price;
+		var lastOppositionOffer = sponsorShipItem.details.Where(x => x.party == MatchEventOppositionType.OpponentClub).Last().price;
 		var lastClubOffer = sponsorShipItem.details.Where(x => x.party == MatchEventOppositionType.OurClub).Last().price;
 		float accepted = lastOppositionOffer + (lastOppositionOffer * 0.05f);
 
@@ -311,9 +310,9 @@ public class SponsorshipService : Singleton<SponsorshipService>, IService, ISpon
 		this.futureEventsService.addFutureValueEvent("markSponsorShipExpiring", agreedSponsorship.sponsorshipItems[0].contractDurationInWeeks - 5, agreedSponsorship.id);
 		this.futureEventsService.addFutureValueEvent("markSponsorShipExpired", agreedSponsorship.sponsorshipItems[0].contractDurationInWeeks, agreedSponsorship.id);
 	}
-	public bool isDealAgreed(SponsorshipItem agreedSponsorship)
+	public bool isDealAgreed(SponsorshipItem sponsorShipItem)
 	{
-		if (agreedSponsorship.details != null && agreedSponsorship.details[agreedSponsorship.details.Count - 1].isSigned && !agreedSponsorship.isComingUpForExpiry)
+		if (sponsorShipItem.details != null && sponsorShipItem.details[sponsorShipItem.details.Count - 1].isSigned && !sponsorShipItem.isComingUpForExpiry)
 		{
 			return true;
 		}
@@ -338,31 +337,31 @@ public class SponsorshipService : Singleton<SponsorshipService>, IService, ISpon
 	}
 	public void addCounterPartyOfferByReasoning(SponsorshipItem sponsorShipItem, NegotiationReasoningType reasoning)
 	{
-		var lastCounterPartyOffer = sponsorShipItem.details.Where(x => x.party == MatchEventOppositionType.OppononentClub).Last().price;
+		var lastCounterPartyOffer = sponsorShipItem.details.Where(x => x.party == MatchEventOppositionType.OpponentClub).Last().price;
 		var lastClubOffer = sponsorShipItem.details.Where(x => x.party == MatchEventOppositionType.OurClub).Last().price;
 
 		switch (reasoning)
 		{
 			case NegotiationReasoningType.OK:
-				var okCounterOffer = new SponsorshipItemDetail { party = MatchEventOppositionType.OppononentClub, price = lastCounterPartyOffer + ((lastClubOffer - lastCounterPartyOffer) * (0.25f)) };
+				var okCounterOffer = new SponsorshipItemDetail { party = MatchEventOppositionType.OpponentClub, price = lastCounterPartyOffer + ((lastClubOffer - lastCounterPartyOffer) * (0.25f)) };
 				sponsorShipItem.details.Add(okCounterOffer);
 				break;
 			case NegotiationReasoningType.GOOD:
-				var goodCounterOffer = new SponsorshipItemDetail { party = MatchEventOppositionType.OppononentClub, price = lastCounterPartyOffer + ((lastClubOffer - lastCounterPartyOffer) * (0.50f)) };
+				var goodCounterOffer = new SponsorshipItemDetail { party = MatchEventOppositionType.OpponentClub, price = lastCounterPartyOffer + ((lastClubOffer - lastCounterPartyOffer) * (0.50f)) };
 				sponsorShipItem.details.Add(goodCounterOffer);
 				break;
 			case NegotiationReasoningType.BAD:
-				var badCounterOffer = new SponsorshipItemDetail { party = MatchEventOppositionType.OppononentClub, price = lastCounterPartyOffer };
+				var badCounterOffer = new SponsorshipItemDetail { party = MatchEventOppositionType.OpponentClub, price = lastCounterPartyOffer };
 				sponsorShipItem.details.Add(badCounterOffer);
 				break;
 		}
 	}
 	public float calculatePostInitialMaximum(SponsorshipItem sponsorShipItem)
 	{
-		var lastCounterPartyOffer = sponsorShipItem.details.Where(x => x.party == MatchEventOppositionType.OppononentClub).Last().price;
+		var lastCounterPartyOffer = sponsorShipItem.details.Where(x => x.party == MatchEventOppositionType.OpponentClub).Last().price;
 		var lastClubOffer = sponsorShipItem.details.Where(x => x.party == MatchEventOppositionType.OurClub).Last().price;
 
-		var maxPrice = lastCounterPartyOffer + ((lastClubOffer - lastCounterPartyOffer) * (this.calculateReferencePriceByStandardDiviationPercent(0.75f, 2)));
+		var maxPrice = lastCounterPartyOffer + ((lastClubOffer - lastCounterPartyOffer) * (this.calculateReferencePriceByStandardDeviationPercent(0.75f, 2)));
 
 		return maxPrice;
 	}
@@ -371,9 +370,9 @@ public class SponsorshipService : Singleton<SponsorshipService>, IService, ISpon
 	{
 		if (sponsorShipItem.details.First().party == MatchEventOppositionType.OurClub)
 		{
-			return sponsorShipItem.referencePrice * (1.0f + calculateReferencePriceByStandardDiviationPercent(.45f, 1));
+			return sponsorShipItem.referencePrice * (1.0f + calculateReferencePriceByStandardDeviationPercent(.45f, 1));
 		}
-		return sponsorShipItem.referencePrice * (1.0f + calculateReferencePriceByStandardDiviationPercent(.55f, 1));
+		return sponsorShipItem.referencePrice * (1.0f + calculateReferencePriceByStandardDeviationPercent(.55f, 1));
 	}
 
 	public void addReasoningToLastOffer(SponsorshipItem item, NegotiationReasoningType questionAnswer)
@@ -430,16 +429,16 @@ public class SponsorshipService : Singleton<SponsorshipService>, IService, ISpon
 		{
 			return false;
 		}
-		return ((sponsorShipItem.details[(sponsorShipItem.details.Count - 1)].party == MatchEventOppositionType.OppononentClub) || (sponsorShipItem.details[(sponsorShipItem.details.Count - 1)].party == MatchEventOppositionType.OurClub && sponsorShipItem.details[(sponsorShipItem.details.Count - 1)].questionAnswer != NegotiationReasoningType.NOTANSWERED));
+		return ((sponsorShipItem.details[(sponsorShipItem.details.Count - 1)].party == MatchEventOppositionType.OpponentClub) || (sponsorShipItem.details[(sponsorShipItem.details.Count - 1)].party == MatchEventOppositionType.OurClub && sponsorShipItem.details[(sponsorShipItem.details.Count - 1)].questionAnswer != NegotiationReasoningType.NOTANSWERED));
 	}
 
-	public void addInitialOfferByCoutnerParty(SponsorshipItem sponsorShipItem)
+	public void addInitialOfferByCounterParty(SponsorshipItem sponsorShipItem)
 	{
 		if (sponsorShipItem.details == null)
 		{
 			sponsorShipItem.details = new List<SponsorshipItemDetail>();
 		}
-		var counterPartyOffer = new SponsorshipItemDetail { price = sponsorShipItem.referencePrice, party = MatchEventOppositionType.OppononentClub };
+		var counterPartyOffer = new SponsorshipItemDetail { price = sponsorShipItem.referencePrice, party = MatchEventOppositionType.OpponentClub };
 		sponsorShipItem.details.Add(counterPartyOffer);
 		sponsorShipItem.maxPrice = this.calculateInitialMaximum(sponsorShipItem);
 	}
