@@ -10,7 +10,7 @@ public class PlayerService : Singleton<PlayerService>, IService, IPlayerService
    
    private IStaticDataService staticDataService;
    private INavigationService navigationService;
-   private IGPGSService googlePlayService;
+   private IGPGSService gpgsService;
    private ISponsorshipService sponsorShipService;
    private IFixturesService fixturesService;
    private IFutureEventsService futureEventsService;
@@ -41,7 +41,7 @@ public class PlayerService : Singleton<PlayerService>, IService, IPlayerService
       gameService  = ServiceFactory.getInstance<IGameService>();
       staticDataService  = ServiceFactory.getInstance<IStaticDataService>();
       navigationService  = ServiceFactory.getInstance<INavigationService>();
-      googlePlayService  = ServiceFactory.getInstance<IGPGSService>();
+      gpgsService  = ServiceFactory.getInstance<IGPGSService>();
       sponsorShipService  = ServiceFactory.getInstance<ISponsorshipService>();
       fixturesService  = ServiceFactory.getInstance<IFixturesService>();
       futureEventsService  = ServiceFactory.getInstance<IFutureEventsService>();
@@ -218,7 +218,7 @@ public class PlayerService : Singleton<PlayerService>, IService, IPlayerService
                   }
                } else if(objective.GetType() == typeof(ObjectiveLeaf) && ((ObjectiveLeaf)objective).achieved == false){
                   if(((ObjectiveLeaf)objective).currentValue >= ((ObjectiveLeaf)objective).value || complete) {
-                     if (googlePlayService.isAuthenticated && !string.IsNullOrEmpty(objective.GPGSID))
+                     if (gpgsService.isAuthenticated && !string.IsNullOrEmpty(objective.GPGSID))
                      {
                         Social.ReportProgress(objective.GPGSID, ((ObjectiveLeaf)objective).ceoPoints, (bool success) =>
                         {
@@ -291,7 +291,7 @@ public class PlayerService : Singleton<PlayerService>, IService, IPlayerService
 
       gameService.progress.stringReplacements["CEOPoints"] = gameService.progress.player.levelProgress.ceoPoints.ToString();
 
-      if (googlePlayService.isAuthenticated) {
+      if (gpgsService.isAuthenticated) {
          Social.ReportScore((long)gameService.progress.player.levelProgress.ceoPoints, staticDataService.content["version"].Equals("Challenge") ? "LEADERBOARD_CEO_POINTS_ID" : "LEADERBOARD_LEVEL_ID", (bool succes) => {});
       }
    }
