@@ -205,8 +205,8 @@ public class PlayerService : Singleton<PlayerService>, IService, IPlayerService
                            gameService.progress.player.levelProgress.ceoPoints += ((ObjectiveLeaf)groupObj).ceoPoints;
                            objectivesAchieved.Add(objective);
                            if(objectivesCompleted.Count > 0 && objectivesCompleted.ContainsKey(key) && objectivesCompleted[key].Count > 0) {
-                              foreach (Objective obj in objectivesAchieved) {
-                                 objectivesCompleted[key].Add(obj);       
+                              foreach (Objective achievedObjective in objectivesAchieved) {
+                                 objectivesCompleted[key].Add(achievedObjective);       
                               }
                            } else {
                               objectivesCompleted.Add(key, objectivesAchieved);     
@@ -228,8 +228,8 @@ public class PlayerService : Singleton<PlayerService>, IService, IPlayerService
                      gameService.progress.player.levelProgress.ceoPoints += ((ObjectiveLeaf)objective).ceoPoints;
                      objectivesAchieved.Add(objective);
                      if(objectivesCompleted.Count > 0 && objectivesCompleted.ContainsKey(key)) {
-                        foreach (Objective obj in objectivesAchieved) {
-                           objectivesCompleted[key].Add(obj);
+                        foreach (Objective achievedObjective in objectivesAchieved) {
+                           objectivesCompleted[key].Add(achievedObjective);
                         }
                      } else {
                         objectivesCompleted.Add(key, objectivesAchieved);
@@ -292,7 +292,7 @@ public class PlayerService : Singleton<PlayerService>, IService, IPlayerService
       gameService.progress.stringReplacements["CEOPoints"] = gameService.progress.player.levelProgress.ceoPoints.ToString();
 
       if (gpgsService.isAuthenticated) {
-         Social.ReportScore((long)gameService.progress.player.levelProgress.ceoPoints, staticDataService.content["version"].Equals("Challenge") ? "LEADERBOARD_CEO_POINTS_ID" : "LEADERBOARD_LEVEL_ID", (bool succes) => {});
+         Social.ReportScore((long)gameService.progress.player.levelProgress.ceoPoints, staticDataService.content["version"].Equals("Challenge") ? "LEADERBOARD_CEO_POINTS_ID" : "LEADERBOARD_LEVEL_ID", (bool success) => {});
       }
    }
 
@@ -399,8 +399,8 @@ public class PlayerService : Singleton<PlayerService>, IService, IPlayerService
 
    private bool checkHospitalisationOrCounselling() {
       LevelProgress lp = gameService.progress.player.levelProgress;
-      bool lastWeekInCustody = lp.isHospitalised;
-      bool lastWeekInCounselling = lp.isInCounselling;
+      bool wasHospitalised = lp.isHospitalised;
+      bool wasInCounselling = lp.isInCounselling;
 
       if(lp.health["social"] < financeService.valueSettings["hospitalisationThreshold"]) {
          lp.isInCounselling = true;
@@ -422,7 +422,7 @@ public class PlayerService : Singleton<PlayerService>, IService, IPlayerService
          }
       }
 
-      return lastWeekInCustody || lastWeekInCounselling;
+      return wasHospitalised || wasInCounselling;
    }
 
    public void updateDashboardObjectives() {
@@ -655,9 +655,9 @@ public class PlayerService : Singleton<PlayerService>, IService, IPlayerService
       _neededTaskHours = Mathf.Abs(calculateAvailableWorkTime() - taskHours);
       var healthPart = (valueSettings["healthDefaultAllocation"] / (valueSettings["healthDefaultAllocation"] + valueSettings["socialDefaultAllocation"])) * 100;
 
-      var hasWinner = RandomNumberService.Instance.Range(1, 101);
+      var roll = RandomNumberService.Instance.Range(1, 101);
       AlertView alert = null;
-      if (hasWinner <= Mathf.RoundToInt(healthPart) && timeAllocation["exercise"] >= _neededTaskHours) {
+      if (roll <= Mathf.RoundToInt(healthPart) && timeAllocation["exercise"] >= _neededTaskHours) {
          _type = TimeAllocationType.Exercise;
          if(!silent) {
             alert = AlertUtils.DisplayAlternativeAction(_type);
@@ -741,18 +741,18 @@ public class PlayerService : Singleton<PlayerService>, IService, IPlayerService
             
             float exerciseDiff = Mathf.RoundToInt(exercisePerc * _neededTaskHours);
             float socialDiff = _neededTaskHours - exerciseDiff;
-            float exerciseREsult = gameService.progress.player.levelProgress.timeAllocation["exercise"] - exerciseDiff;
+            float exerciseResult = gameService.progress.player.levelProgress.timeAllocation["exercise"] - exerciseDiff;
             float socialResult = gameService.progress.player.levelProgress.timeAllocation["social"] - socialDiff;
-            if(exerciseREsult < 0) {
-               gameService.progress.player.levelProgress.timeAllocation["exercise"] = Mathf.Max(0, exerciseREsult);
-               socialResult += exerciseREsult;
+            if(exerciseResult < 0) {
+               gameService.progress.player.levelProgress.timeAllocation["exercise"] = Mathf.Max(0, exerciseResult);
+               socialResult += exerciseResult;
                gameService.progress.player.levelProgress.timeAllocation["social"] = socialResult;
             } else if (socialResult < 0) {
-               gameService.progress.player.levelProgress.timeAllocation["exercise"] = exerciseREsult + socialResult;
+               gameService.progress.player.levelProgress.timeAllocation["exercise"] = exerciseResult + socialResult;
                socialResult = Mathf.Max(0, socialResult);
                gameService.progress.player.levelProgress.timeAllocation["social"] = socialResult; 
             } else {
-               gameService.progress.player.levelProgress.timeAllocation["exercise"] = exerciseREsult;
+               gameService.progress.player.levelProgress.timeAllocation["exercise"] = exerciseResult;
                gameService.progress.player.levelProgress.timeAllocation["social"] = socialResult;
             }
             break;
