@@ -96,8 +96,6 @@ public class PlayerService : Singleton<PlayerService>, IService, IPlayerService
    {
       Dictionary<string, float> health = new Dictionary<string, float> ();
       Dictionary<string, float> timeAllocation = new Dictionary<string, float>();
-      Dictionary<string, float> timeAllocationMax = new Dictionary<string, float>();
-      Dictionary<string, float> priceIndex = new Dictionary<string, float>();
 
       health ["exercise"] = 60;
       health ["social"] = 60;
@@ -252,7 +250,7 @@ public class PlayerService : Singleton<PlayerService>, IService, IPlayerService
    public int calculateCurrentLevelThresholdSum() {
       int cachedSize = gameService.progress.player.levelThresholds.Count;
       int cachedSum = gameService.progress.player.levelThresholds.Sum();
-      var takeSize = Mathf.RoundToInt((float) gameService.progress.player.level) + 1;
+      var takeSize = Mathf.RoundToInt(gameService.progress.player.level) + 1;
 
       var isSizeLargerThanThreshold = takeSize > cachedSize ? true : false;
       var sum = gameService.progress.player.levelThresholds.Take(takeSize).Sum();
@@ -266,7 +264,7 @@ public class PlayerService : Singleton<PlayerService>, IService, IPlayerService
       bool hasUpdated = false;
       while (gameService.progress.player.levelProgress.ceoPoints >= calculateCurrentLevelThresholdSum()) {
          gameService.progress.player.level++;
-         Messenger<KeyValuePair<string, float>>.Broadcast("event", new KeyValuePair<string, float>("levelUp", (float) gameService.progress.player.level));
+         Messenger<KeyValuePair<string, float>>.Broadcast("event", new KeyValuePair<string, float>("levelUp", gameService.progress.player.level));
 
          if (gameService.progress.player.levelThresholds.Count - 1 < gameService.progress.player.level) {
             gameService.progress.player.levelThreshold = gameService.progress.player.defaultThreshold;
@@ -285,7 +283,7 @@ public class PlayerService : Singleton<PlayerService>, IService, IPlayerService
       }
 
       if (hasUpdated) {
-         FullPageAlertView alert = AlertUtils.DisplayLevelUpAlert(gameService.progress.player.level);
+         AlertUtils.DisplayLevelUpAlert(gameService.progress.player.level);
          hasUpdated = false;
       }
 
@@ -462,10 +460,8 @@ public class PlayerService : Singleton<PlayerService>, IService, IPlayerService
    }
 
    public float calculateAvailableWorkTime() {
-      float totalWorkedHours = gameService.progress.player.levelProgress.timeAllocation.Sum(x => x.Value);
-      float availableWorkTime = gameService.progress.player.levelProgress.timeAllocationMax - totalWorkedHours;
-
-      return availableWorkTime;
+      float allocatedHours = gameService.progress.player.levelProgress.timeAllocation.Sum(x => x.Value);
+      return gameService.progress.player.levelProgress.timeAllocationMax - allocatedHours;
    }
 
    public PerformActionOptions canPerformPlayerAction(int value = 1) {
@@ -663,7 +659,7 @@ public class PlayerService : Singleton<PlayerService>, IService, IPlayerService
             alert = AlertUtils.DisplayAlternativeAction(_type);
             alert.Click += completeAlternativeAction;
             if(deferredAction != null) {
-               alert.DeferredActionPlay += new DeferredPlayerActionHandler(deferredAction);
+               alert.DeferredActionPlay += deferredAction;
             }
          } else {
             completeAlternativeAction();
@@ -677,7 +673,7 @@ public class PlayerService : Singleton<PlayerService>, IService, IPlayerService
             alert = AlertUtils.DisplayAlternativeAction(_type);
             alert.Click += completeAlternativeAction;
             if(deferredAction != null) {
-               alert.DeferredActionPlay += new DeferredPlayerActionHandler(deferredAction);
+               alert.DeferredActionPlay += deferredAction;
             }
          } else {
             completeAlternativeAction();
@@ -691,7 +687,7 @@ public class PlayerService : Singleton<PlayerService>, IService, IPlayerService
             alert = AlertUtils.DisplayAlternativeAction(_type);
             alert.Click += completeAlternativeAction;
             if(deferredAction != null) {
-               alert.DeferredActionPlay += new DeferredPlayerActionHandler(deferredAction);
+               alert.DeferredActionPlay += deferredAction;
             }
          } else {
             completeAlternativeAction();
@@ -705,7 +701,7 @@ public class PlayerService : Singleton<PlayerService>, IService, IPlayerService
             alert = AlertUtils.DisplayAlternativeAction(_type);
             alert.Click += completeAlternativeAction;
             if(deferredAction != null) {
-               alert.DeferredActionPlay += new DeferredPlayerActionHandler(deferredAction);
+               alert.DeferredActionPlay += deferredAction;
             }
          } else {
             completeAlternativeAction();
