@@ -48,7 +48,7 @@ public class PersonnelService : Singleton<PersonnelService>, IService, IPersonne
 		Messenger.AddListener ("openHireDialogJobSeekerView", openHireDialogJobSeekerView);
 	}
 	public void openHireDialog(Position position, ScreenRefreshHandler screenRefreshHandler = null){
-		HirePersonnelView hirePersonnelView = (HirePersonnelView) GameObject.Instantiate(Resources.Load<HirePersonnelView>("Prefabs/HirePersonnel"));
+		HirePersonnelView hirePersonnelView = GameObject.Instantiate(Resources.Load<HirePersonnelView>("Prefabs/HirePersonnel"));
 		GameObject canvas = GameObject.Find ("Canvas");
 		navigationService.displayProfileIcon = false;
 		hirePersonnelView.transform.SetParent (canvas.transform, false);
@@ -56,14 +56,14 @@ public class PersonnelService : Singleton<PersonnelService>, IService, IPersonne
 
 	}
 	private void openHireDialogVolunteerView(){
-		HirePersonnelView hirePersonnelView = (HirePersonnelView)GameObject.Instantiate (hirePersonnelPrefab);
+		HirePersonnelView hirePersonnelView = GameObject.Instantiate (hirePersonnelPrefab);
 		GameObject canvas = GameObject.Find ("Canvas");
 		navigationService.displayProfileIcon = false;
 		hirePersonnelView.transform.SetParent (canvas.transform, false);
 		hirePersonnelView.renderVolunteerViewOnly ();
 	}
 	private void openHireDialogJobSeekerView(){
-		HirePersonnelView hirePersonnelView = (HirePersonnelView)GameObject.Instantiate (hirePersonnelPrefab);
+		HirePersonnelView hirePersonnelView = GameObject.Instantiate (hirePersonnelPrefab);
 		GameObject canvas = GameObject.Find ("Canvas");
 		navigationService.displayProfileIcon = false;
 		hirePersonnelView.transform.SetParent (canvas.transform, false);
