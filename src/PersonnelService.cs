@@ -290,20 +290,20 @@ public class PersonnelService : Singleton<PersonnelService>, IService, IPersonne
         return employeeAssignedList;
     }
     public int getVacantFacilityPositions(){
-		int vaccancies = 0;
+		int vacancies = 0;
         Club club = gameService.progress.club;
 
         club.stadium.stands.All(stand => {
             stand.facilities.All(facility => {
                 if (facility.manager.employee == null)
                 {
-					vaccancies++;
+					vacancies++;
                 }
                 return true;
             });
             return true;
         });
-		return vaccancies;
+		return vacancies;
     }
     public Department getDepartment(EmployeeCV employee){
         Club club = gameService.progress.club;
@@ -321,17 +321,17 @@ public class PersonnelService : Singleton<PersonnelService>, IService, IPersonne
     }
 	public Facility getFacility(EmployeeCV employee){
 		Club club = gameService.progress.club;
-        Facility shop = new Facility();
+        Facility managedFacility = new Facility();
         club.stadium.stands.All(stand =>{
             stand.facilities.All(facility =>{
 				if(facility.manager.employee != null && facility.manager.employee == employee){
-					shop = facility;
+					managedFacility = facility;
                 }
                 return true;
             });
             return true;
         });
-		return shop;
+		return managedFacility;
 	}
 	public Initiative getInitiative(EmployeeCV employee){
 		Club club = gameService.progress.club;
@@ -538,8 +538,8 @@ public class PersonnelService : Singleton<PersonnelService>, IService, IPersonne
     }
     public void removeFromFiredList(float employeeID)
     {
-        int employee = Mathf.RoundToInt(employeeID);
-        EmployeeCV referenceEmployee = employeeFiredList.Find(x => x.id == employee);
+        int id = Mathf.RoundToInt(employeeID);
+        EmployeeCV referenceEmployee = employeeFiredList.Find(x => x.id == id);
         employeeFiredList.Remove(referenceEmployee);
     }
     private void openCommunityManagerPosition(){
