@@ -167,8 +167,6 @@ public class PersonnelService : Singleton<PersonnelService>, IService, IPersonne
 
     }
     public EmployeeCV searchForEmployeeInInitiatives(string initiativeName){
-        Club club = gameService.progress.club;
-
         Initiative initiative = (from x in gameService.progress.club.communityInitiatives where x.name.ToLower().Equals(initiativeName.ToLower()) select x).FirstOrDefault();
 
         Position position = initiative.position;
@@ -454,8 +452,7 @@ public class PersonnelService : Singleton<PersonnelService>, IService, IPersonne
         var availableJobseekerEmployees = getAvailableEmployees ();
         availableJobseekerEmployees.RemoveAll (x => x.salary == 0);
 
-        var availableEmployees = availableVolunteerEmployees.GetRange (0, volunteers).Concat(availableJobseekerEmployees).ToList();
-        return availableEmployees;
+        return availableVolunteerEmployees.GetRange (0, volunteers).Concat(availableJobseekerEmployees).ToList();
     }
     public List<Department> getDepartmentsFromStatic(){
 		return staticDataService.getStaticData<Department> ("Departments", false);
