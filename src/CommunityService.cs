@@ -116,16 +116,16 @@ public class CommunityService : Singleton<CommunityService>,IService,ICommunityS
         initiative.position.parent = initiative;
         Dictionary<Position, int> positions = new Dictionary<Position, int>();
         bool moreCommunityManagerAdded = false;
-        foreach (Initiative gInitiative in gameService.progress.club.communityInitiatives)
+        foreach (Initiative clubInitiative in gameService.progress.club.communityInitiatives)
         {
-            if (positions.ContainsKey(gInitiative.position))
+            if (positions.ContainsKey(clubInitiative.position))
             {
-                gInitiative.position.parent = gInitiative;
-                positions[gInitiative.position]++;
+                clubInitiative.position.parent = clubInitiative;
+                positions[clubInitiative.position]++;
             }
             else
             {                
-                positions.Add(gInitiative.position, 1);
+                positions.Add(clubInitiative.position, 1);
             }
         }
         List<Position> keysToRemove = new List<Position>();
@@ -161,16 +161,16 @@ public class CommunityService : Singleton<CommunityService>,IService,ICommunityS
 
     public void noInitiativeSpacesLeft()
     {
-        bool initiativeSpacesLeft = true;
+        bool allSpacesFilled = true;
         foreach (CommunityConcern concern in gameService.progress.club.communityConcerns)
         {
-            int ini = (gameService.progress.club.communityInitiatives.Where(x => x.type.Equals(concern.name)).Count());
-            if (ini != concern.initiativeSpaces)
+            int initiativeCount = (gameService.progress.club.communityInitiatives.Where(x => x.type.Equals(concern.name)).Count());
+            if (initiativeCount != concern.initiativeSpaces)
             {
-                initiativeSpacesLeft = false;
+                allSpacesFilled = false;
             }
         }
-        if (initiativeSpacesLeft && personnelService.noOfCommunityManagers() < 2)
+        if (allSpacesFilled && personnelService.noOfCommunityManagers() < 2)
         {
             futureEventsService.addFutureValueEvent("sendMessageById", 2, 6f);
         }
@@ -190,16 +190,16 @@ public class CommunityService : Singleton<CommunityService>,IService,ICommunityS
     {
         List<Initiative> managedInitiatives = this.managedInitiatives();
         List<Initiative> initiatives = gameService.progress.club.communityInitiatives.FindAll(x => x.type.ToLower().Equals(concern.name.ToLower()));
-        int totalInitativePoints = 0;        
+        int totalInitiativePoints = 0;        
         foreach (Initiative initiative in initiatives)
         {
             if (initiative.position.employee != null && managedInitiatives.Contains(initiative))
             {
-                totalInitativePoints += initiative.points;
+                totalInitiativePoints += initiative.points;
             }
         }
-        totalInitativePoints = totalInitativePoints < 0 ? Mathf.Max(0, totalInitativePoints) : Mathf.Min(100, totalInitativePoints);
-        return totalInitativePoints;
+        totalInitiativePoints = totalInitiativePoints < 0 ? Mathf.Max(0, totalInitiativePoints) : Mathf.Min(100, totalInitiativePoints);
+        return totalInitiativePoints;
     }
 
     private float getEffectOfInitiativePointsOnFans(int points)
@@ -242,25 +242,25 @@ public class CommunityService : Singleton<CommunityService>,IService,ICommunityS
 
         float newFansEffect = 0;
         List<EmployeeCV> workedStaffMember = new List<EmployeeCV>();
-        int sumOfAverages = 0;
+        int sumOfSkills = 0;
         foreach (Initiative initiative in gameService.progress.club.communityInitiatives)
         {
             if (!workedStaffMember.Contains(initiative.position.employee) && initiative.position.employee != null)
             {
                 workedStaffMember.Add(initiative.position.employee);
-                sumOfAverages += initiative.position.employee.skillLevel + initiative.position.employee.training.Where(y => y.department == initiative.position.parent.name).Sum(x => x.addedSkill);
+                sumOfSkills += initiative.position.employee.skillLevel + initiative.position.employee.training.Where(y => y.department == initiative.position.parent.name).Sum(x => x.addedSkill);
             }
         }
 
         int averageSkill = 0;
         if (workedStaffMember.Count > 0)
         {
-            averageSkill = sumOfAverages / workedStaffMember.Count;
+            averageSkill = sumOfSkills / workedStaffMember.Count;
         }
-        float multiplictiveModifer = this.effectOfEmployeeSkillOnValue
+        float multiplicativeModifier = this.effectOfEmployeeSkillOnValue
             .Find(x => x.rangeStart <= averageSkill && x.rangeEnd >= averageSkill)
             .effectChange;
-        newFansEffect = (value / 100) * (100f + multiplictiveModifer);
+        newFansEffect = (value / 100) * (100f + multiplicativeModifier);
 
         return newFansEffect;
     }
@@ -279,8 +279,8 @@ public class CommunityService : Singleton<CommunityService>,IService,ICommunityS
         //******************************************************* //       
         //      Alter Fan Base Based on Initiatives              //
         //******************************************************* //	
-        int totalInitativePoints = getTotalInitiativePoints(concern);
-        float percentageOfFansChange = getEffectOfInitiativePointsOnFans(totalInitativePoints);
+        int totalInitiativePoints = getTotalInitiativePoints(concern);
+        float percentageOfFansChange = getEffectOfInitiativePointsOnFans(totalInitiativePoints);
         percentageOfFansChange = calculateStaffImpact(percentageOfFansChange);        
         financeService.modifyOnFieldSentiment("community", percentageOfFansChange);
         float numberOfFans = gameService.progress.club.fanBaseSize;
@@ -292,7 +292,7 @@ public class CommunityService : Singleton<CommunityService>,IService,ICommunityS
         //******************************************************* //
         //      Alter Concern Level Based on Initiatives         //
         //******************************************************* //	                	
-        float effectOfInitiativePointsOnConcern = getEffectOfInitiativePointsOnConcern(totalInitativePoints, concern);
+        float effectOfInitiativePointsOnConcern = getEffectOfInitiativePointsOnConcern(totalInitiativePoints, concern);
         effectOfInitiativePointsOnConcern = calculateStaffImpact(effectOfInitiativePointsOnConcern);
         affectType(concern, effectOfInitiativePointsOnConcern);
         setFundingLevelString(concern, effectOfInitiativePointsOnConcern);
