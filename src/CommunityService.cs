@@ -85,8 +85,7 @@ public class CommunityService : Singleton<CommunityService>,IService,ICommunityS
     {
         float normalisedProgressPoints = concern.progressPoints < 0 ? Mathf.Max(0, concern.progressPoints) : Mathf.Min(100, concern.progressPoints);
         List<Headline> matchedHeadlines = getHeadlines().Where(x => x.type.ToLower().Equals(concern.name.ToLower())).ToList();
-        Headline headline = matchedHeadlines.Find(x => normalisedProgressPoints >= x.rangeStart && normalisedProgressPoints <= x.rangeEnd);
-        return headline;        
+        return matchedHeadlines.Find(x => normalisedProgressPoints >= x.rangeStart && normalisedProgressPoints <= x.rangeEnd);
     }
 
     public bool requestInitiativePurchase(Initiative initiative)
@@ -205,15 +204,13 @@ public class CommunityService : Singleton<CommunityService>,IService,ICommunityS
     private float getEffectOfInitiativePointsOnFans(int points)
     {
         int leagueID = gameService.progress.club.seasons[gameService.progress.club.season_id].league_id;
-        float effectOfInitiativePointsOnFans = this.effectOfInitiativePointsOnFans.Find(x => x.league == leagueID && x.rangeStart <= points && x.rangeEnd >= points).effectChange;
-        return effectOfInitiativePointsOnFans;
+        return this.effectOfInitiativePointsOnFans.Find(x => x.league == leagueID && x.rangeStart <= points && x.rangeEnd >= points).effectChange;
     }
 
     private float getEffectOfInitiativePointsOnConcern(int initiativePoints, CommunityConcern concern)
     {
         List<EffectRange> effectRanges = this.effectRanges.Where(x => x.effectOf.Equals("totalInitiativePoints") & x.value.Equals(concern.name)).ToList();
-        float effectOfInitiativePointsOnConcern = effectRanges.Find(x => x.rangeStart <= initiativePoints && x.rangeEnd >= initiativePoints).effectChange;
-        return effectOfInitiativePointsOnConcern;
+        return effectRanges.Find(x => x.rangeStart <= initiativePoints && x.rangeEnd >= initiativePoints).effectChange;
     }
 
     private float getEffectOfConcernOnFans(CommunityConcern concern)
@@ -228,8 +225,7 @@ public class CommunityService : Singleton<CommunityService>,IService,ICommunityS
         {
             normalisedProgressPoints = Math.Min(100, normalisedProgressPoints);
         }
-        float effectOfConcernOnFans = effectRanges.Find(x => x.rangeStart <= normalisedProgressPoints && x.rangeEnd >= normalisedProgressPoints).effectChange;
-        return effectOfConcernOnFans;
+        return effectRanges.Find(x => x.rangeStart <= normalisedProgressPoints && x.rangeEnd >= normalisedProgressPoints).effectChange;
     }
 
     private float calculateStaffImpact(float value)
