@@ -36,7 +36,7 @@ public class MessagesService : Singleton<MessagesService>, IService, IMessagesSe
 
     public void initialisePrivateVariables()
     {
-        messageTriggers = getMessagesTemp();
+        messageTriggers = getMessageTriggers();
         messageStack = new Stack<Message>();
         events = new List<KeyValuePair<string, float>>();
     }
@@ -159,23 +159,23 @@ public class MessagesService : Singleton<MessagesService>, IService, IMessagesSe
             List<Message> messagesAvail = msgTrigger.messages.Except(gameService.progress.player.receivedMessages).ToList();
             if (messagesAvail.Count() > 0)
             {
-                int randomMessage = Singleton<RandomNumberService>.Instance.Range(0, messagesAvail.Count()- 1);
+                int randomIndex = Singleton<RandomNumberService>.Instance.Range(0, messagesAvail.Count()- 1);
                 // used to limit messages to one per game (Limit of -1 prevents any limits)
                 // used to check the game is in the relevant league lvl (avail values are -1 or 1)
-                if ((msgTrigger.limit == -1 || (gameService.progress.player.receivedMessages.FindAll(x => x.id == messagesAvail[randomMessage].id).Count() < msgTrigger.limit)) &&
-                    (messagesAvail[randomMessage].league == gameService.progress.club.seasons[gameService.progress.club.season_id].league_id || messagesAvail[randomMessage].league < 0))
+                if ((msgTrigger.limit == -1 || (gameService.progress.player.receivedMessages.FindAll(x => x.id == messagesAvail[randomIndex].id).Count() < msgTrigger.limit)) &&
+                    (messagesAvail[randomIndex].league == gameService.progress.club.seasons[gameService.progress.club.season_id].league_id || messagesAvail[randomIndex].league < 0))
                 {
                     int randomProbability = Singleton<RandomNumberService>.Instance.Range(0, 100);
-                    if (randomProbability < messagesAvail[randomMessage].sendProbability) //The message has the specified probability of falling through
+                    if (randomProbability < messagesAvail[randomIndex].sendProbability) //The message has the specified probability of falling through
                     {
-                        Message sentMessage = gameService.progress.player.receivedMessages.FindLast(x => x.id == messagesAvail[randomMessage].id);
+                        Message sentMessage = gameService.progress.player.receivedMessages.FindLast(x => x.id == messagesAvail[randomIndex].id);
                         if (sentMessage == null)
                         {
-                            this.attemptMessageSending(messagesAvail[randomMessage]);
+                            this.attemptMessageSending(messagesAvail[randomIndex]);
                         }
                         else if (sentMessage != null && sentMessage.expired)
                         {
-                            this.attemptMessageSending(messagesAvail[randomMessage]);
+                            this.attemptMessageSending(messagesAvail[randomIndex]);
                         }
                     }
                 }
@@ -193,23 +193,23 @@ public class MessagesService : Singleton<MessagesService>, IService, IMessagesSe
             List<Message> messagesAvail = msgTrigger.messages.Except(gameService.progress.player.receivedMessages).ToList();
             if (messagesAvail.Count > 0)
             {
-                int randomMessage = Singleton<RandomNumberService>.Instance.Range(0, messagesAvail.Count() - 1);
+                int randomIndex = Singleton<RandomNumberService>.Instance.Range(0, messagesAvail.Count() - 1);
                 // used to limit messages to one per game (Limit of -1 prevents any limits)
                 // used to check the game is in the relevant league lvl (avail values are -1 or 1)
-                if ((msgTrigger.limit == -1 || (gameService.progress.player.receivedMessages.FindAll(x => x.id == messagesAvail[randomMessage].id).Count() < msgTrigger.limit)) &&
-                    (messagesAvail[randomMessage].league == gameService.progress.club.seasons[gameService.progress.club.season_id].league_id || messagesAvail[randomMessage].league < 0))                {
+                if ((msgTrigger.limit == -1 || (gameService.progress.player.receivedMessages.FindAll(x => x.id == messagesAvail[randomIndex].id).Count() < msgTrigger.limit)) &&
+                    (messagesAvail[randomIndex].league == gameService.progress.club.seasons[gameService.progress.club.season_id].league_id || messagesAvail[randomIndex].league < 0))                {
 
                     int randomProbability = Singleton<RandomNumberService>.Instance.Range(0, 100);
                     if (randomProbability < 20) //The message has a percentage chance of falling through
                     {
-                        Message sentMessage = gameService.progress.player.receivedMessages.FindLast(x => x.id == messagesAvail[randomMessage].id);
+                        Message sentMessage = gameService.progress.player.receivedMessages.FindLast(x => x.id == messagesAvail[randomIndex].id);
                         if (sentMessage == null)
                         {
-                            this.attemptMessageSending(messagesAvail[randomMessage]);
+                            this.attemptMessageSending(messagesAvail[randomIndex]);
                         }
                         else if (sentMessage != null && sentMessage.expired)
                         {
-                            this.attemptMessageSending(messagesAvail[randomMessage]);
+                            this.attemptMessageSending(messagesAvail[randomIndex]);
                         }
                     }
                 }
@@ -297,9 +297,9 @@ public class MessagesService : Singleton<MessagesService>, IService, IMessagesSe
         {
             return;
         }
-        foreach (KeyValuePair<KeyValuePair<string, float>, float> thingToProcess in events)
+        foreach (KeyValuePair<KeyValuePair<string, float>, float> scheduledEvent in events)
         {
-            futureEventsService.addFutureValueEvent(thingToProcess.Key.Key, Mathf.RoundToInt(thingToProcess.Value), thingToProcess.Key.Value);
+            futureEventsService.addFutureValueEvent(scheduledEvent.Key.Key, Mathf.RoundToInt(scheduledEvent.Value), scheduledEvent.Key.Value);
         }
     }
 
@@ -365,7 +365,7 @@ public class MessagesService : Singleton<MessagesService>, IService, IMessagesSe
         return gameService.progress.player.receivedMessages.Count(message => !message.read);
     }
 
-    private List<MessageTrigger> getMessagesTemp()
+    private List<MessageTrigger> getMessageTriggers()
     {
         return staticDataService.getStaticData<MessageTrigger>("Messages");
     }
