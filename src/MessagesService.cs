@@ -377,7 +377,6 @@ public class MessagesService : Singleton<MessagesService>, IService, IMessagesSe
             return null;
         }
 
-        Message m = messageStack.Pop();
-        return m;
+        return messageStack.Pop();
     }
 }
