@@ -152,14 +152,14 @@ public class FacilitiesService : Singleton<FacilitiesService>, IService, IFacili
 		float managerSkillAverage = facilitiesService.calculateManagerSkillAverage (type);
 
 		float fanAttendance = this.fanService.calculateAttendance ();
-		double result;
+		double varietyMultiplier;
 		double quantity = 0;
 		if (type.Equals ("Catering")) {
-			result = Math.Pow (1.1, (getVarietyOfType(type) - 1));
-			quantity = (fanAttendance / 4) * (1 - 0.1 * rentalPrice + (managerSkillAverage / 1000)) * result;
+			varietyMultiplier = Math.Pow (1.1, (getVarietyOfType(type) - 1));
+			quantity = (fanAttendance / 4) * (1 - 0.1 * rentalPrice + (managerSkillAverage / 1000)) * varietyMultiplier;
 		}else if (type.Equals ("Merchandise")) {
-			result = Math.Pow (1.1, (getVarietyOfType(type) - 1));
-			quantity = (fanAttendance / 10) * (1 - 0.02 * rentalPrice + (managerSkillAverage / 1000)) * result;
+			varietyMultiplier = Math.Pow (1.1, (getVarietyOfType(type) - 1));
+			quantity = (fanAttendance / 10) * (1 - 0.02 * rentalPrice + (managerSkillAverage / 1000)) * varietyMultiplier;
 		}
 
 		return managerSkillAverage >= 0 ? Math.Max(quantity, 0) : 0;
@@ -193,7 +193,7 @@ public class FacilitiesService : Singleton<FacilitiesService>, IService, IFacili
 	}
 
 	public List<Stand> initialiseFromStatic() {
-		List<Stand> result = new List<Stand>();
+		List<Stand> stands = new List<Stand>();
 		
 		foreach (Stand stand in this.getStandStaticData()) {
 			for(int i = 0 ; i < stand.facilities.Count ; i++) {
@@ -202,9 +202,9 @@ public class FacilitiesService : Singleton<FacilitiesService>, IService, IFacili
 					stand.facilities[i].manager.parent = stand.facilities[i];
 				}
 			}
-			result.Add(stand);
+			stands.Add(stand);
 		}
-		return result;
+		return stands;
 	}
 
 	private void setStadiumName(string name)
