@@ -103,12 +103,10 @@ public class FacilitiesService : Singleton<FacilitiesService>, IService, IFacili
 	}
 	
 	public Stadium initialiseStadium() {
-		Stadium stadium = new Stadium () {
+		return new Stadium () {
 			Name = staticDataService.content ["initialStadiumName"],
 			stands = this.initialiseFromStatic()
 		};
-
-		return stadium;
 	}
 	
 	public float calculateManagerSkillAverage(string type) {
@@ -132,7 +130,7 @@ public class FacilitiesService : Singleton<FacilitiesService>, IService, IFacili
 		}
 
 		if (facilitiesCount > 0) {
-			skillAverage = (float)skills / (float)facilitiesCount;
+			skillAverage = (float)skills / facilitiesCount;
 		}
 		return skillAverage;
 	}
