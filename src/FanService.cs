@@ -159,16 +159,16 @@ public class FanService : Singleton<FanService>, IService,IFanService {
 
     public int calculateTicketSentiment() {
 		Club club = this.gameService.progress.club;
-		float rentalPrice	=	club.seasons[club.season_id].defaultWeekStats.metaData["ticketPrice"];
-		float maxRentalPrice	=	club.seasons[club.season_id].leagueData.maxTicketPrice;
-		float lowerLimit = maxRentalPrice / 100 * 25;
-		float higherLimit = maxRentalPrice / 100 * 75;
+		float ticketPrice	=	club.seasons[club.season_id].defaultWeekStats.metaData["ticketPrice"];
+		float maxTicketPrice	=	club.seasons[club.season_id].leagueData.maxTicketPrice;
+		float lowerLimit = maxTicketPrice / 100 * 25;
+		float higherLimit = maxTicketPrice / 100 * 75;
 
-		if (rentalPrice <= lowerLimit) {
+		if (ticketPrice <= lowerLimit) {
 			return 30;
-		}else if (rentalPrice > lowerLimit && rentalPrice <= higherLimit) {
+		}else if (ticketPrice > lowerLimit && ticketPrice <= higherLimit) {
 			return 60;
-		}else if (rentalPrice > higherLimit) {
+		}else if (ticketPrice > higherLimit) {
 			return 90;
 		}else {
 			return 0;
