@@ -63,8 +63,7 @@ public class GameService : Singleton<GameService>, IService, IGameService
     {
 
         //init the required components for a new game
-        IFixturesService fixturesServiceDependency = this.fixturesService;
-        List<Fixture> fixtures = fixturesServiceDependency.createFixtures(DateTime.Now.Year);
+        List<Fixture> fixtures = this.fixturesService.createFixtures(DateTime.Now.Year);
         List<Finances> weekStats = new List<Finances>();
 
         Club club = new Club()
