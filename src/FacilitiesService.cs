@@ -146,7 +146,7 @@ public class FacilitiesService : Singleton<FacilitiesService>, IService, IFacili
 
 	public double calculateDemand(string type)
 	{
-		float rentalPrice = gameService.progress.club.seasons [gameService.progress.club.season_id].defaultWeekStats.metaData [type.ToLower()+"Price"];
+		float price = gameService.progress.club.seasons [gameService.progress.club.season_id].defaultWeekStats.metaData [type.ToLower()+"Price"];
 		float managerSkillAverage = facilitiesService.calculateManagerSkillAverage (type);
 
 		float fanAttendance = this.fanService.calculateAttendance ();
@@ -154,10 +154,10 @@ public class FacilitiesService : Singleton<FacilitiesService>, IService, IFacili
 		double quantity = 0;
 		if (type.Equals ("Catering")) {
 			varietyMultiplier = Math.Pow (1.1, (getVarietyOfType(type) - 1));
-			quantity = (fanAttendance / 4) * (1 - 0.1 * rentalPrice + (managerSkillAverage / 1000)) * varietyMultiplier;
+			quantity = (fanAttendance / 4) * (1 - 0.1 * price + (managerSkillAverage / 1000)) * varietyMultiplier;
 		}else if (type.Equals ("Merchandise")) {
 			varietyMultiplier = Math.Pow (1.1, (getVarietyOfType(type) - 1));
-			quantity = (fanAttendance / 10) * (1 - 0.02 * rentalPrice + (managerSkillAverage / 1000)) * varietyMultiplier;
+			quantity = (fanAttendance / 10) * (1 - 0.02 * price + (managerSkillAverage / 1000)) * varietyMultiplier;
 		}
 
 		return managerSkillAverage >= 0 ? Math.Max(quantity, 0) : 0;
