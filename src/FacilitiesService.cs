@@ -103,12 +103,10 @@ public class FacilitiesService : Singleton<FacilitiesService>, IService, IFacili
 	}
 	
 	public Stadium initialiseStadium() {
-		Stadium stadium = new Stadium () {
+		return new Stadium () {
 			Name = staticDataService.content ["initialStadiumName"],
 			stands = this.initialiseFromStatic()
 		};
-
-		return stadium;
 	}
 	
 	public float calculateManagerSkillAverage(string type) {
@@ -132,7 +130,7 @@ public class FacilitiesService : Singleton<FacilitiesService>, IService, IFacili
 		}
 
 		if (facilitiesCount > 0) {
-			skillAverage = (float)skills / (float)facilitiesCount;
+			skillAverage = (float)skills / facilitiesCount;
 		}
 		return skillAverage;
 	}
@@ -148,18 +146,18 @@ public class FacilitiesService : Singleton<FacilitiesService>, IService, IFacili
 
 	public double calculateDemand(string type)
 	{
-		float rentalPrice = gameService.progress.club.seasons [gameService.progress.club.season_id].defaultWeekStats.metaData [type.ToLower()+"Price"];
+		float price = gameService.progress.club.seasons [gameService.progress.club.season_id].defaultWeekStats.metaData [type.ToLower()+"Price"];
 		float managerSkillAverage = facilitiesService.calculateManagerSkillAverage (type);
 
 		float fanAttendance = this.fanService.calculateAttendance ();
-		double result;
+		double varietyMultiplier;
 		double quantity = 0;
 		if (type.Equals ("Catering")) {
-			result = Math.Pow (1.1, (getVarietyOfType(type) - 1));
-			quantity = (fanAttendance / 4) * (1 - 0.1 * rentalPrice + (managerSkillAverage / 1000)) * result;
+			varietyMultiplier = Math.Pow (1.1, (getVarietyOfType(type) - 1));
+			quantity = (fanAttendance / 4) * (1 - 0.1 * price + (managerSkillAverage / 1000)) * varietyMultiplier;
 		}else if (type.Equals ("Merchandise")) {
-			result = Math.Pow (1.1, (getVarietyOfType(type) - 1));
-			quantity = (fanAttendance / 10) * (1 - 0.02 * rentalPrice + (managerSkillAverage / 1000)) * result;
+			varietyMultiplier = Math.Pow (1.1, (getVarietyOfType(type) - 1));
+			quantity = (fanAttendance / 10) * (1 - 0.02 * price + (managerSkillAverage / 1000)) * varietyMultiplier;
 		}
 
 		return managerSkillAverage >= 0 ? Math.Max(quantity, 0) : 0;
@@ -193,7 +191,7 @@ public class FacilitiesService : Singleton<FacilitiesService>, IService, IFacili
 	}
 
 	public List<Stand> initialiseFromStatic() {
-		List<Stand> result = new List<Stand>();
+		List<Stand> stands = new List<Stand>();
 		
 		foreach (Stand stand in this.getStandStaticData()) {
 			for(int i = 0 ; i < stand.facilities.Count ; i++) {
@@ -202,9 +200,9 @@ public class FacilitiesService : Singleton<FacilitiesService>, IService, IFacili
 					stand.facilities[i].manager.parent = stand.facilities[i];
 				}
 			}
-			result.Add(stand);
+			stands.Add(stand);
 		}
-		return result;
+		return stands;
 	}
 
 	private void setStadiumName(string name)

@@ -48,7 +48,7 @@ public class PersonnelService : Singleton<PersonnelService>, IService, IPersonne
 		Messenger.AddListener ("openHireDialogJobSeekerView", openHireDialogJobSeekerView);
 	}
 	public void openHireDialog(Position position, ScreenRefreshHandler screenRefreshHandler = null){
-		HirePersonnelView hirePersonnelView = (HirePersonnelView) GameObject.Instantiate(Resources.Load<HirePersonnelView>("Prefabs/HirePersonnel"));
+		HirePersonnelView hirePersonnelView = GameObject.Instantiate(Resources.Load<HirePersonnelView>("Prefabs/HirePersonnel"));
 		GameObject canvas = GameObject.Find ("Canvas");
 		navigationService.displayProfileIcon = false;
 		hirePersonnelView.transform.SetParent (canvas.transform, false);
@@ -56,14 +56,14 @@ public class PersonnelService : Singleton<PersonnelService>, IService, IPersonne
 
 	}
 	private void openHireDialogVolunteerView(){
-		HirePersonnelView hirePersonnelView = (HirePersonnelView)GameObject.Instantiate (hirePersonnelPrefab);
+		HirePersonnelView hirePersonnelView = GameObject.Instantiate (hirePersonnelPrefab);
 		GameObject canvas = GameObject.Find ("Canvas");
 		navigationService.displayProfileIcon = false;
 		hirePersonnelView.transform.SetParent (canvas.transform, false);
 		hirePersonnelView.renderVolunteerViewOnly ();
 	}
 	private void openHireDialogJobSeekerView(){
-		HirePersonnelView hirePersonnelView = (HirePersonnelView)GameObject.Instantiate (hirePersonnelPrefab);
+		HirePersonnelView hirePersonnelView = GameObject.Instantiate (hirePersonnelPrefab);
 		GameObject canvas = GameObject.Find ("Canvas");
 		navigationService.displayProfileIcon = false;
 		hirePersonnelView.transform.SetParent (canvas.transform, false);
@@ -167,8 +167,6 @@ public class PersonnelService : Singleton<PersonnelService>, IService, IPersonne
 
     }
     public EmployeeCV searchForEmployeeInInitiatives(string initiativeName){
-        Club club = gameService.progress.club;
-
         Initiative initiative = (from x in gameService.progress.club.communityInitiatives where x.name.ToLower().Equals(initiativeName.ToLower()) select x).FirstOrDefault();
 
         Position position = initiative.position;
@@ -290,20 +288,20 @@ public class PersonnelService : Singleton<PersonnelService>, IService, IPersonne
         return employeeAssignedList;
     }
     public int getVacantFacilityPositions(){
-		int vaccancies = 0;
+		int vacancies = 0;
         Club club = gameService.progress.club;
 
         club.stadium.stands.All(stand => {
             stand.facilities.All(facility => {
                 if (facility.manager.employee == null)
                 {
-					vaccancies++;
+					vacancies++;
                 }
                 return true;
             });
             return true;
         });
-		return vaccancies;
+		return vacancies;
     }
     public Department getDepartment(EmployeeCV employee){
         Club club = gameService.progress.club;
@@ -321,17 +319,17 @@ public class PersonnelService : Singleton<PersonnelService>, IService, IPersonne
     }
 	public Facility getFacility(EmployeeCV employee){
 		Club club = gameService.progress.club;
-        Facility shop = new Facility();
+        Facility managedFacility = new Facility();
         club.stadium.stands.All(stand =>{
             stand.facilities.All(facility =>{
 				if(facility.manager.employee != null && facility.manager.employee == employee){
-					shop = facility;
+					managedFacility = facility;
                 }
                 return true;
             });
             return true;
         });
-		return shop;
+		return managedFacility;
 	}
 	public Initiative getInitiative(EmployeeCV employee){
 		Club club = gameService.progress.club;
@@ -454,8 +452,7 @@ public class PersonnelService : Singleton<PersonnelService>, IService, IPersonne
         var availableJobseekerEmployees = getAvailableEmployees ();
         availableJobseekerEmployees.RemoveAll (x => x.salary == 0);
 
-        var availableEmployees = availableVolunteerEmployees.GetRange (0, volunteers).Concat(availableJobseekerEmployees).ToList();
-        return availableEmployees;
+        return availableVolunteerEmployees.GetRange (0, volunteers).Concat(availableJobseekerEmployees).ToList();
     }
     public List<Department> getDepartmentsFromStatic(){
 		return staticDataService.getStaticData<Department> ("Departments", false);
@@ -538,8 +535,8 @@ public class PersonnelService : Singleton<PersonnelService>, IService, IPersonne
     }
     public void removeFromFiredList(float employeeID)
     {
-        int employee = Mathf.RoundToInt(employeeID);
-        EmployeeCV referenceEmployee = employeeFiredList.Find(x => x.id == employee);
+        int id = Mathf.RoundToInt(employeeID);
+        EmployeeCV referenceEmployee = employeeFiredList.Find(x => x.id == id);
         employeeFiredList.Remove(referenceEmployee);
     }
     private void openCommunityManagerPosition(){

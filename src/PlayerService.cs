@@ -10,7 +10,7 @@ public class PlayerService : Singleton<PlayerService>, IService, IPlayerService
    
    private IStaticDataService staticDataService;
    private INavigationService navigationService;
-   private IGPGSService googlePlayService;
+   private IGPGSService gpgsService;
    private ISponsorshipService sponsorShipService;
    private IFixturesService fixturesService;
    private IFutureEventsService futureEventsService;
@@ -41,7 +41,7 @@ public class PlayerService : Singleton<PlayerService>, IService, IPlayerService
       gameService  = ServiceFactory.getInstance<IGameService>();
       staticDataService  = ServiceFactory.getInstance<IStaticDataService>();
       navigationService  = ServiceFactory.getInstance<INavigationService>();
-      googlePlayService  = ServiceFactory.getInstance<IGPGSService>();
+      gpgsService  = ServiceFactory.getInstance<IGPGSService>();
       sponsorShipService  = ServiceFactory.getInstance<ISponsorshipService>();
       fixturesService  = ServiceFactory.getInstance<IFixturesService>();
       futureEventsService  = ServiceFactory.getInstance<IFutureEventsService>();
@@ -96,8 +96,6 @@ public class PlayerService : Singleton<PlayerService>, IService, IPlayerService
    {
       Dictionary<string, float> health = new Dictionary<string, float> ();
       Dictionary<string, float> timeAllocation = new Dictionary<string, float>();
-      Dictionary<string, float> timeAllocationMax = new Dictionary<string, float>();
-      Dictionary<string, float> priceIndex = new Dictionary<string, float>();
 
       health ["exercise"] = 60;
       health ["social"] = 60;
@@ -205,8 +203,8 @@ public class PlayerService : Singleton<PlayerService>, IService, IPlayerService
                            gameService.progress.player.levelProgress.ceoPoints += ((ObjectiveLeaf)groupObj).ceoPoints;
                            objectivesAchieved.Add(objective);
                            if(objectivesCompleted.Count > 0 && objectivesCompleted.ContainsKey(key) && objectivesCompleted[key].Count > 0) {
-                              foreach (Objective obj in objectivesAchieved) {
-                                 objectivesCompleted[key].Add(obj);       
+                              foreach (Objective achievedObjective in objectivesAchieved) {
+                                 objectivesCompleted[key].Add(achievedObjective);       
                               }
                            } else {
                               objectivesCompleted.Add(key, objectivesAchieved);     
@@ -218,7 +216,7 @@ public class PlayerService : Singleton<PlayerService>, IService, IPlayerService
                   }
                } else if(objective.GetType() == typeof(ObjectiveLeaf) && ((ObjectiveLeaf)objective).achieved == false){
                   if(((ObjectiveLeaf)objective).currentValue >= ((ObjectiveLeaf)objective).value || complete) {
-                     if (googlePlayService.isAuthenticated && !string.IsNullOrEmpty(objective.GPGSID))
+                     if (gpgsService.isAuthenticated && !string.IsNullOrEmpty(objective.GPGSID))
                      {
                         Social.ReportProgress(objective.GPGSID, ((ObjectiveLeaf)objective).ceoPoints, (bool success) =>
                         {
@@ -228,8 +226,8 @@ public class PlayerService : Singleton<PlayerService>, IService, IPlayerService
                      gameService.progress.player.levelProgress.ceoPoints += ((ObjectiveLeaf)objective).ceoPoints;
                      objectivesAchieved.Add(objective);
                      if(objectivesCompleted.Count > 0 && objectivesCompleted.ContainsKey(key)) {
-                        foreach (Objective obj in objectivesAchieved) {
-                           objectivesCompleted[key].Add(obj);
+                        foreach (Objective achievedObjective in objectivesAchieved) {
+                           objectivesCompleted[key].Add(achievedObjective);
                         }
                      } else {
                         objectivesCompleted.Add(key, objectivesAchieved);
@@ -252,7 +250,7 @@ public class PlayerService : Singleton<PlayerService>, IService, IPlayerService
    public int calculateCurrentLevelThresholdSum() {
       int cachedSize = gameService.progress.player.levelThresholds.Count;
       int cachedSum = gameService.progress.player.levelThresholds.Sum();
-      var takeSize = Mathf.RoundToInt((float) gameService.progress.player.level) + 1;
+      var takeSize = Mathf.RoundToInt(gameService.progress.player.level) + 1;
 
       var isSizeLargerThanThreshold = takeSize > cachedSize ? true : false;
       var sum = gameService.progress.player.levelThresholds.Take(takeSize).Sum();
@@ -266,7 +264,7 @@ public class PlayerService : Singleton<PlayerService>, IService, IPlayerService
       bool hasUpdated = false;
       while (gameService.progress.player.levelProgress.ceoPoints >= calculateCurrentLevelThresholdSum()) {
          gameService.progress.player.level++;
-         Messenger<KeyValuePair<string, float>>.Broadcast("event", new KeyValuePair<string, float>("levelUp", (float) gameService.progress.player.level));
+         Messenger<KeyValuePair<string, float>>.Broadcast("event", new KeyValuePair<string, float>("levelUp", gameService.progress.player.level));
 
          if (gameService.progress.player.levelThresholds.Count - 1 < gameService.progress.player.level) {
             gameService.progress.player.levelThreshold = gameService.progress.player.defaultThreshold;
@@ -285,14 +283,14 @@ public class PlayerService : Singleton<PlayerService>, IService, IPlayerService
       }
 
       if (hasUpdated) {
-         FullPageAlertView alert = AlertUtils.DisplayLevelUpAlert(gameService.progress.player.level);
+         AlertUtils.DisplayLevelUpAlert(gameService.progress.player.level);
          hasUpdated = false;
       }
 
       gameService.progress.stringReplacements["CEOPoints"] = gameService.progress.player.levelProgress.ceoPoints.ToString();
 
-      if (googlePlayService.isAuthenticated) {
-         Social.ReportScore((long)gameService.progress.player.levelProgress.ceoPoints, staticDataService.content["version"].Equals("Challenge") ? "LEADERBOARD_CEO_POINTS_ID" : "LEADERBOARD_LEVEL_ID", (bool succes) => {});
+      if (gpgsService.isAuthenticated) {
+         Social.ReportScore((long)gameService.progress.player.levelProgress.ceoPoints, staticDataService.content["version"].Equals("Challenge") ? "LEADERBOARD_CEO_POINTS_ID" : "LEADERBOARD_LEVEL_ID", (bool success) => {});
       }
    }
 
@@ -399,8 +397,8 @@ public class PlayerService : Singleton<PlayerService>, IService, IPlayerService
 
    private bool checkHospitalisationOrCounselling() {
       LevelProgress lp = gameService.progress.player.levelProgress;
-      bool lastWeekInCustody = lp.isHospitalised;
-      bool lastWeekInCounselling = lp.isInCounselling;
+      bool wasHospitalised = lp.isHospitalised;
+      bool wasInCounselling = lp.isInCounselling;
 
       if(lp.health["social"] < financeService.valueSettings["hospitalisationThreshold"]) {
          lp.isInCounselling = true;
@@ -422,7 +420,7 @@ public class PlayerService : Singleton<PlayerService>, IService, IPlayerService
          }
       }
 
-      return lastWeekInCustody || lastWeekInCounselling;
+      return wasHospitalised || wasInCounselling;
    }
 
    public void updateDashboardObjectives() {
@@ -462,10 +460,8 @@ public class PlayerService : Singleton<PlayerService>, IService, IPlayerService
    }
 
    public float calculateAvailableWorkTime() {
-      float totalWorkedHours = gameService.progress.player.levelProgress.timeAllocation.Sum(x => x.Value);
-      float availableWorkTime = gameService.progress.player.levelProgress.timeAllocationMax - totalWorkedHours;
-
-      return availableWorkTime;
+      float allocatedHours = gameService.progress.player.levelProgress.timeAllocation.Sum(x => x.Value);
+      return gameService.progress.player.levelProgress.timeAllocationMax - allocatedHours;
    }
 
    public PerformActionOptions canPerformPlayerAction(int value = 1) {
@@ -655,15 +651,15 @@ public class PlayerService : Singleton<PlayerService>, IService, IPlayerService
       _neededTaskHours = Mathf.Abs(calculateAvailableWorkTime() - taskHours);
       var healthPart = (valueSettings["healthDefaultAllocation"] / (valueSettings["healthDefaultAllocation"] + valueSettings["socialDefaultAllocation"])) * 100;
 
-      var hasWinner = RandomNumberService.Instance.Range(1, 101);
+      var roll = RandomNumberService.Instance.Range(1, 101);
       AlertView alert = null;
-      if (hasWinner <= Mathf.RoundToInt(healthPart) && timeAllocation["exercise"] >= _neededTaskHours) {
+      if (roll <= Mathf.RoundToInt(healthPart) && timeAllocation["exercise"] >= _neededTaskHours) {
          _type = TimeAllocationType.Exercise;
          if(!silent) {
             alert = AlertUtils.DisplayAlternativeAction(_type);
             alert.Click += completeAlternativeAction;
             if(deferredAction != null) {
-               alert.DeferredActionPlay += new DeferredPlayerActionHandler(deferredAction);
+               alert.DeferredActionPlay += deferredAction;
             }
          } else {
             completeAlternativeAction();
@@ -677,7 +673,7 @@ public class PlayerService : Singleton<PlayerService>, IService, IPlayerService
             alert = AlertUtils.DisplayAlternativeAction(_type);
             alert.Click += completeAlternativeAction;
             if(deferredAction != null) {
-               alert.DeferredActionPlay += new DeferredPlayerActionHandler(deferredAction);
+               alert.DeferredActionPlay += deferredAction;
             }
          } else {
             completeAlternativeAction();
@@ -691,7 +687,7 @@ public class PlayerService : Singleton<PlayerService>, IService, IPlayerService
             alert = AlertUtils.DisplayAlternativeAction(_type);
             alert.Click += completeAlternativeAction;
             if(deferredAction != null) {
-               alert.DeferredActionPlay += new DeferredPlayerActionHandler(deferredAction);
+               alert.DeferredActionPlay += deferredAction;
             }
          } else {
             completeAlternativeAction();
@@ -705,7 +701,7 @@ public class PlayerService : Singleton<PlayerService>, IService, IPlayerService
             alert = AlertUtils.DisplayAlternativeAction(_type);
             alert.Click += completeAlternativeAction;
             if(deferredAction != null) {
-               alert.DeferredActionPlay += new DeferredPlayerActionHandler(deferredAction);
+               alert.DeferredActionPlay += deferredAction;
             }
          } else {
             completeAlternativeAction();
@@ -741,18 +737,18 @@ public class PlayerService : Singleton<PlayerService>, IService, IPlayerService
             
             float exerciseDiff = Mathf.RoundToInt(exercisePerc * _neededTaskHours);
             float socialDiff = _neededTaskHours - exerciseDiff;
-            float exerciseREsult = gameService.progress.player.levelProgress.timeAllocation["exercise"] - exerciseDiff;
+            float exerciseResult = gameService.progress.player.levelProgress.timeAllocation["exercise"] - exerciseDiff;
             float socialResult = gameService.progress.player.levelProgress.timeAllocation["social"] - socialDiff;
-            if(exerciseREsult < 0) {
-               gameService.progress.player.levelProgress.timeAllocation["exercise"] = Mathf.Max(0, exerciseREsult);
-               socialResult += exerciseREsult;
+            if(exerciseResult < 0) {
+               gameService.progress.player.levelProgress.timeAllocation["exercise"] = Mathf.Max(0, exerciseResult);
+               socialResult += exerciseResult;
                gameService.progress.player.levelProgress.timeAllocation["social"] = socialResult;
             } else if (socialResult < 0) {
-               gameService.progress.player.levelProgress.timeAllocation["exercise"] = exerciseREsult + socialResult;
+               gameService.progress.player.levelProgress.timeAllocation["exercise"] = exerciseResult + socialResult;
                socialResult = Mathf.Max(0, socialResult);
                gameService.progress.player.levelProgress.timeAllocation["social"] = socialResult; 
             } else {
-               gameService.progress.player.levelProgress.timeAllocation["exercise"] = exerciseREsult;
+               gameService.progress.player.levelProgress.timeAllocation["exercise"] = exerciseResult;
                gameService.progress.player.levelProgress.timeAllocation["social"] = socialResult;
             }
             break;
