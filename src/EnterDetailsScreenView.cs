@@ -10,7 +10,7 @@ public class EnterDetailsScreenView : MonoBehaviour
     
     private GameObject enterDetailsScreenPanel;
     private IGameService gameService;
-    private IGPGSService googlePlayService;
+    private IGPGSService gpgsService;
     private INavigationService navigationService;
 
     public Image profilePhoto;
@@ -37,7 +37,7 @@ public class EnterDetailsScreenView : MonoBehaviour
     void Start()
     {
         gameService = ServiceFactory.getInstance<IGameService>();
-        googlePlayService = ServiceFactory.getInstance<IGPGSService>();
+        gpgsService = ServiceFactory.getInstance<IGPGSService>();
         enterDetailsScreenPanel = GameObject.Find("EnterDetailsScreenPanel");
 
         var inputs = enterDetailsScreenPanel.GetComponentsInChildren<InputField>();
@@ -48,7 +48,7 @@ public class EnterDetailsScreenView : MonoBehaviour
         lastNameInput.onEndEdit.AddListener(SubmitLastName);
         clubNameInput.onEndEdit.AddListener(SubmitClubName);
 
-        if(googlePlayService.isAuthenticated){
+        if(gpgsService.isAuthenticated){
 
             var names = Social.localUser.userName.Split(' ');
             var hasLastName = names.Length > 1;
