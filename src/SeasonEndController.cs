@@ -87,9 +87,9 @@ public class SeasonEndController : MonoBehaviour
         }
 
         string leagueTitle = gameService.progress.club.seasons[gameService.progress.club.season_id].leagueData.name;
-        int leagePosition = leagueStatsList.FindIndex(league => league.team == leagueStats.team) + 1;
+        int leaguePosition = leagueStatsList.FindIndex(league => league.team == leagueStats.team) + 1;
         SummaryItem financialSummaryText = fixturesService.seasonSummaryDetails.financialSummary.Where(summaryItem => summaryItem.rangeStart <= totalAmountsPercentage && summaryItem.rangeEnd >= totalAmountsPercentage).FirstOrDefault();
-        SummaryItem onFieldSummaryText = fixturesService.seasonSummaryDetails.onFieldSummary.Where(summaryItem => summaryItem.rangeStart <= leagePosition && !(summaryItem.rangeEnd < leagePosition)).FirstOrDefault();
+        SummaryItem onFieldSummaryText = fixturesService.seasonSummaryDetails.onFieldSummary.Where(summaryItem => summaryItem.rangeStart <= leaguePosition && !(summaryItem.rangeEnd < leaguePosition)).FirstOrDefault();
 
         // season stats
         seasonWins.text = leagueStats.wins.ToString();
@@ -105,7 +105,7 @@ public class SeasonEndController : MonoBehaviour
         totalRevenue.text = CurrencyUtils.convertDefault(income);
         totalExpenses.text = CurrencyUtils.convertDefault(outgoings);
 
-        leaguePositionSummary.text = string.Format("LEAGUE POSITION\n{0}<sup>{1}</sup>", leagePosition, NumberUtils.GetOrdinalSuffix(leagePosition));
+        leaguePositionSummary.text = string.Format("LEAGUE POSITION\n{0}<sup>{1}</sup>", leaguePosition, NumberUtils.GetOrdinalSuffix(leaguePosition));
         financialSummary.text = string.Format(financialSummaryText.text, gameService.progress.club.Name);
         onfieldSummary.text = string.Format(onFieldSummaryText.text, gameService.progress.club.Name);
 
