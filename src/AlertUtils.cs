@@ -417,16 +417,16 @@ public class AlertUtils : MonoBehaviour {
 
         FacilitySpacesView t_facilityConstructView = UnityEngine.GameObject.Instantiate(Resources.Load<FacilitySpacesView>("Prefabs/NewFacilitySpaces"));
         t_facilityConstructView.RenderNewFacilities(facilities, t_purchaseAlert, type);
-        // The handler is subscribed after RenderNewFacilities returns, so any ClickToPuchase
+        // The handler is subscribed after RenderNewFacilities returns, so any ClickToPurchase
         // raised during rendering does not reach it. Each call builds a fresh view, so the handler
         // is attached once per alert.
-        t_facilityConstructView.ClickToPuchase += purchaseHandler;
+        t_facilityConstructView.ClickToPurchase += purchaseHandler;
 
         t_purchaseAlert.RenderContent(t_facilityConstructView.gameObject);
         t_purchaseAlert.title = Singleton<StaticDataService>.Instance.content["facilityPurchaseAlertTitle"];
 
         // The shared confirm button is hidden, so the only purchase path wired here is the view's
-        // ClickToPuchase event.
+        // ClickToPurchase event.
         t_purchaseAlert.GetComponent<AlertViewTwoButton>().confirmBtn.gameObject.SetActive(false);
 
         return t_purchaseAlert;

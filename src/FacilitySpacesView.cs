@@ -36,7 +36,7 @@ public class FacilitySpacesView : MonoBehaviour
 
     public event HireHandler Hire;
 
-    public event PurchaseHandler ClickToPuchase;
+    public event PurchaseHandler ClickToPurchase;
 
     public event PropertyPurchaseHandler PropertyPurchase;
 
@@ -74,7 +74,7 @@ public class FacilitySpacesView : MonoBehaviour
                 modal.Click += () => {
                     // The sibling index serves as the index into facilities and is read at confirm
                     // time, not render time.
-                    ClickToPuchase(facilities, facilityPrefab.gameObject.transform.GetSiblingIndex(), type);
+                    ClickToPurchase(facilities, facilityPrefab.gameObject.transform.GetSiblingIndex(), type);
                 };
             });
 
