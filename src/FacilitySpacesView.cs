@@ -44,9 +44,9 @@ public class FacilitySpacesView : MonoBehaviour
 
 	public delegate void NegotiationHandler(List<SponsorshipItem> sponsorshipItems, int sponsorshipitemid);
 
-    public delegate void HireHandler(List<Facility> sponsorshipItems, int id);
+    public delegate void HireHandler(List<Facility> facilities, int id);
 
-    public delegate void PurchaseHandler(List<Facility> facilities, int facility, StandType type);
+    public delegate void PurchaseHandler(List<Facility> facilities, int id, StandType type);
 
     public delegate void PropertyPurchaseHandler(List<Property> properties, int id);
 
@@ -246,7 +246,7 @@ public class FacilitySpacesView : MonoBehaviour
     /// </summary>
     public float RenderFacilities(List<Facility> facilities, int spacesAvailable)
     {
-        float carryCapcity = 0;
+        float totalCapacity = 0;
 
         foreach (Facility facility in facilities)
         {
@@ -277,7 +277,7 @@ public class FacilitySpacesView : MonoBehaviour
                 }
             }
 
-            carryCapcity += facility.capacity;
+            totalCapacity += facility.capacity;
 
             // Hiring is reached through the closed panel, which this method activates only for
             // built facilities with no manager.
@@ -307,6 +307,6 @@ public class FacilitySpacesView : MonoBehaviour
             });
         }
 
-        return carryCapcity;
+        return totalCapacity;
     }
 }
