@@ -71,7 +71,7 @@ public class CommunityController : MonoBehaviour, IController
         var comInits = gameService.progress.club.communityInitiatives.Where(x => x.type.Equals(concern.name)).ToList(); //sorts initiatives into given concern as custom initiatives are in the same list (club.comInits) and need filtering
 
         // Go through pending initiative purchases and set when they become available
-        InitiativeSpacesView initiativeSpacesObject = (InitiativeSpacesView)Instantiate(initiativeSpacesPrefab);
+        InitiativeSpacesView initiativeSpacesObject = Instantiate(initiativeSpacesPrefab);
         gameService.progress.futureEvents
             .Where(x => x.incidentEvent == "initiativePurchase" && !x.actioned)
             .All(x =>
@@ -131,7 +131,7 @@ public class CommunityController : MonoBehaviour, IController
     private void renderCommunitySummary(CommunityConcern concern)
     {
         communityService.noInitiativeSpacesLeft();
-        ModularProgressSliderView initiativeProgress = (ModularProgressSliderView)Instantiate(Resources.Load<ModularProgressSliderView>("Prefabs/InitiativeProgress"));
+        ModularProgressSliderView initiativeProgress = Instantiate(Resources.Load<ModularProgressSliderView>("Prefabs/InitiativeProgress"));
         initiativeProgress.fill(concern.progressPoints);
         initiativeProgress.transform.SetParent(headlineContainer.transform, false);
 

@@ -57,7 +57,7 @@ public class FacilitySpacesView : MonoBehaviour
         this.gameObject.GetComponent<ToggleGroup>().allowSwitchOff = false;
         foreach (Facility facility in facilities)
         {
-            var facilityPrefab = (NewFacilityView)Instantiate(newFacilitySpacesPrefab);
+            var facilityPrefab = Instantiate(newFacilitySpacesPrefab);
             facilityPrefab.title = facility.storeName;
             facilityPrefab.capacity = facility.capacity.ToString();
             facilityPrefab.buildInformation = String.Format("{0} weeks", facility.buildTimeInWeeks);
@@ -90,7 +90,7 @@ public class FacilitySpacesView : MonoBehaviour
         this.gameObject.GetComponent<ToggleGroup>().allowSwitchOff = false;
         foreach (Property property in properties)
         {
-            var facilityPrefab = (NewFacilityView)Instantiate(newPropertySpacesPrefab);
+            var facilityPrefab = Instantiate(newPropertySpacesPrefab);
             facilityPrefab.title = property.Name;
             facilityPrefab.buyInformation = CurrencyUtils.convertDefault(property.price);
             facilityPrefab.description = property.description;
@@ -121,7 +121,7 @@ public class FacilitySpacesView : MonoBehaviour
     {
         foreach (SponsorshipItem sponsorShip in sponsorShipItems)
         {
-            var sponsorShipItemView = (SponsorShipItemView)Instantiate(sponsorShipItemPrefab);
+            var sponsorShipItemView = Instantiate(sponsorShipItemPrefab);
             sponsorShipItemView.title = sponsorShip.company.companyName;
 
             // The listener is attached only if NegotiationClick has a subscriber at render time.
@@ -214,7 +214,7 @@ public class FacilitySpacesView : MonoBehaviour
     {
         foreach (Property p in properties)
         {
-            var facilityPrefab = (FacilityView)Instantiate(propertySpacesPrefab);
+            var facilityPrefab = Instantiate(propertySpacesPrefab);
             facilityPrefab.title = p.Name;
             facilityPrefab.titleSecondary = String.Empty;
             facilityPrefab.subtitlePrimary = "Maintenance Cost (Weekly):";
@@ -226,7 +226,7 @@ public class FacilitySpacesView : MonoBehaviour
 
         for (var i = 0; i < spacesAvailable; i++)
         {
-            GameObject emptySpace = (GameObject)Instantiate(spaceAvailablePrefab);
+            GameObject emptySpace = Instantiate(spaceAvailablePrefab);
             emptySpace.transform.SetParent(this.gameObject.transform, false);
             emptySpace.GetComponent<Button>().onClick.AddListener(() =>
             {
@@ -250,7 +250,7 @@ public class FacilitySpacesView : MonoBehaviour
 
         foreach (Facility facility in facilities)
         {
-            var facilityPrefab = (FacilityView)Instantiate(facilitySpacesPrefab);
+            var facilityPrefab = Instantiate(facilitySpacesPrefab);
                        
             facilityPrefab.title = facility.storeName;
             facilityPrefab.titleSecondary = facility.name;
@@ -296,7 +296,7 @@ public class FacilitySpacesView : MonoBehaviour
 
         for (var i = 0; i < spacesAvailable; i++)
         {
-            GameObject emptySpace = (GameObject)Instantiate(spaceAvailablePrefab);            
+            GameObject emptySpace = Instantiate(spaceAvailablePrefab);            
             emptySpace.transform.SetParent(this.gameObject.transform, false);            
             emptySpace.GetComponent<Button>().onClick.AddListener(() =>
             {

@@ -112,7 +112,7 @@ public class SeasonEndController : MonoBehaviour
         if (staticDataService.content["version"].Equals("Challenge"))
         {
             // sender message thanking player for play through
-            MessageView senderItem = Instantiate(senderMessagePrefab) as MessageView;
+            MessageView senderItem = Instantiate(senderMessagePrefab);
             senderItem.message = StringHelperUtils.replacePreDefinedStrings(staticDataService.content["kellyEndOfChallenge"]);
             senderItem.transform.SetParent(scrollViewContent.transform, false);
             senderItem.transform.SetAsFirstSibling();

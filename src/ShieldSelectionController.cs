@@ -25,7 +25,7 @@ public class ShieldSelectionController : MonoBehaviour
         viewObjects = Resources.LoadAll<Sprite>("Shields/");
         foreach (Sprite viewObject in viewObjects)
         {
-            GameObject shieldItem = Instantiate(shieldItemPrefab) as GameObject;
+            GameObject shieldItem = Instantiate(shieldItemPrefab);
             shieldItem.GetComponent<Image>().sprite = viewObject;
             shieldItem.GetComponent<Button>().onClick.AddListener(() => { onShieldSelected(viewObjects, shieldItem.transform.GetSiblingIndex()); });
             shieldItem.transform.SetParent(shieldsList.transform, false);
