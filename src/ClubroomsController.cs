@@ -71,14 +71,14 @@ public class ClubroomsController : MonoBehaviour
                     return true;
                 });
 
-            var num = stand.levelData.standNumber - stand.facilities.Count() - newFacilities.Count;
+            var spacesAvailable = stand.levelData.standNumber - stand.facilities.Count() - newFacilities.Count;
 
             facilitySpacesObject.Hire += delegate(List<Facility> facilities, int id)
             {
                 onClosedPositionClicked(facilities, id);
             };
 
-            facilitySpacesObject.RenderFacilities(stand.facilities.Concat(newFacilities).ToList<Facility>(), num);
+            facilitySpacesObject.RenderFacilities(stand.facilities.Concat(newFacilities).ToList<Facility>(), spacesAvailable);
 
             facilitySpacesObject.transform.SetParent(content.transform, false);
             facilitySpacesObject.Click += delegate
@@ -101,11 +101,11 @@ public class ClubroomsController : MonoBehaviour
 
     private void RenderClubroom()
     {
-        var obj = Resources.Load<ClubroomView>("Prefabs/ClubroomView");
-        var roomObj = Instantiate(obj);
-        roomObj.sliderWithLabel.slider.value = gameService.progress.club.seasons[gameService.progress.club.season_id].defaultWeekStats.metaData["clubroomPrice"];
-        roomObj.transform.SetParent(content.transform, false);
-        roomObj.transform.SetAsFirstSibling(); //put clubroom as top view
+        var clubroomPrefab = Resources.Load<ClubroomView>("Prefabs/ClubroomView");
+        var clubroomView = Instantiate(clubroomPrefab);
+        clubroomView.sliderWithLabel.slider.value = gameService.progress.club.seasons[gameService.progress.club.season_id].defaultWeekStats.metaData["clubroomPrice"];
+        clubroomView.transform.SetParent(content.transform, false);
+        clubroomView.transform.SetAsFirstSibling(); //put clubroom as top view
     }
 
     // Used to reload facilities view when new one loaded
@@ -139,8 +139,8 @@ public class ClubroomsController : MonoBehaviour
             facilitiesService.requestFacilityPurchase(purchasedFacility, type);
             RerenderView();
 
-            var display = ConsequenceUtils.displayConsequences(0, -purchasedFacility.price, 0, 0, 0, 0);
-            display.display(0);
+            var consequences = ConsequenceUtils.displayConsequences(0, -purchasedFacility.price, 0, 0, 0, 0);
+            consequences.display(0);
         }
     }
 
