@@ -84,7 +84,7 @@ public class CommunityController : MonoBehaviour, IController
                 return true;
             });
 
-        var num = concern.initiativeSpaces - comInits.Count();
+        var spacesAvailable = concern.initiativeSpaces - comInits.Count();
 
         var initiatives = gameService.progress.club.communityInitiatives;
 
@@ -95,7 +95,7 @@ public class CommunityController : MonoBehaviour, IController
             onClosedPositionClicked(hireInitiatives, id);
         };
 
-        initiativeSpacesObject.RenderInitiatives(initiatives, num);
+        initiativeSpacesObject.RenderInitiatives(initiatives, spacesAvailable);
 
         initiativeSpacesObject.transform.SetParent(sectionAccordion.transform, false);
         initiativeSpacesObject.Click += onAddInitiative;
@@ -135,25 +135,25 @@ public class CommunityController : MonoBehaviour, IController
         initiativeProgress.fill(concern.progressPoints);
         initiativeProgress.transform.SetParent(headlineContainer.transform, false);
 
-        var newspaperHeadlineObj = Resources.Load<HeadlineView>("Prefabs/NewspaperHeadline");
+        var newspaperHeadlinePrefab = Resources.Load<HeadlineView>("Prefabs/NewspaperHeadline");
         var parent = headlineContainer.transform;
-        HeadlineView headlineView = Instantiate(newspaperHeadlineObj);
+        HeadlineView headlineView = Instantiate(newspaperHeadlinePrefab);
         headlineView.transform.SetParent(parent, false);
 
-        string headlineCopy = string.Empty;
+        string fundingLevel = string.Empty;
         //get headline according to concern
-        var head = communityService.getHeadline(concern);
-        var headlinetemp = head.text.Replace("TeamName", gameService.progress.club.Name);
-        headlineView.headlineTextLabel = headlinetemp;
+        var headline = communityService.getHeadline(concern);
+        var headlineText = headline.text.Replace("TeamName", gameService.progress.club.Name);
+        headlineView.headlineTextLabel = headlineText;
 
-        headlineView.headlineImageSprite = head.image;
+        headlineView.headlineImageSprite = headline.image;
 
-        headlineCopy = concern.fundingLevel;
+        fundingLevel = concern.fundingLevel;
 
         var fundingViewPrefab = Resources.Load<GameObject>("Prefabs/FundingLevel");
         GameObject fundingView = Instantiate(fundingViewPrefab);
-        Text FundingValueLabel = fundingView.transform.FindChild("Right").FindChild("FundingValue").GetComponent<Text>();
-        FundingValueLabel.text = headlineCopy;
+        Text fundingValueLabel = fundingView.transform.FindChild("Right").FindChild("FundingValue").GetComponent<Text>();
+        fundingValueLabel.text = fundingLevel;
         fundingView.transform.SetParent(headlineContainer.transform, false);
     }
 
