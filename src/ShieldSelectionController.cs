@@ -9,7 +9,7 @@ public class ShieldSelectionController : MonoBehaviour
     IGameService gameService;
     public GameObject shieldsList;
     public GameObject shieldItemPrefab;
-    Sprite[] viewObjects;
+    Sprite[] shieldSprites;
 
     void Start()
     {
@@ -22,19 +22,19 @@ public class ShieldSelectionController : MonoBehaviour
 
     void RenderShields()
     {
-        viewObjects = Resources.LoadAll<Sprite>("Shields/");
-        foreach (Sprite viewObject in viewObjects)
+        shieldSprites = Resources.LoadAll<Sprite>("Shields/");
+        foreach (Sprite shieldSprite in shieldSprites)
         {
             GameObject shieldItem = Instantiate(shieldItemPrefab);
-            shieldItem.GetComponent<Image>().sprite = viewObject;
-            shieldItem.GetComponent<Button>().onClick.AddListener(() => { onShieldSelected(viewObjects, shieldItem.transform.GetSiblingIndex()); });
+            shieldItem.GetComponent<Image>().sprite = shieldSprite;
+            shieldItem.GetComponent<Button>().onClick.AddListener(() => { onShieldSelected(shieldSprites, shieldItem.transform.GetSiblingIndex()); });
             shieldItem.transform.SetParent(shieldsList.transform, false);
         }
     }
 
-    void onShieldSelected(Sprite[] viewObjects, int id)
+    void onShieldSelected(Sprite[] shieldSprites, int id)
     {
-        string imageName = viewObjects[id].name;
+        string imageName = shieldSprites[id].name;
         gameService.progress.club.seasons[gameService.progress.club.season_id].leagueData.teamData[gameService.progress.club.team_id].shieldImageAsset = "Shields/"+imageName;
         navigationService.provideOprhanRouteToScene("Introduction", false, false, false, false);
     }
