@@ -41,8 +41,8 @@ public class AvailablePositionView : MonoBehaviour {
 	/// Sets the row to the position's information.
 	/// </summary>
 	/// <param name="position">available position to display on row.</param>
-	/// <param name="groupAmount">value passed to the hire handler on button click.</param>
-	public void render(Position position, int groupAmount) {
+	/// <param name="id">value passed to the hire handler on button click.</param>
+	public void render(Position position, int id) {
 		// Only mandatory positions recolour the bar; other rows keep the prefab colour.
 		if (position.isMandatory) {
 			mandatoryBar.color = ColorUtils.HexToColor("F14C4CFF");
@@ -54,7 +54,7 @@ public class AvailablePositionView : MonoBehaviour {
 		if (Hire != null) {
 			// Hire needs a subscriber before render runs, or the button gets no listener. Each
 			// render call adds one more listener.
-			employButton.onClick.AddListener(() => { Hire(groupAmount); });
+			employButton.onClick.AddListener(() => { Hire(id); });
 		}
 	}
 }
