@@ -65,12 +65,12 @@ public class HirePersonnelView : MonoBehaviour
         float cateringPrice = club.seasons[club.season_id].defaultWeekStats.metaData["cateringPrice"];
 
         int availableVolunteersCount = personnelService.getAvailableEmployees().Count(x => x.salary == 0);
-        int availbaleVolunteerEmployeesCount = personnelService.getAvailableVolunteersNumber(
+        int availableVolunteerEmployeesCount = personnelService.getAvailableVolunteersNumber(
             ticketPrice,
             cateringPrice);
 
 
-        int availableVolunteerEmployees = Mathf.Min(availableVolunteersCount, availbaleVolunteerEmployeesCount);
+        int availableVolunteerEmployees = Mathf.Min(availableVolunteersCount, availableVolunteerEmployeesCount);
 
 		loadCVs(personnelService.getAvailableVolunteerEmployees().Take(availableVolunteerEmployees).ToList(), true);
     }
@@ -251,12 +251,12 @@ public class HirePersonnelView : MonoBehaviour
 			float cateringPrice = club.seasons[club.season_id].defaultWeekStats.metaData["cateringPrice"];
 
 			int availableVolunteersCount = personnelService.getAvailableEmployees().Count(x => x.salary == 0);
-			int availbaleVolunteerEmployeesCount = personnelService.getAvailableVolunteersNumber(
+			int availableVolunteerEmployeesCount = personnelService.getAvailableVolunteersNumber(
 				ticketPrice,
 				cateringPrice);
 
 
-			int availableVolunteerEmployees = Mathf.Min(availableVolunteersCount, availbaleVolunteerEmployeesCount);
+			int availableVolunteerEmployees = Mathf.Min(availableVolunteersCount, availableVolunteerEmployeesCount);
 
 			// All employees
 			employees = personnelService.getAvailableEmployees(availableVolunteerEmployees);
