@@ -323,9 +323,9 @@ public class DashBoardController : MonoBehaviour {
 
 
         if (currentWeekData.metaData ["availableFunds"] < 0) {
-			FullPageAlertView playerServiceAlert = AlertUtils.DisplayBankruptAlert ();
-			playerServiceAlert.description = StringHelperUtils.replacePreDefinedStrings (playerServiceAlert.description);
-			playerServiceAlert.Click += new FullPageAlertView.ClickHandler (gameService.gameOver);
+			FullPageAlertView bankruptAlert = AlertUtils.DisplayBankruptAlert ();
+			bankruptAlert.description = StringHelperUtils.replacePreDefinedStrings (bankruptAlert.description);
+			bankruptAlert.Click += new FullPageAlertView.ClickHandler (gameService.gameOver);
 		}
 
         if (this.formList.Count > 0)
@@ -447,8 +447,8 @@ public class DashBoardController : MonoBehaviour {
 		} 
 
 		if (warnings.Count >= 1) {
-			FullPageAlertViewWithContent playerServiceAlert = AlertUtils.DisplayWarningsView (warnings, false);
-			playerServiceAlert.Click += new FullPageAlertViewWithContent.ClickHandler (this.goToNextMatch);
+			FullPageAlertViewWithContent warningsAlert = AlertUtils.DisplayWarningsView (warnings, false);
+			warningsAlert.Click += new FullPageAlertViewWithContent.ClickHandler (this.goToNextMatch);
 		} else {
 			this.goToNextMatch ();
 		}
@@ -504,8 +504,8 @@ public class DashBoardController : MonoBehaviour {
 		}
 
 		if (warnings.Count >= 1) {
-			FullPageAlertViewWithContent playerServiceAlert = AlertUtils.DisplayWarningsView (warnings, true);
-			playerServiceAlert.Click += new FullPageAlertViewWithContent.ClickHandler (this.goToOffSeasonNextPeriod);
+			FullPageAlertViewWithContent warningsAlert = AlertUtils.DisplayWarningsView (warnings, true);
+			warningsAlert.Click += new FullPageAlertViewWithContent.ClickHandler (this.goToOffSeasonNextPeriod);
 		} else {
 			this.goToOffSeasonNextPeriod ();
 		}
