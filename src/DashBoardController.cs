@@ -416,8 +416,7 @@ public class DashBoardController : MonoBehaviour {
     }
 
 	public static Vector3 hexColor(float r, float g, float b){
-		Vector3 rgbColor = new Vector4((r) / 255f, (g) / 255f, (b) / 255f); 
-		return rgbColor;
+		return new Vector4((r) / 255f, (g) / 255f, (b) / 255f);
 	}
 
 	public void onShowProfile() {
