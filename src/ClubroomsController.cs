@@ -140,7 +140,7 @@ public class ClubroomsController : MonoBehaviour
             RerenderView();
 
             var consequences = ConsequenceUtils.displayConsequences(0, -purchasedFacility.price, 0, 0, 0, 0);
-            consequences.display(0);
+            consequences.display(ScoreSingleTon.ScoreType.Club);
         }
     }
 
