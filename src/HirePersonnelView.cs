@@ -146,13 +146,13 @@ public class HirePersonnelView : MonoBehaviour
         }
     }
 
-    public void onHirePerson(EmployeeCV employee, bool isFreeToHire = false, int timeOverRide = -1)
+    public void onHirePerson(EmployeeCV employee, bool isFreeToHire = false, int timeOverride = -1)
     {
         var valueSettings = financeService.valueSettings;
 
         if (employee.salary == 0)
         {
-            int timeRequired = isFreeToHire ? 0 : timeOverRide > 0 ? timeOverRide : Mathf.RoundToInt(valueSettings["hireEnergyCost"]);
+            int timeRequired = isFreeToHire ? 0 : timeOverride > 0 ? timeOverride : Mathf.RoundToInt(valueSettings["hireEnergyCost"]);
 			if (playerService.canPlayerCompleteAction(null, timeRequired, 0f, delegate { onHirePerson(employee); }, false, false))
             {
                 if (employee.GetType() != typeof(CEOPlayer))
