@@ -36,7 +36,7 @@ public class FacilitySpacesView : MonoBehaviour
 
     public event HireHandler Hire;
 
-    public event PurchaseHandler ClickToPuchase;
+    public event PurchaseHandler ClickToPurchase;
 
     public event PropertyPurchaseHandler PropertyPurchase;
 
@@ -44,9 +44,9 @@ public class FacilitySpacesView : MonoBehaviour
 
 	public delegate void NegotiationHandler(List<SponsorshipItem> sponsorshipItems, int sponsorshipitemid);
 
-    public delegate void HireHandler(List<Facility> sponsorshipItems, int id);
+    public delegate void HireHandler(List<Facility> facilities, int id);
 
-    public delegate void PurchaseHandler(List<Facility> facilities, int facility, StandType type);
+    public delegate void PurchaseHandler(List<Facility> facilities, int id, StandType type);
 
     public delegate void PropertyPurchaseHandler(List<Property> properties, int id);
 
@@ -57,7 +57,7 @@ public class FacilitySpacesView : MonoBehaviour
         this.gameObject.GetComponent<ToggleGroup>().allowSwitchOff = false;
         foreach (Facility facility in facilities)
         {
-            var facilityPrefab = (NewFacilityView)Instantiate(newFacilitySpacesPrefab);
+            var facilityPrefab = Instantiate(newFacilitySpacesPrefab);
             facilityPrefab.title = facility.storeName;
             facilityPrefab.capacity = facility.capacity.ToString();
             facilityPrefab.buildInformation = String.Format("{0} weeks", facility.buildTimeInWeeks);
@@ -74,7 +74,7 @@ public class FacilitySpacesView : MonoBehaviour
                 modal.Click += () => {
                     // The sibling index serves as the index into facilities and is read at confirm
                     // time, not render time.
-                    ClickToPuchase(facilities, facilityPrefab.gameObject.transform.GetSiblingIndex(), type);
+                    ClickToPurchase(facilities, facilityPrefab.gameObject.transform.GetSiblingIndex(), type);
                 };
             });
 
@@ -90,7 +90,7 @@ public class FacilitySpacesView : MonoBehaviour
         this.gameObject.GetComponent<ToggleGroup>().allowSwitchOff = false;
         foreach (Property property in properties)
         {
-            var facilityPrefab = (NewFacilityView)Instantiate(newPropertySpacesPrefab);
+            var facilityPrefab = Instantiate(newPropertySpacesPrefab);
             facilityPrefab.title = property.Name;
             facilityPrefab.buyInformation = CurrencyUtils.convertDefault(property.price);
             facilityPrefab.description = property.description;
@@ -121,7 +121,7 @@ public class FacilitySpacesView : MonoBehaviour
     {
         foreach (SponsorshipItem sponsorShip in sponsorShipItems)
         {
-            var sponsorShipItemView = (SponsorShipItemView)Instantiate(sponsorShipItemPrefab);
+            var sponsorShipItemView = Instantiate(sponsorShipItemPrefab);
             sponsorShipItemView.title = sponsorShip.company.companyName;
 
             // The listener is attached only if NegotiationClick has a subscriber at render time.
@@ -214,7 +214,7 @@ public class FacilitySpacesView : MonoBehaviour
     {
         foreach (Property p in properties)
         {
-            var facilityPrefab = (FacilityView)Instantiate(propertySpacesPrefab);
+            var facilityPrefab = Instantiate(propertySpacesPrefab);
             facilityPrefab.title = p.Name;
             facilityPrefab.titleSecondary = String.Empty;
             facilityPrefab.subtitlePrimary = "Maintenance Cost (Weekly):";
@@ -226,7 +226,7 @@ public class FacilitySpacesView : MonoBehaviour
 
         for (var i = 0; i < spacesAvailable; i++)
         {
-            GameObject emptySpace = (GameObject)Instantiate(spaceAvailablePrefab);
+            GameObject emptySpace = Instantiate(spaceAvailablePrefab);
             emptySpace.transform.SetParent(this.gameObject.transform, false);
             emptySpace.GetComponent<Button>().onClick.AddListener(() =>
             {
@@ -246,11 +246,11 @@ public class FacilitySpacesView : MonoBehaviour
     /// </summary>
     public float RenderFacilities(List<Facility> facilities, int spacesAvailable)
     {
-        float carryCapcity = 0;
+        float totalCapacity = 0;
 
         foreach (Facility facility in facilities)
         {
-            var facilityPrefab = (FacilityView)Instantiate(facilitySpacesPrefab);
+            var facilityPrefab = Instantiate(facilitySpacesPrefab);
                        
             facilityPrefab.title = facility.storeName;
             facilityPrefab.titleSecondary = facility.name;
@@ -277,7 +277,7 @@ public class FacilitySpacesView : MonoBehaviour
                 }
             }
 
-            carryCapcity += facility.capacity;
+            totalCapacity += facility.capacity;
 
             // Hiring is reached through the closed panel, which this method activates only for
             // built facilities with no manager.
@@ -296,7 +296,7 @@ public class FacilitySpacesView : MonoBehaviour
 
         for (var i = 0; i < spacesAvailable; i++)
         {
-            GameObject emptySpace = (GameObject)Instantiate(spaceAvailablePrefab);            
+            GameObject emptySpace = Instantiate(spaceAvailablePrefab);            
             emptySpace.transform.SetParent(this.gameObject.transform, false);            
             emptySpace.GetComponent<Button>().onClick.AddListener(() =>
             {
@@ -307,6 +307,6 @@ public class FacilitySpacesView : MonoBehaviour
             });
         }
 
-        return carryCapcity;
+        return totalCapacity;
     }
 }
