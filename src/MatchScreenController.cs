@@ -236,7 +236,7 @@ public class MatchScreenController : MonoBehaviour {
 		miniGameView.buttonDescription = miniGameToPlay.tapButtonDescription;
 		miniGameView.titleImageSprite = (gpE.matchGamePlayEventNode.holder == MatchEventHolderType.Away) ? gpE.awayEventImage.sprite : gpE.homeEventImage.sprite;
 		continueButton.interactable = false;
-		miniGameView.onComplete += new MiniGameView.OnCompleteHondler (restartGame); 
+		miniGameView.onComplete += new MiniGameView.OnCompleteHandler (restartGame); 
 		Tween tween = miniGameView.startPlay ();
 		tween.OnComplete (()=> {
 			DestroyImmediate(miniGameView.gameObject);

@@ -30,7 +30,7 @@ public class MiniGameView : MonoBehaviour
 
     private int taps;
 
-    public event OnCompleteHondler onComplete;
+    public event OnCompleteHandler onComplete;
 
     public string title
     {
@@ -101,19 +101,19 @@ public class MiniGameView : MonoBehaviour
     {
         yield return new WaitForSeconds(this.timeLimit);
 
-        List<KeyValuePair<GameConsequenceType, float>> result = null;
+        List<KeyValuePair<GameConsequenceType, float>> earnedConsequences = null;
         if (this.taps > this.tapNumber)
         {
-            result = this.overTapConsequences;
+            earnedConsequences = this.overTapConsequences;
         }
         else if (this.taps == this.tapNumber)
         {
-            result = this.consequences;
+            earnedConsequences = this.consequences;
         }
 
-        if (result != null)
+        if (earnedConsequences != null)
         {
-            Messenger<List<KeyValuePair<GameConsequenceType, float>>>.Broadcast("miniGameConsequences", result);
+            Messenger<List<KeyValuePair<GameConsequenceType, float>>>.Broadcast("miniGameConsequences", earnedConsequences);
         }
 
         if (onComplete != null)
@@ -124,5 +124,5 @@ public class MiniGameView : MonoBehaviour
         DestroyImmediate(this.gameObject);
     }
 
-    public delegate void OnCompleteHondler();
+    public delegate void OnCompleteHandler();
 }
