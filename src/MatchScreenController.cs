@@ -179,7 +179,7 @@ public class MatchScreenController : MonoBehaviour {
 
 	public void incrementScoreCount(MatchEventHolderType holder)
 	{
-		if ((MatchEventHolderType)holder == MatchEventHolderType.Home) {
+		if (holder == MatchEventHolderType.Home) {
 			matchGamePlayStatisticsView.homeTeamScore ++;		
 		}
 		else
@@ -215,7 +215,7 @@ public class MatchScreenController : MonoBehaviour {
 		}
 	}
 
-	public void playMiniGame(MatchGamePlayEventView gpE, MiniGameTapItem miniGameToPlay)
+	public void playMiniGame(MatchGamePlayEventView eventView, MiniGameTapItem miniGameToPlay)
 	{
         int outcome = Singleton<RandomNumberService>.Instance.Range(0, 100);
         if(outcome <= 40)
@@ -230,11 +230,11 @@ public class MatchScreenController : MonoBehaviour {
 		miniGameView.overTapConsequences = miniGameToPlay.overTapConsequences;
 		miniGameView.progressBarColorString = miniGameToPlay.progressColor;
 		miniGameView.overTapProgressBarColorString = miniGameToPlay.overTapProgressColor;
-		miniGameView.title = gpE.matchDescriptionText;
+		miniGameView.title = eventView.matchDescriptionText;
 		miniGameView.overTapExplanation = miniGameToPlay.overTapExplanationText;
 		miniGameView.description = miniGameToPlay.explanationText;
 		miniGameView.buttonDescription = miniGameToPlay.tapButtonDescription;
-		miniGameView.titleImageSprite = (gpE.matchGamePlayEventNode.holder == MatchEventHolderType.Away) ? gpE.awayEventImage.sprite : gpE.homeEventImage.sprite;
+		miniGameView.titleImageSprite = (eventView.matchGamePlayEventNode.holder == MatchEventHolderType.Away) ? eventView.awayEventImage.sprite : eventView.homeEventImage.sprite;
 		continueButton.interactable = false;
 		miniGameView.onComplete += new MiniGameView.OnCompleteHandler (restartGame); 
 		Tween tween = miniGameView.startPlay ();
@@ -281,9 +281,9 @@ public class MatchScreenController : MonoBehaviour {
 					{
 						incrementScoreCount(fixture.matchEventDetails [timeElapsed].holder);
 					}
-								MatchEventOppositionType oppenentType = (fixture.homeTeam_id == gameService.progress.club.team_id && (MatchEventHolderType)fixture.matchEventDetails [timeElapsed].holder == MatchEventHolderType.Home) || (fixture.awayTeam_id == gameService.progress.club.team_id && fixture.matchEventDetails [timeElapsed].holder == MatchEventHolderType.Away)
+								MatchEventOppositionType oppositionType = (fixture.homeTeam_id == gameService.progress.club.team_id && fixture.matchEventDetails [timeElapsed].holder == MatchEventHolderType.Home) || (fixture.awayTeam_id == gameService.progress.club.team_id && fixture.matchEventDetails [timeElapsed].holder == MatchEventHolderType.Away)
 											? MatchEventOppositionType.OurClub : MatchEventOppositionType.OppononentClub;
-					if ((int)oppenentType == (int)MatchEventOppositionType.OurClub) {
+					if (oppositionType == MatchEventOppositionType.OurClub) {
 								if(fixture.matchEventDetails [timeElapsed].type == MatchEventType.RedCard )
 								{
 									KeyValuePair<string,float> kv=  new KeyValuePair<string, float>("redcard",-0.3f);
@@ -295,14 +295,14 @@ public class MatchScreenController : MonoBehaviour {
 						Messenger<KeyValuePair<string,float>>.Broadcast ("modifySquadSkill", kv);
 								}
 					}
-					if ((int)oppenentType == (int)MatchEventOppositionType.OurClub) {
+					if (oppositionType == MatchEventOppositionType.OurClub) {
 						//our players event
 						if (miniGameHome.ContainsKey (fixture.matchEventDetails [timeElapsed].type) && waitStep > 0) {
 							gamePlayMinuteElapsed = timeElapsed;
 							StopAllCoroutines();
 							playMiniGame(matchGamePlayEventView, miniGameHome [fixture.matchEventDetails [timeElapsed].type]);
 						}
-					} else if(oppenentType == MatchEventOppositionType.OppononentClub) {						
+					} else if(oppositionType == MatchEventOppositionType.OppononentClub) {						
 						//opponent players event
 						if (miniGameAway.ContainsKey (fixture.matchEventDetails [timeElapsed].type) && waitStep > 0)
 						{	
@@ -332,10 +332,10 @@ public class MatchScreenController : MonoBehaviour {
 
 	private void PlayCurrentWeekMatches()
 	{
-		Messenger<KeyValuePair<string,float>>.Broadcast ("event", new KeyValuePair<string,float>("weekBegin", (float)gameService.progress.club.week));
+		Messenger<KeyValuePair<string,float>>.Broadcast ("event", new KeyValuePair<string,float>("weekBegin", gameService.progress.club.week));
 		List<Fixture> fixtures = gameService.progress.club.seasons [gameService.progress.club.season_id].fixtures;
-		List<Fixture> fList = fixtures.FindAll(x => x.weekNumber == gameService.progress.club.week);
-		fixtureService.generateMatchesForFixtureList (fList);
+		List<Fixture> weekFixtures = fixtures.FindAll(x => x.weekNumber == gameService.progress.club.week);
+		fixtureService.generateMatchesForFixtureList (weekFixtures);
 	}
 	public void continueToFixtures()
 	{
