@@ -3,7 +3,7 @@ using UnityEngine.UI;
 
 public class SplashScreenController : MonoBehaviour
 {
-    IGPGSService googlePlayService;
+    IGPGSService gpgsService;
     IGameService gameService;
     INavigationService navigationService;
 
@@ -11,7 +11,7 @@ public class SplashScreenController : MonoBehaviour
 	void Start ()
 	{
 	    gameService = ServiceFactory.getInstance<IGameService>();
-	    googlePlayService = ServiceFactory.getInstance<IGPGSService>();
+	    gpgsService = ServiceFactory.getInstance<IGPGSService>();
 	    navigationService = ServiceFactory.getInstance<INavigationService>();
         showLoadGameIfExists();
     }
@@ -54,7 +54,7 @@ public class SplashScreenController : MonoBehaviour
 
     public void onGPGSLogin()
     {
-        googlePlayService.authenticate(removeGPGSButton,null);
+        gpgsService.authenticate(removeGPGSButton,null);
     }
 
 
