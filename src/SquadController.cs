@@ -90,7 +90,7 @@ public class SquadController : MonoBehaviour
     }
     else
     {
-      var managerSkill = Mathf.RoundToInt((float)(managerPosition.employee.skillLevel + managerPosition.employee.training.Where(y=>y.department== managerPosition.parent.name).Sum(e=>e.addedSkill)));
+      var managerSkill = Mathf.RoundToInt(managerPosition.employee.skillLevel + managerPosition.employee.training.Where(y=>y.department== managerPosition.parent.name).Sum(e=>e.addedSkill));
       var managerGrade = grades.Where(x => managerSkill >= x.rangeStart && managerSkill <= x.rangeEnd).FirstOrDefault();
       if (managerGrade == null)
       {
@@ -255,8 +255,8 @@ public class SquadController : MonoBehaviour
     var squadReportingDetails = this.squadService.squadReportDetails;
     var managerComment = squadReportingDetails.Where(x => x.reportSection == "manager" && x.commentTopic == "skill").FirstOrDefault();
     var managerCommentFiltered = managerComment.comments.Where(x => x.grade[0] == clubSkillGrade.grade[0]).FirstOrDefault();
-    var clubName = gameService.progress.club.seasons[gameService.progress.club.season_id].leagueData.name;
-    viewComments.Add(new ViewComment { title = "Team Performance", text = string.Format(managerCommentFiltered.commentText, clubName) });
+    var leagueName = gameService.progress.club.seasons[gameService.progress.club.season_id].leagueData.name;
+    viewComments.Add(new ViewComment { title = "Team Performance", text = string.Format(managerCommentFiltered.commentText, leagueName) });
 
     var improvementComment = squadReportingDetails.Where(x => x.reportSection == "manager" && x.commentTopic == "improvement").FirstOrDefault();
 
