@@ -66,7 +66,7 @@ public class SetTicketPriceController : MonoBehaviour
         if (!navigationService.isOnTutorialRoute())
         {
             graphPanel.gameObject.SetActive(true);
-            GameObject graphObj = Instantiate(graphPrefab) as GameObject;
+            GameObject graphObj = Instantiate(graphPrefab);
             graph = graphObj.GetComponent<WMG_Axis_Graph>();
             graph.changeSpriteParent(graphObj, this.gameObject);
             graph.changeSpritePositionTo(graphObj, Vector3.zero);
@@ -149,8 +149,8 @@ public class SetTicketPriceController : MonoBehaviour
 
 
         this.graphDataList = new List<Finances>();
-        int finalsCount = gameService.progress.club.seasons[gameService.progress.club.season_id].weekStats.Where(y => y.metaData["matchType"] == 1f).Count();
-        this.graphDataList = gameService.progress.club.seasons[gameService.progress.club.season_id].weekStats.Where(y => y.metaData["matchType"] == 1f).Skip(Math.Max(0, finalsCount - 5)).ToList<Finances>();
+        int homeMatchCount = gameService.progress.club.seasons[gameService.progress.club.season_id].weekStats.Where(y => y.metaData["matchType"] == 1f).Count();
+        this.graphDataList = gameService.progress.club.seasons[gameService.progress.club.season_id].weekStats.Where(y => y.metaData["matchType"] == 1f).Skip(Math.Max(0, homeMatchCount - 5)).ToList<Finances>();
 
 
         // ticket price event handler
@@ -189,7 +189,7 @@ public class SetTicketPriceController : MonoBehaviour
 
         for (int i = this.graphDataList.Count; i > 0; i--)
         {
-            series2Data[j] = new Vector2((float)j, this.graphDataList[i - 1].metaData["ticketPrice"]);
+            series2Data[j] = new Vector2(j, this.graphDataList[i - 1].metaData["ticketPrice"]);
             series3Data[j] = new Vector2(j, this.graphDataList[i - 1].revenue.Sum(e => e.Value) / (max / 24));
             int weekNumber = Mathf.RoundToInt(this.graphDataList[i - 1].metaData["weekNumber"]);
 
@@ -219,13 +219,13 @@ public class SetTicketPriceController : MonoBehaviour
     public void onTicketPriceChangeApply(float price)
     {
         Dictionary<string, float> staticData = financeService.valueSettings;
-        int weekIndex = gameService.progress.club.seasons[gameService.progress.club.season_id].league_id;
+        int leagueId = gameService.progress.club.seasons[gameService.progress.club.season_id].league_id;
         this.price = price;
         // create and show alert view
         if (price != prevPrice)
         {
             string updateTypeDescription = price < prevPrice ? Singleton<StaticDataService>.Instance.content["ticketPriceDecrease"] : Singleton<StaticDataService>.Instance.content["ticketPriceIncrease"];
-            AlertView alertView = AlertUtils.DisplayPriceChangeConfirmation((staticData["ticketPriceChangeMoneyCost"]) * (weekIndex + 1), Mathf.RoundToInt(staticData["ticketPriceChangeEnergyCost"]), updateTypeDescription);
+            AlertView alertView = AlertUtils.DisplayPriceChangeConfirmation((staticData["ticketPriceChangeMoneyCost"]) * (leagueId + 1), Mathf.RoundToInt(staticData["ticketPriceChangeEnergyCost"]), updateTypeDescription);
             alertView.Click += new AlertView.ClickHandler(onTicketPriceChangeConfirm);
         }
         else
@@ -237,11 +237,11 @@ public class SetTicketPriceController : MonoBehaviour
     public void onTicketPriceChangeConfirm()
     {
         Dictionary<string, float> staticData = financeService.valueSettings;
-        int weekIndex = gameService.progress.club.seasons[gameService.progress.club.season_id].league_id;
+        int leagueId = gameService.progress.club.seasons[gameService.progress.club.season_id].league_id;
 
-        if (playerService.canPlayerCompleteAction(null, Mathf.RoundToInt(staticData["ticketPriceChangeEnergyCost"]), (staticData["ticketPriceChangeMoneyCost"]) * (weekIndex + 1), new DeferredPlayerActionHandler(onTicketPriceChangeConfirm), false, false))
+        if (playerService.canPlayerCompleteAction(null, Mathf.RoundToInt(staticData["ticketPriceChangeEnergyCost"]), (staticData["ticketPriceChangeMoneyCost"]) * (leagueId + 1), new DeferredPlayerActionHandler(onTicketPriceChangeConfirm), false, false))
         {
-            financeService.oneOffPurchase("Ticket Price Change",financeService.valueSettings["ticketPriceChangeMoneyCost"] * (weekIndex + 1));
+            financeService.oneOffPurchase("Ticket Price Change",financeService.valueSettings["ticketPriceChangeMoneyCost"] * (leagueId + 1));
             financeService.setPriceForCurrentWeek(this.price);
             prevPrice = this.price;
 
@@ -253,7 +253,7 @@ public class SetTicketPriceController : MonoBehaviour
             viewTableSetPrice.transform.FindChild("TicketPrice").FindChild("ValuePanel").FindChild("Value").GetComponent<Text>().text = CurrencyUtils.convertDefault(price);
 
             sliderWithLabel.hideConfirmationButtonsPanel();
-            Consequences changeConsequences = ConsequenceUtils.displayConsequences(0, -financeService.valueSettings["ticketPriceChangeMoneyCost"] * (weekIndex + 1), 0, 0, 0, 0);
+            Consequences changeConsequences = ConsequenceUtils.displayConsequences(0, -financeService.valueSettings["ticketPriceChangeMoneyCost"] * (leagueId + 1), 0, 0, 0, 0);
             changeConsequences.display(0);
         }
     }
