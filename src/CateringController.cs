@@ -146,7 +146,7 @@ public class CateringController : MonoBehaviour, IController
         // Go through stands and add facility spaces
         gameService.progress.club.stadium.stands.All(stand =>
         {
-            FacilitySpacesView facilitySpacesObject = (FacilitySpacesView)Instantiate(facilitySpacesPrefab);
+            FacilitySpacesView facilitySpacesObject = Instantiate(facilitySpacesPrefab);
             facilitySpacesObject.title = stand.type.ToString() + " Stand";
 
             var newFacilities = new List<Facility>();

@@ -45,8 +45,8 @@ public class CateringView : MonoBehaviour {
 		float maxCapacity = 0f;
 		float currentCapacity = 0f;
 
-		ProgressView totalCapacityView = Instantiate(progressViewPrefab) as ProgressView;
-		ProgressView previousCapacityView = Instantiate(progressViewPrefab) as ProgressView;
+		ProgressView totalCapacityView = Instantiate(progressViewPrefab);
+		ProgressView previousCapacityView = Instantiate(progressViewPrefab);
 		totalCapacityView.RenderProgressBar();
 		previousCapacityView.RenderProgressBar();
 		totalCapacityView.label = "Total Capacity";
@@ -54,7 +54,7 @@ public class CateringView : MonoBehaviour {
 		totalCapacityView.transform.SetParent(capacityContainer.transform, false);
 		previousCapacityView.transform.SetParent(capacityContainer.transform, false);
 
-		sliderWithLabelView = Instantiate(sliderWithLabel) as SliderWithLabelView;
+		sliderWithLabelView = Instantiate(sliderWithLabel);
 		sliderWithLabelView.initialise (gameService.progress.club.seasons[gameService.progress.club.season_id].defaultWeekStats.metaData["cateringPrice"], 20f, 0f);
 		// Baseline for spotting a change; read after initialise so it is the slider's actual
 		// starting value.

@@ -30,7 +30,7 @@ public class ClubroomView : MonoBehaviour {
 	public void RenderView() {
 		// Replaces the prefab reference with the instance, so a second RenderView would clone the
 		// instance.
-		sliderWithLabel = Instantiate(sliderWithLabel) as SliderWithLabelView;
+		sliderWithLabel = Instantiate(sliderWithLabel);
 		sliderWithLabel.initialise(gameService.progress.club.seasons[gameService.progress.club.season_id].defaultWeekStats.metaData["clubroomPrice"], 50f, 0f);
 		// Baseline for spotting a change, read after initialise.
 		prevPrice = sliderWithLabel.slider.value;

@@ -56,7 +56,7 @@ public class LeagueScreenController : MonoBehaviour {
 			return true;
 		});
 		int currentRowIndex = System.Math.Max (0, leagueStats.FindIndex (x => x.teamId == gameService.progress.club.team_id));
-		ScrollUtils.SnapTo (scrollView.GetComponent<ScrollRect>(), leagueContainer.GetComponent<RectTransform>(), (RectTransform)leagueContainer.transform.GetChild(currentRowIndex).gameObject.GetComponent<RectTransform>());
+		ScrollUtils.SnapTo (scrollView.GetComponent<ScrollRect>(), leagueContainer.GetComponent<RectTransform>(), leagueContainer.transform.GetChild(currentRowIndex).gameObject.GetComponent<RectTransform>());
 	}
 
 	public void onNextWeek()
