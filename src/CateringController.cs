@@ -92,9 +92,9 @@ public class CateringController : MonoBehaviour, IController
     uses Resources.Load to load prefab */
     private void RenderMerchandiseStore()
     {
-        var obj = Resources.Load<MerchandiseView>("Prefabs/MerchandiseView");
+        var merchandiseViewPrefab = Resources.Load<MerchandiseView>("Prefabs/MerchandiseView");
         var parent = customStoreViewContainer.transform;
-        MerchandiseView merchandiseView = Instantiate(obj);
+        MerchandiseView merchandiseView = Instantiate(merchandiseViewPrefab);
         merchandiseView.transform.SetParent(parent, false);
     }
 
@@ -102,9 +102,9 @@ public class CateringController : MonoBehaviour, IController
     uses Resources.Load to load prefab */
     private void RenderCateringStore()
     {
-        var obj = Resources.Load<CateringView>("Prefabs/CateringView");
+        var cateringViewPrefab = Resources.Load<CateringView>("Prefabs/CateringView");
         var parent = customStoreViewContainer.transform;
-        CateringView cateringView = Instantiate(obj);
+        CateringView cateringView = Instantiate(cateringViewPrefab);
         cateringView.transform.SetParent(parent, false);
     }
 
@@ -163,14 +163,14 @@ public class CateringController : MonoBehaviour, IController
                     return true;
                 });
 
-            var num = stand.levelData.standNumber - stand.facilities.Count() - newFacilities.Count;
+            var spacesAvailable = stand.levelData.standNumber - stand.facilities.Count() - newFacilities.Count;
 
             facilitySpacesObject.Hire += delegate(List<Facility> facilities, int id)
             {
                 onClosedPositionClicked(facilities, id);
             };
 
-            facilitySpacesObject.RenderFacilities(stand.facilities.Concat(newFacilities).ToList<Facility>(), num);
+            facilitySpacesObject.RenderFacilities(stand.facilities.Concat(newFacilities).ToList<Facility>(), spacesAvailable);
 
             facilitySpacesObject.transform.SetParent(content.transform, false);
             facilitySpacesObject.Click += delegate
@@ -225,8 +225,8 @@ public class CateringController : MonoBehaviour, IController
             facilitiesService.requestFacilityPurchase(purchasedFacility, type);
             RerenderView();
 
-            var display = ConsequenceUtils.displayConsequences(0, -purchasedFacility.price, 0, 0, 0, 0);
-            display.display(0);
+            var consequences = ConsequenceUtils.displayConsequences(0, -purchasedFacility.price, 0, 0, 0, 0);
+            consequences.display(0);
         }
     }
     
