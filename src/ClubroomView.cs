@@ -54,12 +54,12 @@ public class ClubroomView : MonoBehaviour {
 			string content = price < prevPrice ? staticDataService.content["clubroomPriceDecrease"] : staticDataService.content["clubroomPriceIncrease"];
 			// Money cost is the setting times league_id + 1, e.g. 50 at league_id 1 costs 100.
 			AlertView alertView = AlertUtils.DisplayPriceChangeConfirmation(financeService.valueSettings["clubroomPriceChangeMoneyCost"] * (leagueId + 1), Mathf.RoundToInt(financeService.valueSettings["clubroomPriceChangeEnergyCost"]), content);
-			alertView.Click += new AlertView.ClickHandler(onCateringPriceChangeConfirm);
+			alertView.Click += new AlertView.ClickHandler(onClubroomPriceChangeConfirm);
 		} else {
 			sliderWithLabel.hideConfirmationButtonsPanel();
 		}
 	}
-	void onCateringPriceChangeConfirm() {
+	void onClubroomPriceChangeConfirm() {
 		Dictionary<string, float> valueSettings = financeService.valueSettings;
 		int leagueId = gameService.progress.club.seasons[gameService.progress.club.season_id].league_id;
 		// Passes null where the catering view passes its own handler. Nothing is charged or set
