@@ -107,8 +107,7 @@ public class PersonnelController : MonoBehaviour, IController {
     private int getVolunteersAvailable(float ticketPrice, float foodPrice) {
         int noOfCVsVol = personnelService.getAvailableEmployees().Count(x => x.salary == 0);
         int noOfPosVol	= personnelService.getAvailableVolunteersNumber(ticketPrice, foodPrice);
-        int numberOfVolunteers = Mathf.Min(noOfCVsVol, noOfPosVol);
-        return numberOfVolunteers;
+        return Mathf.Min(noOfCVsVol, noOfPosVol);
     }
 
     public void onAvailablePositionClicked(List<Position> positions, int id) {
@@ -132,8 +131,8 @@ public class PersonnelController : MonoBehaviour, IController {
 
         HirePersonnelView view = Instantiate(hirePersonnelPrefab);
         view.renderVolunteerViewOnly();
-        GameObject back = GameObject.Find("Canvas");
-        view.transform.SetParent(back.transform, false);
+        GameObject canvas = GameObject.Find("Canvas");
+        view.transform.SetParent(canvas.transform, false);
 
     }
 
@@ -141,8 +140,8 @@ public class PersonnelController : MonoBehaviour, IController {
     public void loadJobseekerCVs() {
         HirePersonnelView view = Instantiate(hirePersonnelPrefab);
         view.renderJobSeekerViewOnly();
-        GameObject back = GameObject.Find("Canvas");
-        view.transform.SetParent(back.transform, false);
+        GameObject canvas = GameObject.Find("Canvas");
+        view.transform.SetParent(canvas.transform, false);
 
     }
 
@@ -182,8 +181,8 @@ public class PersonnelController : MonoBehaviour, IController {
 
 		if (pos.employee.GetType() == typeof(CEOPlayer)) {
 			string message = "Are you sure you want to leave this position? ";
-            AlertView trainingRequest = AlertUtils.DisplayPriceChangeConfirmation(pos.employee.salary * 4, Mathf.RoundToInt(1), message);
-			trainingRequest.Click += () => onFirePerson(positions, id);
+            AlertView leaveRequest = AlertUtils.DisplayPriceChangeConfirmation(pos.employee.salary * 4, 1, message);
+			leaveRequest.Click += () => onFirePerson(positions, id);
 
 		} else {
 			if (pos.employee.salary > 0) {
