@@ -49,7 +49,7 @@ public class FixturesController : MonoBehaviour
     {
 
         //Try find take 1 home team match for the player in that list
-        var isPlayerHomeTeamMatch = filteredFixtureList.FindAll(x => x.homeTeam_id == gameService.progress.club.team_id).Take(1).FirstOrDefault();
+        var playerHomeFixture = filteredFixtureList.FindAll(x => x.homeTeam_id == gameService.progress.club.team_id).Take(1).FirstOrDefault();
         var teamList = gameService.progress.club.seasons[gameService.progress.club.season_id].leagueData.teamData;
 
 
@@ -58,7 +58,7 @@ public class FixturesController : MonoBehaviour
         {
 
             //Then calculate the home or away finances
-            if (isPlayerHomeTeamMatch != null)
+            if (playerHomeFixture != null)
             {
                 financeService.calculateHomeFinances();
             }
@@ -91,37 +91,37 @@ public class FixturesController : MonoBehaviour
         filteredFixtureList.All(fixture =>
         {
 
-            var fi = Instantiate(fixturePrefab);
+            var fixtureItem = Instantiate(fixturePrefab);
             var isPlayerFixture = (fixture.awayTeam_id == gameService.progress.club.team_id ||fixture.homeTeam_id ==gameService.progress.club.team_id);
 
 
             if(isPlayerFixture)
             {
                 
-                fi.GetComponent<Image>().color = ColorUtils.HexToColor("3BC6EF");
+                fixtureItem.GetComponent<Image>().color = ColorUtils.HexToColor("3BC6EF");
                  
                 var font = Resources.Load<Font>("Fonts/Avenir-Heavy");
-                fi.awayScore.GetComponent<Text>().font =font;
-                fi.homeScore.GetComponent<Text>().font =font;
-                fi.homeTeam.GetComponent<Text>().font =font;
-                fi.awayTeam.GetComponent<Text>().font =font;
+                fixtureItem.awayScore.GetComponent<Text>().font =font;
+                fixtureItem.homeScore.GetComponent<Text>().font =font;
+                fixtureItem.homeTeam.GetComponent<Text>().font =font;
+                fixtureItem.awayTeam.GetComponent<Text>().font =font;
                  
              }
 
 
-            fi.homeTeamName = teamList[fixture.homeTeam_id].name;
-            fi.awayTeamName = teamList[fixture.awayTeam_id].name;
+            fixtureItem.homeTeamName = teamList[fixture.homeTeam_id].name;
+            fixtureItem.awayTeamName = teamList[fixture.awayTeam_id].name;
 
             if (fixture.matchScores != null)
             {
-                fi.awayTeamScore = fixture.matchScores.awayScore;
-                fi.homeTeamScore = fixture.matchScores.homeScore;
+                fixtureItem.awayTeamScore = fixture.matchScores.awayScore;
+                fixtureItem.homeTeamScore = fixture.matchScores.homeScore;
             }
 
-            fi.awayShieldSprite = Resources.Load<Sprite>(teamList[fixture.awayTeam_id].shieldImageAsset);
-            fi.homeShieldSprite = Resources.Load<Sprite>(teamList[fixture.homeTeam_id].shieldImageAsset);
+            fixtureItem.awayShieldSprite = Resources.Load<Sprite>(teamList[fixture.awayTeam_id].shieldImageAsset);
+            fixtureItem.homeShieldSprite = Resources.Load<Sprite>(teamList[fixture.homeTeam_id].shieldImageAsset);
 
-            fi.transform.SetParent(container.transform, false);
+            fixtureItem.transform.SetParent(container.transform, false);
             return true;
         });
 
