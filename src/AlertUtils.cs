@@ -751,7 +751,7 @@ public class AlertUtils : MonoBehaviour {
         t_initiativeConstructView.RenderNewInitiatives(initiatives, t_purchaseAlert);
         // Subscribed after RenderNewInitiatives, so the handler only sees clicks made once the
         // alert is built.
-        t_initiativeConstructView.ClickToPuchase += purchaseHandler;
+        t_initiativeConstructView.ClickToPurchase += purchaseHandler;
 
         t_purchaseAlert.RenderContent(t_initiativeConstructView.gameObject);
         t_purchaseAlert.title = Singleton<StaticDataService>.Instance.content["initiativePurchaseAlertTitle"];

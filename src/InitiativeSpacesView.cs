@@ -20,7 +20,7 @@ public class InitiativeSpacesView : MonoBehaviour
 
     public delegate void PurchaseHandler(List<Initiative> initiatives, int initiative);
 
-    public event PurchaseHandler ClickToPuchase;
+    public event PurchaseHandler ClickToPurchase;
 
     public string title
     { 
@@ -40,26 +40,26 @@ public class InitiativeSpacesView : MonoBehaviour
 
         foreach(Initiative initiative in initiatives)
         {
-            NewInitiativeView initiativePrefab = Instantiate(newInitiativePrefab);
+            NewInitiativeView newInitiativeView = Instantiate(newInitiativePrefab);
 
-            initiativePrefab.type = CultureInfo.CurrentCulture.TextInfo.ToTitleCase(initiative.type);
-            initiativePrefab.title = initiative.initiativeName;
-            initiativePrefab.buyInformation = CurrencyUtils.convertWithDecimal(initiative.costPerFan, false, 2, true) + " per fan";
-            initiativePrefab.initiativeSprite = initiative.image;
-            initiativePrefab.staff = initiative.position.title;
+            newInitiativeView.type = CultureInfo.CurrentCulture.TextInfo.ToTitleCase(initiative.type);
+            newInitiativeView.title = initiative.initiativeName;
+            newInitiativeView.buyInformation = CurrencyUtils.convertWithDecimal(initiative.costPerFan, false, 2, true) + " per fan";
+            newInitiativeView.initiativeSprite = initiative.image;
+            newInitiativeView.staff = initiative.position.title;
 
-            initiativePrefab.GetComponent<Toggle>().onValueChanged.AddListener((bool isOn) =>
+            newInitiativeView.GetComponent<Toggle>().onValueChanged.AddListener((bool isOn) =>
             {
                 modal.confirmBtn.gameObject.SetActive(true);
                 modal.clearConfirmInvocationList();
                 modal.Click += delegate
                 {
-                    ClickToPuchase(initiatives, initiativePrefab.gameObject.transform.GetSiblingIndex());
+                    ClickToPurchase(initiatives, newInitiativeView.gameObject.transform.GetSiblingIndex());
                 }; 
             });
 
-            initiativePrefab.GetComponent<Toggle>().group = gameObject.GetComponent<ToggleGroup>();
-            initiativePrefab.transform.SetParent(gameObject.transform, false);
+            newInitiativeView.GetComponent<Toggle>().group = gameObject.GetComponent<ToggleGroup>();
+            newInitiativeView.transform.SetParent(gameObject.transform, false);
         }
     }
 
@@ -69,55 +69,55 @@ public class InitiativeSpacesView : MonoBehaviour
 
         foreach (Initiative initiative in initiatives)
         {
-            InitiativeView initiativePrefab = Instantiate(communityInitiativePrefab);
+            InitiativeView initiativeView = Instantiate(communityInitiativePrefab);
 
-            initiativePrefab.initiativeNameLabel = initiative.initiativeName;
-            initiativePrefab.initiativeImageSprite = initiative.image;
-            initiativePrefab.weeklyCostLabel = CurrencyUtils.convertWithDecimal(initiative.costPerFan, false, 2, true) + " per fan";
-            initiativePrefab.willBeAvailableInWeeksAmount = initiative.availableInWeeks;
+            initiativeView.initiativeNameLabel = initiative.initiativeName;
+            initiativeView.initiativeImageSprite = initiative.image;
+            initiativeView.weeklyCostLabel = CurrencyUtils.convertWithDecimal(initiative.costPerFan, false, 2, true) + " per fan";
+            initiativeView.willBeAvailableInWeeksAmount = initiative.availableInWeeks;
 
             if (initiative.position.employee == null)
             {
                 if (initiative.position.isMandatory)
                 {
-                    initiativePrefab.staffNameLabel = "Required Position Vacant";
+                    initiativeView.staffNameLabel = "Required Position Vacant";
                 } else
                 {
-                    initiativePrefab.staffNameLabel = "Position Vacant";
+                    initiativeView.staffNameLabel = "Position Vacant";
                 }
-                initiativePrefab.staffPositionLabel = initiative.position.title;
+                initiativeView.staffPositionLabel = initiative.position.title;
             } else
             {
-                initiativePrefab.staffNameLabel = initiative.position.employee.FirstName + " " + initiative.position.employee.LastName;
-                initiativePrefab.staffPositionLabel = initiative.position.title;
+                initiativeView.staffNameLabel = initiative.position.employee.FirstName + " " + initiative.position.employee.LastName;
+                initiativeView.staffPositionLabel = initiative.position.title;
             }
 
             if (managed.Contains(initiative) && initiative.position.employee != null)
             {
-                initiativePrefab.isClosed = false;
+                initiativeView.isClosed = false;
             } else
             {
-                initiativePrefab.isClosed = true;
+                initiativeView.isClosed = true;
             }
 
-            initiativePrefab.closedPanel.GetComponent<Button>().onClick.AddListener(() =>
+            initiativeView.closedPanel.GetComponent<Button>().onClick.AddListener(() =>
             {
                 if (Hire != null)
                 {
-                    Hire(initiatives, initiativePrefab.transform.GetSiblingIndex());
+                    Hire(initiatives, initiativeView.transform.GetSiblingIndex());
                 }
             });
 
-            initiativePrefab.transform.SetParent(gameObject.transform, false);
+            initiativeView.transform.SetParent(gameObject.transform, false);
         }
 
         for (int i = 0; i < spacesAvailable; i++)
         {
-            GameObject buttonPrefab = Instantiate(spaceAvailablePrefab);
+            GameObject spaceAvailableButton = Instantiate(spaceAvailablePrefab);
 
-            buttonPrefab.transform.SetParent(gameObject.transform, false);
+            spaceAvailableButton.transform.SetParent(gameObject.transform, false);
 
-            buttonPrefab.GetComponent<Button>().onClick.AddListener(() =>
+            spaceAvailableButton.GetComponent<Button>().onClick.AddListener(() =>
             {
                 Click();
             });
