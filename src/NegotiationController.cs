@@ -77,10 +77,10 @@ public class NegotiationController : MonoBehaviour {
     NegotiationPriceView negotiationPriceView = Instantiate<NegotiationPriceView>(negotiationPriceViewPrefab);
     negotiationPriceView.transform.SetParent(mainContent.transform, false);
 
-    float offerPrice_ =  sponsorshipService.calculateReferencePriceByStandardDiviationPercent(sponsorshipService.activeSponsorShipItemForNegotiation.fairPrice * 0.8f, 10);
+    float initialOffer =  sponsorshipService.calculateReferencePriceByStandardDiviationPercent(sponsorshipService.activeSponsorShipItemForNegotiation.fairPrice * 0.8f, 10);
     negotiationPriceView.RequestOrAcceptOffer += onCounterPartyOffer;
     negotiationPriceView.MakeOffer += onMakeOffer;
-    negotiationPriceView.renderView(sponsorshipService.activeSponsorShipItemForNegotiation, offerPrice_);
+    negotiationPriceView.renderView(sponsorshipService.activeSponsorShipItemForNegotiation, initialOffer);
   }
 
   public void onMakeOffer(float offerPrice) {

@@ -21,7 +21,7 @@ public class NegotiationPriceView : MonoBehaviour
 
     public event Action RequestOrAcceptOffer;
 
-    public void renderView(SponsorshipItem activeSponsorShipItemForNegotiation, float offerPrice_)
+    public void renderView(SponsorshipItem activeSponsorShipItemForNegotiation, float initialOffer)
     {
         SponsorshipItem item = activeSponsorShipItemForNegotiation;
         companyText.text = item.company.companyName;
@@ -31,7 +31,7 @@ public class NegotiationPriceView : MonoBehaviour
         offerSlider.onValueChanged.AddListener((float value) => offerText.text = CurrencyUtils.convertDefault(value));
         offerSlider.maxValue = item.maxOffer;
         offerSlider.minValue = item.minOffer;
-        offerSlider.value = offerPrice_;
+        offerSlider.value = initialOffer;
         offerText.text = CurrencyUtils.convertDefault(offerSlider.value);
 
         makeOfferButton.onClick.AddListener(() => MakeOffer?.Invoke(offerSlider.value));
