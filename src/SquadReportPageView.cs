@@ -16,11 +16,11 @@ public class SquadReportPageView : MonoBehaviour
     public GameObject emotesContainer;
     public Image emotePrefab;
 
-    public void renderPage(int week, Position captainPosition, List<ViewComment> viewComments, List<string> emotes)
+    public void renderPage(int week, Position authorPosition, List<ViewComment> viewComments, List<string> emotes)
     {
         weekText.text = "Week " + (week + 1);
-        nameText.text = (captainPosition.employee.FirstName + " " + captainPosition.employee.LastName).Trim();
-        positionText.text = captainPosition.title;
+        nameText.text = (authorPosition.employee.FirstName + " " + authorPosition.employee.LastName).Trim();
+        positionText.text = authorPosition.title;
         renderComments(viewComments);
         foreach (string emote in emotes)
         {
