@@ -73,9 +73,9 @@ public class SquadWageController : MonoBehaviour
   private string getComparisonTextFromPercentile()
   {
     League currentlyCompetingLeague = this.gameService.progress.club.seasons[gameService.progress.club.season_id].leagueData;
-    float percentiles = this.sliderWithLabel.slider.value - this.sliderWithLabel.slider.minValue;
-    float percentileRange = this.sliderWithLabel.slider.maxValue - this.sliderWithLabel.slider.minValue;
-    float percentile = Mathf.RoundToInt(Mathf.Min(100, 100 * (percentiles / percentileRange)));
+    float valueAboveMin = this.sliderWithLabel.slider.value - this.sliderWithLabel.slider.minValue;
+    float valueRange = this.sliderWithLabel.slider.maxValue - this.sliderWithLabel.slider.minValue;
+    float percentile = Mathf.RoundToInt(Mathf.Min(100, 100 * (valueAboveMin / valueRange)));
 
     return currentlyCompetingLeague.squadWageSummaryItems.Find(x => {
       return (x.rangeStart <= percentile && x.rangeEnd >= percentile);
