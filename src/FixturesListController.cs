@@ -31,12 +31,12 @@ public class FixturesListController : MonoBehaviour, IEnhancedScrollerDelegate
     public EnhancedScrollerCellView GetCellView(EnhancedScroller scroller, int dataIndex, int cellIndex)
     {
         //get the next column cell view
-        EnhancedScrollerCellView cell_view = scroller.GetCellView(weekFixturesPrefab);
+        EnhancedScrollerCellView cellView = scroller.GetCellView(weekFixturesPrefab);
 
-        cell_view.GetComponent<WeekFixturesView>().weekNumber = dataIndex+1;
-        cell_view.GetComponent<WeekFixturesView>().RenderFixtures(gameService.progress.club.seasons[gameService.progress.club.season_id].fixtures.Where(x=>x.weekNumber == dataIndex).ToList(),gameService.progress.club.seasons[gameService.progress.club.season_id].leagueData.teamData,gameService.progress.club.team_id);
+        cellView.GetComponent<WeekFixturesView>().weekNumber = dataIndex+1;
+        cellView.GetComponent<WeekFixturesView>().RenderFixtures(gameService.progress.club.seasons[gameService.progress.club.season_id].fixtures.Where(x=>x.weekNumber == dataIndex).ToList(),gameService.progress.club.seasons[gameService.progress.club.season_id].leagueData.teamData,gameService.progress.club.team_id);
 
-        return cell_view;
+        return cellView;
     }
 
     public int GetNumberOfCells(EnhancedScroller scroller)
