@@ -47,12 +47,12 @@ public class LeagueScreenController : MonoBehaviour {
 	private void displayLeagueRankings ()
 	{
 		List<LeagueStats> leagueStats = leagueService.getLeagueInfoForPeriod(gameService.progress.club.seasons[gameService.progress.club.season_id].fixtures.Where(x => x.weekNumber <= week).ToList());
-		int counter = 1;
+		int rank = 1;
 		leagueStats.All(teamStats => {
 			LeagueView leagueView = Instantiate(leaguePrefab);
 			leagueView.transform.SetParent(leagueContainer.transform, false);
-			leagueView.render(counter, teamStats, teamStats.teamId == gameService.progress.club.team_id);
-			counter++;
+			leagueView.render(rank, teamStats, teamStats.teamId == gameService.progress.club.team_id);
+			rank++;
 			return true;
 		});
 		int currentRowIndex = System.Math.Max (0, leagueStats.FindIndex (x => x.teamId == gameService.progress.club.team_id));
