@@ -95,9 +95,9 @@ public class CVView : MonoBehaviour {
 		var specializationList = employee.training.GroupBy (x => x.department).OrderByDescending (x => x.Sum (y => y.addedSkill));
 
 		foreach (var group in employee.training.GroupBy(x => x.department)) {
-			Text centerPoint = Instantiate(cvPointPrefab);
-			centerPoint.transform.SetParent(pointsContainer.transform, false);
-			centerPoint.text = string.Format ("{0}: +{1}", group.First ().department, group.Sum (x => x.addedSkill)); 
+			Text cvPoint = Instantiate(cvPointPrefab);
+			cvPoint.transform.SetParent(pointsContainer.transform, false);
+			cvPoint.text = string.Format ("{0}: +{1}", group.First ().department, group.Sum (x => x.addedSkill)); 
 		}
 
 		specialism = " " + specializationList.First().First().department;
