@@ -33,9 +33,9 @@ public class SponsorshipController : MonoBehaviour
 
     #region UI Controls
 
-    public void onNegotiate ( List<SponsorshipItem> sponsorshipItems, int SponsorShipItemID )
+    public void onNegotiate ( List<SponsorshipItem> sponsorshipItems, int sponsorShipItemId )
     {
-        this.sponsorshipService.activeSponsorShipItemForNegotiation = sponsorshipItems [ SponsorShipItemID - 1 ];
+        this.sponsorshipService.activeSponsorShipItemForNegotiation = sponsorshipItems [ sponsorShipItemId - 1 ];
         this.navigationService.provideForwardRouteToScene("Negotiation", false, true);
     }
 
