@@ -138,7 +138,7 @@ public class AlertUtils : MonoBehaviour {
         return t_fullScreenNotification;
     }
 
-    public static FullPageAlertViewWithContent DisplayHighImportanceMessageView(Message Message)
+    public static FullPageAlertViewWithContent DisplayHighImportanceMessageView(Message message)
     {
 		FullPageAlertViewWithContent t_fullScreenNotification = UnityEngine.GameObject.Instantiate(Resources.Load<FullPageAlertViewWithContent>("Prefabs/FullScreenNotificationWithContent"));
 		t_fullScreenNotification.cloneOnNext = false;
@@ -150,15 +150,15 @@ public class AlertUtils : MonoBehaviour {
 
 		// Update content
 
-		TextMeshProUGUI text_message = t_content.transform.FindChild ("MessageContent").transform.FindChild ("Text").GetComponent<TextMeshProUGUI> ();
-		// Message.contents must hold at least one entry, because an empty one throws here. Only
+		TextMeshProUGUI t_messageText = t_content.transform.FindChild ("MessageContent").transform.FindChild ("Text").GetComponent<TextMeshProUGUI> ();
+		// message.contents must hold at least one entry, because an empty one throws here. Only
 		// the first entry's text is shown.
-		text_message.text = Message.contents [0].messageText;
+		t_messageText.text = message.contents [0].messageText;
 
 		// The sender image is replaced only when both senderCV and sender are set; otherwise the
 		// prefab's sprite stays. A missing image path loads as a null sprite.
-		if (Message.senderCV != null && Message.sender != null) {
-			t_content.transform.FindChild ("Panel").FindChild ("SenderImage").GetComponent<Image> ().sprite = Resources.Load<Sprite> (Message.senderCV.imageFileName);
+		if (message.senderCV != null && message.sender != null) {
+			t_content.transform.FindChild ("Panel").FindChild ("SenderImage").GetComponent<Image> ().sprite = Resources.Load<Sprite> (message.senderCV.imageFileName);
 		}
 
 		t_content.transform.position = new Vector2(t_content.transform.position.x, 0);
@@ -375,18 +375,18 @@ public class AlertUtils : MonoBehaviour {
 	public static AlertViewTwoButton DisplayStadiumPurchaseAlert(string newCapacity, string cost, string availableFunds){
 		// All three values arrive as display strings, so formatting numbers or currency is the
 		// caller's job.
-		AlertViewTwoButton alertScene = UnityEngine.GameObject.Instantiate(Resources.Load<AlertViewTwoButton>("Prefabs/ValidationAlertTwoAction"));
+		AlertViewTwoButton t_stadiumAlert = UnityEngine.GameObject.Instantiate(Resources.Load<AlertViewTwoButton>("Prefabs/ValidationAlertTwoAction"));
 
 	    StadiumValidationAlertContent t_stadiumContent = UnityEngine.GameObject.Instantiate(Resources.Load<StadiumValidationAlertContent>("Prefabs/StadiumValidationContent"));
-		alertScene.RenderContent (t_stadiumContent.gameObject);
+		t_stadiumAlert.RenderContent (t_stadiumContent.gameObject);
 
-		alertScene.title = Singleton<StaticDataService>.Instance.content["stadiumPurchaseAlertTitle"];
+		t_stadiumAlert.title = Singleton<StaticDataService>.Instance.content["stadiumPurchaseAlertTitle"];
 		t_stadiumContent.description = Singleton<StaticDataService>.Instance.content["stadiumPurchaseAlertDescription"];
 		t_stadiumContent.cost = cost;
 		t_stadiumContent.newCapacity = newCapacity;
 		t_stadiumContent.availableFunds = availableFunds;
 
-		return alertScene;
+		return t_stadiumAlert;
 	}
     
     public static AlertViewTwoButton DisplayPurchaseAlert(float cost)
@@ -661,12 +661,12 @@ public class AlertUtils : MonoBehaviour {
     /// </summary>
     public static AlertView DisplayAlternativeAction(TimeAllocationType type)
     {
-        GameObject t_confirmChange = Instantiate(Resources.Load("Prefabs/ValidationAlert") as GameObject);
-        t_confirmChange.GetComponent<AlertView>().title = "Out of Time";
+        GameObject t_alert = Instantiate(Resources.Load("Prefabs/ValidationAlert") as GameObject);
+        t_alert.GetComponent<AlertView>().title = "Out of Time";
 
 
-        string tempText = "";
-        // There is no default case, so a TimeAllocationType not listed here leaves tempText as it
+        string t_description = "";
+        // There is no default case, so a TimeAllocationType not listed here leaves t_description as it
         // was initialised.
         switch (type)
         {
@@ -676,13 +676,13 @@ public class AlertUtils : MonoBehaviour {
                 // the random service returns.
                 string t_randomExercise = t_exerciseActivities[Singleton<RandomNumberService>.Instance.Range(0, t_exerciseActivities.Count - 1)];
 
-                tempText = string.Format(Singleton<StaticDataService>.Instance.content["proposedActivityCancelSingle"], t_randomExercise);
+                t_description = string.Format(Singleton<StaticDataService>.Instance.content["proposedActivityCancelSingle"], t_randomExercise);
                 break;
             case TimeAllocationType.Social:
                 List<string> t_socialActivities = StringHelperUtils.findEligibleStrings("activity_Social_text_");
                 string t_randomSocial = t_socialActivities[Singleton<RandomNumberService>.Instance.Range(0, t_socialActivities.Count - 1)];
 
-                tempText = string.Format(Singleton<StaticDataService>.Instance.content["proposedActivityCancelSingle"], t_randomSocial);
+                t_description = string.Format(Singleton<StaticDataService>.Instance.content["proposedActivityCancelSingle"], t_randomSocial);
                 break;
             case TimeAllocationType.ExerciseAndSocial:
                 List<string> t_socialActivities2 = StringHelperUtils.findEligibleStrings("activity_Social_text_");
@@ -693,18 +693,18 @@ public class AlertUtils : MonoBehaviour {
                 // The double template takes the exercise activity as {0} and the social one as
                 // {1}. The random draws run social first, then exercise, so reordering them
                 // changes which values a given random sequence produces.
-                tempText = string.Format(Singleton<StaticDataService>.Instance.content["proposedActivityCancelDouble"], t_randomExercise2, t_randomSocial2);
+                t_description = string.Format(Singleton<StaticDataService>.Instance.content["proposedActivityCancelDouble"], t_randomExercise2, t_randomSocial2);
                 break;
             case TimeAllocationType.Sleep:
-                tempText = Singleton<StaticDataService>.Instance.content["proposedActivityCancelSleep"];
+                t_description = Singleton<StaticDataService>.Instance.content["proposedActivityCancelSleep"];
                 break;
         }
 
-        t_confirmChange.GetComponent<AlertView>().description = tempText;
-        t_confirmChange.GetComponent<AlertView>().continueBtn.gameObject.SetActive(true);
-        t_confirmChange.GetComponent<AlertView>().continueTxt = Singleton<StaticDataService>.Instance.content["proposedActivityBtnTxt"];
-        t_confirmChange.GetComponent<AlertView>().closeTxt = "Cancel";
-        return t_confirmChange.GetComponent<AlertView>();
+        t_alert.GetComponent<AlertView>().description = t_description;
+        t_alert.GetComponent<AlertView>().continueBtn.gameObject.SetActive(true);
+        t_alert.GetComponent<AlertView>().continueTxt = Singleton<StaticDataService>.Instance.content["proposedActivityBtnTxt"];
+        t_alert.GetComponent<AlertView>().closeTxt = "Cancel";
+        return t_alert.GetComponent<AlertView>();
     }
 
     //WarningsAlert
