@@ -76,23 +76,23 @@ public class InboxController : MonoBehaviour
 
         List<Message> messages = new List<Message>();
 
-        string error = string.Empty;
+        string noMessagesDescription = string.Empty;
 
         if (type.Equals("all"))
         {
 
             messages = gameService.progress.player.receivedMessages;
-            error = "You have no messages";
+            noMessagesDescription = "You have no messages";
         }
         else if (type.Equals("unread")) {
 
             messages = gameService.progress.player.receivedMessages.Where(x => x.read == false).ToList();
-            error = "You have no unread messages";
+            noMessagesDescription = "You have no unread messages";
         }
         else if (type.Equals("important")) {
 
             messages = gameService.progress.player.receivedMessages.Where(x => x.important == true).ToList();
-            error = "You have no important messages";
+            noMessagesDescription = "You have no important messages";
 
 
         }
@@ -132,7 +132,7 @@ public class InboxController : MonoBehaviour
         if (messages.Count == 0)
         {
             GameObject noMessagesText = (GameObject)Instantiate(Resources.Load("Prefabs/NoMessages"));
-            noMessagesText.transform.FindChild("DescriptionText").GetComponent<Text>().text = error;
+            noMessagesText.transform.FindChild("DescriptionText").GetComponent<Text>().text = noMessagesDescription;
             noMessagesText.transform.SetParent(InboxMessageContainer.transform, false);
         }
     }
