@@ -226,7 +226,7 @@ public class CateringController : MonoBehaviour, IController
             RerenderView();
 
             var consequences = ConsequenceUtils.displayConsequences(0, -purchasedFacility.price, 0, 0, 0, 0);
-            consequences.display(0);
+            consequences.display(ScoreSingleTon.ScoreType.Club);
         }
     }
     

@@ -254,7 +254,7 @@ public class SetTicketPriceController : MonoBehaviour
 
             sliderWithLabel.hideConfirmationButtonsPanel();
             Consequences changeConsequences = ConsequenceUtils.displayConsequences(0, -financeService.valueSettings["ticketPriceChangeMoneyCost"] * (leagueId + 1), 0, 0, 0, 0);
-            changeConsequences.display(0);
+            changeConsequences.display(ScoreSingleTon.ScoreType.Club);
         }
     }
 

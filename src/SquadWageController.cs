@@ -129,7 +129,7 @@ public class SquadWageController : MonoBehaviour
       this.setComparisonText();
       this.sliderWithLabel.hideConfirmationButtonsPanel();
 
-      ConsequenceUtils.displayConsequences(0, -priceChangeMoneyCost, 0, 0, 0, 0).display(0);
+      ConsequenceUtils.displayConsequences(0, -priceChangeMoneyCost, 0, 0, 0, 0).display(ScoreSingleTon.ScoreType.Club);
       this.financeService.oneOffPurchase("Squad Wage Change", priceChangeMoneyCost);
     }
   }
